@@ -8,12 +8,10 @@ using System.Collections.Generic;
 
 using Android.App;
 using Android.Content;
-using Android.Widget;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
@@ -131,13 +129,13 @@ namespace Holdem
                 NewVersion = strArr[0];
                 UpdateUrl = strArr[1];
 
-                // kj is invoked only when the fifth character of the version is not 'g'. Either
-                // way, the game closes afterwards.
+                // UpdateVersion is invoked only when the fifth character of the version is not
+                // 'g'. Either way, the game closes afterwards.
                 if (NewVersion[4] != 'g')
                 {
-                    if (kj != null)
+                    if (UpdateVersion != null)
                     {
-                        kj.Invoke();
+                        UpdateVersion.Invoke();
                     }
                 }
 
@@ -709,7 +707,7 @@ namespace Holdem
             tb.AddRoomTaskIcon(tiRBtn);
         }
 
-        private void AddTaskIconBtn(Window pWin, string iconTitle, int order)
+        private void AddTaskIconBtn(Window pWin, string iconTitle, int order = 0)
         {
             TaskIconButton tiRBtn = new TaskIconButton(
                 dicImage, dicFont, "winIcon2",
@@ -901,7 +899,6 @@ namespace Holdem
                     if (!String.IsNullOrEmpty(UserInfo.LoginCode))
                     {
                         ResetWindow();
-                        getThread.Abort();
 
                         if (RWConnection.Ns != null)
                         { RWConnection.Ns.Close(); RWConnection.Ns = null; UserInfo.Client.Close(); UserInfo.Client = null; }

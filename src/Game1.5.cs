@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
@@ -11,12 +10,10 @@ using System.IO;
 using System.Threading;
 using System.Reflection;
 using System.Diagnostics;
-using TableGameAutoLib;
 using Holdem.UI;
 using System.Globalization;
 using Holdem.Controls;
 using System.Net;
-using tcpClientLib;
 
 namespace Holdem
 {

@@ -62,8 +62,7 @@ namespace Holdem
 
                 var view = (View)g.Services.GetService(typeof(View));
                 SetContentView(view);
-                g.Run();
-                view.KeyPress += Activity_KeyPress;
+                view?.KeyPress += Activity_KeyPress;
                 g.UpdateVersion += () =>
                     {
                         var intent = new Intent(this, typeof(HoldemUpdater));
@@ -74,6 +73,7 @@ namespace Holdem
                 Game1.OpenMsgBox2 += MsgBox2;
                 TextBox.OpenInputDialog += TextBox_OpenInputDialog;
                 myClipboard = (ClipboardManager)GetSystemService(Context.ClipboardService);
+                g.Run();
             }
             catch (Exception ex)
             {

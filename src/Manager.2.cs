@@ -12,7 +12,6 @@ namespace Holdem
     {
         #region Variables
         private readonly List<Player> playerList = new List<Player>();
-        private readonly Hashtable htEffect = new Hashtable();
         private DateTime pauseCheckedTime = DateTime.Now;
         string tempErr = string.Empty;
         string callCheck = "";
@@ -44,11 +43,8 @@ namespace Holdem
         #endregion
 
         public Manager(Dictionary<string, Texture2D> dicImage, Dictionary<string, SpriteFont> dicFont, Hashtable htEffect, int cntSeat)
-            : base(dicImage, dicFont, null)
+            : base(dicImage, dicFont, htEffect)
         {
-            // The shared effect table passed in replaces the empty one built by the field
-            // initializer.
-            this.htEffect = htEffect;
             HasComboBox = true;
             HasCloseWin = true;
             HasMinWin = true;

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Holdem.Controls;
-using Holdem.Draw;
-using Holdem.Rooms;
 
 namespace Holdem
 {

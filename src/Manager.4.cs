@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Holdem.Controls;
 using Holdem.UI;
-using Android.App;
 
 namespace Holdem
 {

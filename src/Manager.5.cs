@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Holdem.Controls;
 using Holdem.UI;
 using Microsoft.Xna.Framework.Input;
-using Holdem.PlayerInfo;
 using System.Threading;
 using Microsoft.Xna.Framework.Media;
 
@@ -722,7 +721,7 @@ namespace Holdem
                 {
                     if (tblMoneyList.Count < (i + 1))
                     {
-                        var tblMoney = new TableMoney(i, splitList[i], ja, jb);
+                        var tblMoney = new TableMoney(i, splitList[i], dicImage, dicFont);
                         tblMoney.SetUserFrontChip += new EventHandler<SetUserFrontChipEventArgs>(SetUserFrontChip);
                         tblMoneyList.Add(tblMoney);
                         AddControl(tblMoney);
@@ -907,14 +906,14 @@ namespace Holdem
             set
             {
                 managerChatTime = 0;
-                if (jb["arial10"].MeasureString(value).X > 300)
+                if (dicFont["arial10"].MeasureString(value).X > 300)
                 {
                     string txt = string.Empty;
                     for (int i = 0; i < value.Length; i++)
                     {
                         txt += value[i];
 
-                        if (jb["arial10"].MeasureString(txt).X > 300)
+                        if (dicFont["arial10"].MeasureString(txt).X > 300)
                         {
                             txt = txt.Insert(i - 1, "\r\n");
                             value = value.Insert(i - 1, "\r\n");
@@ -934,7 +933,7 @@ namespace Holdem
             ManagerChat = "Manager (" + pId + ") : " + msg;
         }
 
-        public void TransactionMsg(string msg, bool isWait)
+        public void TransactionMsg(string msg, bool isWait = false)
         {
             if (isWait)
             {

@@ -148,7 +148,7 @@ namespace Holdem
                 DrawWindowFrame(sp);
 
                 if (MainActivity.IsAutoPlayString)
-                    sp.DrawString(this.jb["arial11"], tempErr,
+                    sp.DrawString(this.dicFont["arial11"], tempErr,
                         Pos + new Vector2(950f, 550f) * Scale3, Color.Red, 0f, Vector2.Zero,
                         Scale3, SpriteEffects.None, 0.1f);
                 // 매니저의 채팅
@@ -156,20 +156,20 @@ namespace Holdem
                 {
                     // The box is the measured text width plus 2 pixels and is centred on the same
                     // point as the text, which uses half that width as its origin.
-                    sp.Draw(this.ja["unit"], CenterCtrl.Pos - new Vector2(jb["arial10"].MeasureString(ManagerChat).X + 2f, 0) / 2f * Scale3
-                       , null, new Color(0f, 0f, 0f, 0.5f), 0f, Vector2.Zero, new Vector2(jb["arial10"].MeasureString(ManagerChat).X + 2f, jb["arial10"].MeasureString(ManagerChat).Y) * Scale3, SpriteEffects.None, Level / 1000f + Priorty + 0.23f);
-                    sp.DrawString(jb["arial10"], ManagerChat, (CenterCtrl.Pos),
-                        Color.White, 0f, new Vector2(jb["arial10"].MeasureString(ManagerChat).X / 2f, 0f),
+                    sp.Draw(this.dicImage["unit"], CenterCtrl.Pos - new Vector2(dicFont["arial10"].MeasureString(ManagerChat).X + 2f, 0) / 2f * Scale3
+                       , null, new Color(0f, 0f, 0f, 0.5f), 0f, Vector2.Zero, new Vector2(dicFont["arial10"].MeasureString(ManagerChat).X + 2f, dicFont["arial10"].MeasureString(ManagerChat).Y) * Scale3, SpriteEffects.None, Level / 1000f + Priorty + 0.23f);
+                    sp.DrawString(dicFont["arial10"], ManagerChat, (CenterCtrl.Pos),
+                        Color.White, 0f, new Vector2(dicFont["arial10"].MeasureString(ManagerChat).X / 2f, 0f),
                         Scale3, SpriteEffects.None, Level / 1000f + Priorty + 0.24f);
 
                 }
 
                 // Mobile takes a 1000 by 580 region starting at 232, 10 of the texture; other
                 // devices take the full 1280 by 720.
-                sp.Draw(this.ja[roWin.SelectedTable], this.Pos,
+                sp.Draw(this.dicImage[roWin.SelectedTable], this.Pos,
                new Rectangle?(MainActivity.IsMobile ? new Rectangle(232, 10, 1000, 580) : new Rectangle(0, 0, 1280, 720)), Color.White, 0f, this.Center, Scale3,
                SpriteEffects.None, 0.021f);
-                sp.Draw(this.ja[roWin.SelectedBgImage], this.Pos,
+                sp.Draw(this.dicImage[roWin.SelectedBgImage], this.Pos,
                  new Rectangle?(MainActivity.IsMobile  ? new Rectangle(232, 10, 1000, 580) : new Rectangle(0, 0, 1280, 720)), Color.White, 0f, this.Center, Scale3,
                  SpriteEffects.None, 0.02f);
 

@@ -1,13 +1,6 @@
 using System;
 using System.Security.Cryptography;
 
-using Android.OS;
-using Android.App;
-using Android.Graphics;
-using Android.Content;
-using Android.Provider;
-using Android.Media;
-
 using Holdem.Controls;
 using Holdem.UI;
 

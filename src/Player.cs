@@ -10,12 +10,6 @@ using MouseEventArgs = Holdem.Controls.MouseEventArgs;
 namespace Holdem
 {
     /// <summary>
-    /// Callback supplied by the owner to fetch a player's photo. SetPhoto calls it only for a real
-    /// photo name, not for the "noPhoto_-" or "denied_-" markers.
-    /// </summary>
-    delegate void LoadUserPhotoHandler(Player pl);
-
-    /// <summary>
     /// One seat at the table. It draws the panel, name, stack, action, timer and animations, and
     /// moves this seat's chips and two hole cards. Fields are reset per hand by Reset and per
     /// occupant by Initialize.

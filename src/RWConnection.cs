@@ -21,7 +21,7 @@ namespace Holdem
         public static bool IsDiscon = false;
         public static NetworkStream Ns;
         
-        public static void Write(string msg, bool isWait)
+        public static void Write(string msg, bool isWait = false)
         {
 
             lock (writeLock)

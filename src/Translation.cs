@@ -235,7 +235,7 @@ namespace Holdem
         /// placeholders in a different order. A null paramArr throws, and a placeholder with no
         /// matching element stays as written.
         /// </summary>
-        public static string Trans(string msg, string[] paramArr)
+        public static string Trans(string msg, params string[] paramArr)
         {
             string trans = string.Empty;
             if (Game1.EnvLanguage == "es" && dicSpanish.ContainsKey(msg))

@@ -9,6 +9,17 @@ namespace Holdem.Collections
     /// </summary>
     class GameList<T> : List<T>
     {
+        public GameList()
+        {
+        }
+
+        /// <summary>
+        /// Copy of the items, with no listeners
+        /// </summary>
+        public GameList(IEnumerable<T> collection)
+            : base(collection)
+        {
+        }
 
         /// <summary>
         /// Raise changed event

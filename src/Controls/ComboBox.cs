@@ -124,7 +124,7 @@ namespace Holdem.Controls
             {
                 base.LoadContent();
 
-                scBtnMark = gd["scBtnMark"];
+                scBtnMark = dicTexture["scBtnMark"];
 
                 // The list is one 20-pixel row per option. For example, 5 options give a container
                 // 100 high.
@@ -244,18 +244,18 @@ namespace Holdem.Controls
                             // The press is only latched here. The click fires on the later release
                             // while the cursor is still over the row, so holding the button down
                             // never repeats the pick.
-                            if (gf[0] == false)
+                            if (pressState[0] == false)
                             {
-                                gf[0] = true;
+                                pressState[0] = true;
                             }
                         }
                         else
                         {
                             // A release counts as a click only when a press was latched over this
                             // row first.
-                            if (gf[0] == true)
+                            if (pressState[0] == true)
                             {
-                                gf[0] = false;
+                                pressState[0] = false;
 
                                 IsFocus = true;
 

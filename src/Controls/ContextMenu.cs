@@ -52,14 +52,38 @@ namespace Holdem.Controls
             SetActive(false);
         }
 
+        /// <summary>
+        /// Puts the elements into the menu in place of the previous ones, counts them and shows
+        /// them. The menu is sized to where they lie: a vertical list to its widest element and
+        /// the bottom of its lowest one; a horizontal row also repeats the first element's left
+        /// and top offsets as margins on the right and bottom.
+        /// </summary>
+        public void SetContextElement(IEnumerable<Control> elements, bool isVertical = true)
+        {
+            RemoveRangeControl(Controls.GetRange(Controls.Count - cntElement, cntElement));
+            AddRangeControl(elements);
+
+            cntElement = 0;
+            Vector2 min = new Vector2(float.MaxValue), max = Vector2.Zero;
+            foreach (Control c in elements)
+            {
+                cntElement++;
+                c.IsVisible = true;
+                min = Vector2.Min(min, c.Location);
+                max = Vector2.Max(max, c.Location + c.OriginSize);
+            }
+
+            if (cntElement > 0)
+                this.Size = isVertical ? max : max + min;
+        }
+
         public override void LoadContent()
         {
             base.LoadContent();            
         }
 
         /// <summary>
-        /// cntElement is never raised in this file, so the menu draws only if something else sets
-        /// it.
+        /// The menu draws only while it holds elements.
         /// </summary>
         public override void Draw(SpriteBatch sp)
         {

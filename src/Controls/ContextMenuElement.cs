@@ -83,7 +83,7 @@ namespace Holdem.Controls
         }
 
         /// <summary>
-        /// Click fires on release: the press only arms mouseClickPress[0], and the next frame with
+        /// Click fires on release: the press only arms pressState[0], and the next frame with
         /// the button up over the row raises MouseClick.
         /// </summary>
         public override void Update(Rectangle mouseRect, GameTime gameTime)
@@ -101,14 +101,14 @@ namespace Holdem.Controls
 
                         if (Mouse.GetState().LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed())
                         {
-                            if (mouseClickPress[0] == false)
-                                mouseClickPress[0] = true;
+                            if (pressState[0] == false)
+                                pressState[0] = true;
                         }
                         else
                         {
-                            if (this.mouseClickPress[0])
+                            if (this.pressState[0])
                             {
-                                this.mouseClickPress[0] = false;
+                                this.pressState[0] = false;
 
                                 this.IsFocus = true;
 

@@ -113,7 +113,7 @@ namespace Holdem.Controls
         /// <summary>
         /// stepPos is reset so the next tick recomputes it from the current position.
         /// </summary>
-        public void SetPosAnimate(int stepCnt, int aniSpeed)
+        public void SetPosAnimate(int stepCnt, int aniSpeed = 0)
         {
             this.posAniSpeed = aniSpeed;
             this.stepPos = Vector2.Zero;

@@ -81,7 +81,7 @@ namespace Holdem.Controls
             }
         }
 
-        void LBtnTab_MouseClick(object sender, Holdem.MouseEventArgs e)
+        void LBtnTab_MouseClick(object sender, Holdem.Controls.MouseEventArgs e)
         {
             SetTabActive();
         }

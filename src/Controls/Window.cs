@@ -363,7 +363,7 @@ namespace Holdem.Controls
 					else { // Loading통한 Window와 Enable이 제어됨.	
 						// While loading, nested windows, buttons and panels are skipped, so the
 						// user cannot act on them until IsLoading is cleared.
-						if ((control is Window) || (control is MyLib.Control.Button) || (control is Panel)) continue;
+						if ((control is Window) || (control is Holdem.Controls.Button) || (control is Panel)) continue;
 						control.Update(mouseRect, gameTime);
 					}
 				}
@@ -406,7 +406,7 @@ namespace Holdem.Controls
                                         // A drag only starts from the title strip when no enabled
                                         // child button is under the pointer, so pressing close,
                                         // minimize or pin does not also move the window.
-                                        if (Controls.Where(c => c is MyLib.Control.Button).Count(b => { if (b.IsEnabled) return b.Rect.Intersects(mouseRect) ; else return false; }) == 0)
+                                        if (Controls.Where(c => c is Holdem.Controls.Button).Count(b => { if (b.IsEnabled) return b.Rect.Intersects(mouseRect) ; else return false; }) == 0)
                                             diffFromMouse = new Vector2(mouseRect.X, mouseRect.Y) - Pos;
 									}
 									else {
@@ -573,7 +573,7 @@ namespace Holdem.Controls
 			}
 		}
 
-		protected void PlayEffect(string str)
+		public void PlayEffect(string str)
 		{
 			try {
 				// The effect is played only when its instance is stopped, so an effect that is

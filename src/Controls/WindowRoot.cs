@@ -776,7 +776,7 @@ namespace Holdem.Controls
         /// <param name="destPos"></param>
         /// <param name="stepCnt"></param>
         /// <param name="aniSpeed"></param>
-        public void SetPosAnimate(Vector2 destPos, int stepCnt, int aniSpeed)
+        public void SetPosAnimate(Vector2 destPos, int stepCnt = 5, int aniSpeed = 0)
         {
             DestPos = destPos;
             SetPosAnimate(stepCnt, aniSpeed);
@@ -787,7 +787,7 @@ namespace Holdem.Controls
         /// </summary>
         /// <param name="stepCnt"></param>
         /// <param name="aniSpeed"></param>
-        public void SetSizeAnimate(int stepCnt, int aniSpeed)
+        public void SetSizeAnimate(int stepCnt = 5, int aniSpeed = 0)
         {
             sizeAniSpeed = aniSpeed;
             stepScale = Vector2.Zero;

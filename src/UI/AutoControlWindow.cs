@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Holdem.Collections;
 using System.IO;
 using System.Security.Cryptography;
-using Android;
 
 namespace Holdem.UI
 {

@@ -72,7 +72,7 @@ namespace Holdem.UI
                         myCIclone.DateTimeFormat.PMDesignator = "PM";
                         myCIclone.DateTimeFormat.DateSeparator = "/";
                      
-                        DirectoryInfoPnl fipnl = new DirectoryInfoPnl(gd, ge, i, false);
+                        DirectoryInfoPnl fipnl = new DirectoryInfoPnl(dicTexture, dicFont, i, false);
                         DirectoryInfo fi = new DirectoryInfo(dir);
                         string filename = fi.Name;
                         if (filename.StartsWith("HoldemLog"))

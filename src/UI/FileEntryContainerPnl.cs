@@ -67,7 +67,7 @@ namespace Holdem.UI
                         myCIclone.DateTimeFormat.PMDesignator = "PM";
                         myCIclone.DateTimeFormat.DateSeparator = "/";
                                             
-                        FileInfoPnl fipnl = new FileInfoPnl(gd, ge, i, isViewDate);
+                        FileInfoPnl fipnl = new FileInfoPnl(dicTexture, dicFont, i, isViewDate);
                         FileInfo fi = new FileInfo(file);
                         string filename = Path.GetFileNameWithoutExtension(fi.Name);
                         if (filename.StartsWith("HoldemLog"))

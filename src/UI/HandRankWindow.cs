@@ -177,7 +177,7 @@ namespace Holdem.UI
 			// After the hand order, HandRankWithKindList is rebuilt and the changed flag is
 			// raised.
 			SetHandRankWithKindList();
-			MessageWindow msgWin = new MessageWindow(dicImage, dicFont, dicSE, true);
+			MessageWindow msgWin = new MessageWindow(dicImage, dicFont, htEffect, true);
 			CreateWindow(msgWin);
 			msgWin.NoticeMsg(Translation.Trans("Save complete"), 2000, "confirm");
 			msgWin.Location2 = Pos + new Vector2(Size.X / 2 - msgWin.Size.X / 2, Size.Y / 2 - msgWin.Size.Y / 2);

@@ -42,7 +42,7 @@ namespace Holdem.UI
 					// The clipboard service is reached through the static myClipboard field on
 					// MainActivity.
 					MainActivity.myClipboard.PrimaryClip = clip;
-					MessageWindow msgWin = new MessageWindow(dicImage, dicFont, dicSE, true);
+					MessageWindow msgWin = new MessageWindow(dicImage, dicFont, htEffect, true);
 					CreateWindow(msgWin);
 					msgWin.NoticeMsg(Translation.Trans("Copied to clipboard."), 1000, "confirm");
 					msgWin.Location2 = Pos + new Vector2(Size.X / 2 - msgWin.Size.X / 2, 0);

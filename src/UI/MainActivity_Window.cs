@@ -65,7 +65,7 @@ namespace Holdem.UI
                 lfevWin.DisposeWindow();
             }
 
-            lfevWin = new LogFileEntryViewerWindow(DicImage, DicFont);
+            lfevWin = new LogFileEntryViewerWindow(dicImage, dicFont);
             lfevWin.SelectFile += OpenFileProc;
             CreateWindow(lfevWin);
 
@@ -101,7 +101,7 @@ namespace Holdem.UI
                     logWin.DisposeWindow();
                 }
 
-                logWin = new LogContentViewer(DicImage, DicFont);
+                logWin = new LogContentViewer(dicImage, dicFont);
                 lfevWin.CreateWindow(logWin);
                 if (winPos != Vector2.Zero)
                     logWin.Location2 = winPos;
@@ -126,7 +126,7 @@ namespace Holdem.UI
                 }
                 else
                 {
-                    MessageWindow msgWin = new MessageWindow(DicImage, DicFont, ParentWindow, true);
+                    MessageWindow msgWin = new MessageWindow(dicImage, dicFont, htEffect, true);
                     lfevWin.CreateWindow(msgWin);
                     msgWin.NoticeMsg(Translation.Trans("Please select the file"));
                     msgWin.Location2 = lfevWin.Pos + new Vector2(lfevWin.Size.X / 2 - msgWin.Size.X / 2, 0);

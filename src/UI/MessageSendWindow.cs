@@ -109,7 +109,7 @@ namespace Holdem.UI
 
         public void NoticeResult(string msg, int dueTime, string effect = "confirm")
         {
-            MessageWindow mw = new MessageWindow(dicImage, dicFont, iz, true);
+            MessageWindow mw = new MessageWindow(dicImage, dicFont, htEffect, true);
             CreateWindow(mw);
             mw.NoticeMsg(msg, dueTime, effect);
             // The notice is centred horizontally over this window and lined up with its top edge.

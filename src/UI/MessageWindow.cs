@@ -91,7 +91,7 @@ namespace Holdem.UI
         public override void LoadContent()
         {
             base.LoadContent();
-            lblMsg.Font = jb["arial11"];
+            lblMsg.Font = dicFont["arial11"];
             lblMsg.Size = new Vector2((int)lblMsg.Font.MeasureString(lblMsg.Text).X, (int)lblMsg.Font.MeasureString(lblMsg.Text).Y);
 
             btnOk.Scale2 = new Vector2(0.7f, 0.7f);
@@ -123,7 +123,7 @@ namespace Holdem.UI
             }
         }
 
-        public void NoticeMsg(string msg, int dueTime, string effect = "confirm")
+        public void NoticeMsg(string msg, int dueTime = 3000, string effect = "confirm")
         {
             // Enabling first resets the timer; DueTime is set after Msg, so the new timeout counts
             // from zero.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Holdem.Controls;
-using Android.Content.Res;
 
 namespace Holdem.UI
 {

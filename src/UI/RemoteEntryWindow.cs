@@ -56,7 +56,7 @@ namespace Holdem.UI
                             {
                                 rmtWin.DestPos = rmtWin.Pos - new Vector2(0, 30) * Scale3;
                             }
-                            rmtWin.SetPosAnimate(AniKind.LEFT, 0);
+                            rmtWin.SetPosAnimate(5, 0);
                         }
                     };
             }

@@ -1,7 +1,6 @@
 using Holdem.Collections;
 using Holdem.Controls;
 using Holdem.UI.Text;
-using LibServer;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -485,7 +484,7 @@ namespace Holdem.UI
                     // A fee that does not parse is marked in orange, and a "Fail" notice is shown
                     // centred over this window.
                     txtFeeRatio.BackColor = Color.Orange;
-                    MessageWindow messageWindow = new MessageWindow(popupImage, popupFont, popupParent, true);
+                    MessageWindow messageWindow = new MessageWindow(dicImage, dicFont, htEffect, true);
                     CreateWindow(messageWindow);
                     messageWindow.NoticeMsg("Fail".Trans(), 1000, "fail");
                     // Location2 is set after NoticeMsg, so the centring uses the message window's

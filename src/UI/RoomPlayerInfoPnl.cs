@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SLua_Lib;
 using Holdem.Controls;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input;

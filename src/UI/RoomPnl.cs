@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using SLua_Lib;
 using Holdem.Controls;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Input;

@@ -10,10 +10,6 @@ using System.Collections;
 
 using Holdem.Controls;
 using Holdem.Collections;
-using Holdem.Presentation;
-using Holdem.Presentation.ComponentModel;
-
-using Holdem.Logic;
 
 
 namespace Holdem.UI

@@ -10,10 +10,6 @@ using System.Collections;
 
 using Holdem.Controls;
 using Holdem.Collections;
-using Holdem.Presentation;
-using Holdem.Presentation.ComponentModel;
-
-using Holdem.Logic;
 
 
 namespace Holdem.UI
@@ -144,7 +140,7 @@ namespace Holdem.UI
         /// </summary>
         public void NoticeResult(string msg, int dueTime, string effect = "confirm")
         {
-            MessageWindow msgW = new MessageWindow(this._dicImage, this._dicFont, this._effect, true);
+            MessageWindow msgW = new MessageWindow(this.dicImage, this.dicFont, this.htEffect, true);
             this.CreateWindow(msgW);
             msgW.NoticeMsg(msg, dueTime, effect);
             msgW.Location2 = this.Pos + new Vector2(this.Size.X / 2 - (msgW).Size.X / 2, 0);

@@ -11,10 +11,6 @@ using System.Collections;
 
 using Holdem.Controls;
 using Holdem.Collections;
-using Holdem.Presentation;
-using Holdem.Presentation.ComponentModel;
-
-using Holdem.Logic;
 
 
 namespace Holdem.UI
@@ -91,7 +87,7 @@ namespace Holdem.UI
 
         private ServerInfoPnl SetSiPnl(int cnt, string pName, string pTitle, string serverHost, int port)
         {
-            ServerInfoPnl pnl = new ServerInfoPnl(this._dicImage, this._dicFont, cnt, pName, pTitle);
+            ServerInfoPnl pnl = new ServerInfoPnl(this.dicImage, this.dicFont, cnt, pName, pTitle);
 
             // LoadContent is called before placing so OriginSize holds the row height used for the
             // position.

@@ -4,7 +4,6 @@ namespace Holdem.UI
     using System.Collections.Generic;
 
     using Holdem.Controls;
-    using Holdem.Util;
     
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;

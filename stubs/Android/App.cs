@@ -1,0 +1,134 @@
+// Stand-in for Android.App (Xamarin.Android): the activity, its attribute, AlertDialog and the
+// activity flags. An activity here has no screen of its own; a dialog talks on the terminal.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Android.Content;
+using Android.Content.Res;
+using Android.OS;
+using Android.Views;
+using Microsoft.Xna.Framework.Input.Touch;
+
+namespace Android.App
+{
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ActivityAttribute : Attribute
+	{
+		public string Label { get; set; }
+		public bool MainLauncher { get; set; }
+		public string Icon { get; set; }
+		public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
+	}
+
+	[Flags]
+	public enum ActivityFlags
+	{
+		NewTask = 0x10000000,
+	}
+
+	public class Activity : Context
+	{
+		readonly Dictionary<int, View> views = new Dictionary<int, View>();
+
+		public Resources Resources { get; } = new Resources();
+		public Window Window { get; } = new Window();
+
+		// What Android does to start an activity (Activity.performCreate); StartActivity and the
+		// host call it.
+		public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+
+		protected virtual void OnCreate(Bundle savedInstanceState)
+		{
+		}
+
+		// On a device the game's view, put on the screen here, gets the touches. Here the game
+		// draws in its own window (made with the game, before this call), and the mouse there
+		// stands for the touch screen. MonoGame allows this only once the window exists, so
+		// the host cannot do it before OnCreate.
+		public void SetContentView(View view) => TouchPanel.EnableMouseTouchPoint = true;
+
+		// Reads Resources/layout/<name>.axml next to the program, the name and the view ids
+		// taken from the app's Resource.Layout and Resource.Id constants, and makes its views.
+		public void SetContentView(int layoutResID)
+		{
+			Type[] res = GetType().Assembly.GetTypes().Where(t => t.DeclaringType?.Name == "Resource").ToArray();
+			string name = res.First(t => t.Name == "Layout").GetFields().First(f => (int)f.GetValue(null) == layoutResID).Name;
+			XNamespace android = "http://schemas.android.com/apk/res/android";
+			foreach (XElement e in XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "layout", name + ".axml")).Descendants())
+			{
+				string id = (string)e.Attribute(android + "id");
+				if (id == null)
+					continue;
+				int value = (int)res.First(t => t.Name == "Id").GetField(id.Substring(id.IndexOf('/') + 1)).GetValue(null);
+				views[value] = (View)Activator.CreateInstance(typeof(View).Assembly.GetType("Android.Widget." + e.Name.LocalName), this);
+			}
+		}
+
+		public T FindViewById<T>(int id) where T : View => views.TryGetValue(id, out View v) ? (T)v : null;
+
+		// Runs the action at once on the calling thread. The game's own calls come from its
+		// update (a tapped TextBox), so they run on the game's thread; HoldemUpdater's come from
+		// its download thread after the game has closed, when no game loop is left to run them.
+		public void RunOnUiThread(Action action) => action();
+	}
+
+	public class AlertDialog
+	{
+		static readonly object terminal = new object();
+		string title, message, positiveText, negativeText;
+		EventHandler<DialogClickEventArgs> positive, negative;
+		View view;
+
+		public event EventHandler DismissEvent;
+
+		public class Builder
+		{
+			public Builder(Context context)
+			{
+			}
+
+			public AlertDialog Create() => new AlertDialog();
+		}
+
+		public void SetTitle(string title) => this.title = title;
+		public void SetMessage(string message) => this.message = message;
+		public void SetView(View view) => this.view = view;
+
+		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler)
+		{
+			positiveText = text;
+			positive = handler;
+		}
+
+		public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler)
+		{
+			negativeText = text;
+			negative = handler;
+		}
+
+		// Prints the dialog and waits for one line on standard input: the line (into the EditText,
+		// if the view is one) presses the positive button, end of input the negative one; then
+		// the dialog closes.
+		public void Show()
+		{
+			string line;
+			lock (terminal)
+			{
+				foreach (string s in new[] { title, message })
+					if (s != null)
+						Console.WriteLine(s);
+				Console.Write("[" + (view is Android.Widget.EditText ? "type a line, Enter: " : "Enter: ") + positiveText
+					+ ", end of input: " + (negativeText ?? "close") + "] ");
+				line = Console.ReadLine();
+				if (line == null)
+					Console.WriteLine();
+			}
+			if (line != null && view is Android.Widget.EditText et)
+				et.Text = line;
+			(line != null ? positive : negative)?.Invoke(this, new DialogClickEventArgs());
+			DismissEvent?.Invoke(this, EventArgs.Empty);
+		}
+	}
+}
