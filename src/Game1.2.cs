@@ -1619,8 +1619,7 @@ namespace Holdem
 				NoticeMsg(Translation.Trans("Daily") + " " + Translation.Trans("Bonus") + " +" + bonus, 3000, "confirm");
 			} else if (msg.StartsWith("failGetDailyBonus$")) {
 				string[] split = msg.Split('$');
-				// Both placeholders get split[2].
-				NoticeMsg(Translation.Trans("If you have less than {1} bonus, you can receive bonus (+ {0}) once each day.", split[2],
+				NoticeMsg(Translation.Trans("If you have less than {1} bonus, you can receive bonus (+ {0}) once each day.", split[1],
 					split[2]), 3000, "fail");
 			} else if (msg.StartsWith("okSetRoomTitle$")) {
 				string[] split = msg.Split('$');
