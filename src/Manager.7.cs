@@ -483,6 +483,7 @@ namespace Holdem
         {
             foreach (var p in playerList.Where(p2 => p2.IsSetFrontChip))
             {
+                p.ReturnAmt = p.FrontChipAmt;
                 p.SetMtm(p.FrontChipAmt, false, true);
                 p.FrontChipAmt = 0;
                 p.IsSetFrontChip = false;

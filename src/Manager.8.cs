@@ -32,6 +32,15 @@ namespace Holdem
         }
 
         #region Panels and windows
+        /// <summary>
+        /// The table is as big as the part of the table image that Draw shows.
+        /// </summary>
+        public override void LoadContent()
+        {
+            base.LoadContent();
+            Size = MainActivity.IsMobile ? new Vector2(1000f, 580f) : new Vector2(1280f, 720f);
+        }
+
         public void SetStartPnl(bool isEnabled)
         {
             startPnl.IsEnabled = isEnabled;
@@ -107,6 +116,7 @@ namespace Holdem
                 return;
 
             isClosed = true;
+            IsPlaying = false;
             IsEnabled = false;
             OnSelectRoom(EventArgs.Empty);
             DisposeWindow();
@@ -138,6 +148,8 @@ namespace Holdem
         private void Manager_CloseWindow(object sender, MouseEventArgs e)
         {
             isClosed = true;
+            // A turn thread still waiting for a prediction ends with the table.
+            IsPlaying = false;
             TransactionMsg("selectRoom$", true);
             OnSelectRoom(EventArgs.Empty);
         }

@@ -23,6 +23,7 @@ namespace Holdem
         readonly LabelButton lBtnCredit;
         readonly LabelButton lBtnBonus;
         readonly MainButton btnMakeRoom;
+        readonly MainButton btnDailyBonus;
 
         /// <summary>
         /// Rows sit directly in this panel, so a row's Parent.Parent is this window.
@@ -73,6 +74,13 @@ namespace Holdem
             btnMakeRoom.Location = new Vector2(480, 50);
             btnMakeRoom.Text = Translation.Trans("Create\r\nRoom");
             btnMakeRoom.MouseClick += BtnMakeRoom_MouseClick;
+
+            // The daily bonus, offered when lgOk$ said so; Game1 handles its replies.
+            btnDailyBonus = new MainButton(dicImage, dicFont);
+            btnDailyBonus.Location = new Vector2(400, 50);
+            btnDailyBonus.Text = Translation.Trans("Daily") + "\r\n" + Translation.Trans("Bonus");
+            btnDailyBonus.IsEnabled = UserInfo.AbleDailyBonus;
+            btnDailyBonus.MouseClick += (s, e) => RWConnection.Write("getDailyBonus$", true);
 
             // 방 목록 (머리글은 RoomPnl 칸 위치에 맞춤)
             string[] headers = { "Room NO.", "Stake", "Players", "Viewers", "State" };
@@ -156,6 +164,7 @@ namespace Holdem
             Controls.Add(lBtnCredit);
             Controls.Add(lBtnBonus);
             Controls.Add(btnMakeRoom);
+            Controls.Add(btnDailyBonus);
             Controls.Add(pnlRoom);
             Controls.Add(tctLobby);
             Controls.Add(rmWin);

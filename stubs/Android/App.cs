@@ -4,11 +4,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Android.App
@@ -43,11 +45,15 @@ namespace Android.App
 		{
 		}
 
-		// On a device the game's view, put on the screen here, gets the touches. Here the game
-		// draws in its own window (made with the game, before this call), and the mouse there
-		// stands for the touch screen. MonoGame allows this only once the window exists, so
-		// the host cannot do it before OnCreate.
-		public void SetContentView(View view) => TouchPanel.EnableMouseTouchPoint = true;
+		// On a device the game's view, put on the screen here, gets the touches, and MonoGame's
+		// Android part hands them to the TouchPanel. Here the game draws in its own window and the
+		// mouse there stands for the touch screen; DesktopGL makes no touches of the mouse, so a
+		// component of the game (made before this call) does it.
+		public void SetContentView(View view)
+		{
+			var game = (Microsoft.Xna.Framework.Game)typeof(Microsoft.Xna.Framework.Game).GetProperty("Instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			game.Components.Add(new MouseTouch(game));
+		}
 
 		// Reads Resources/layout/<name>.axml next to the program, the name and the view ids
 		// taken from the app's Resource.Layout and Resource.Id constants, and makes its views.
@@ -72,6 +78,27 @@ namespace Android.App
 		// update (a tapped TextBox), so they run on the game's thread; HoldemUpdater's come from
 		// its download thread after the game has closed, when no game loop is left to run them.
 		public void RunOnUiThread(Action action) => action();
+	}
+
+	// The mouse's left button as the one finger on the touch screen, given each frame to
+	// TouchPanel.AddEvent as MonoGame's Android part gives it the view's touches. As on a device,
+	// the game's own Mouse.GetState() then has no button pressed (MonoGame answers it without a
+	// primary window).
+	class MouseTouch(Microsoft.Xna.Framework.Game game) : Microsoft.Xna.Framework.GameComponent(game)
+	{
+		static readonly MethodInfo addEvent = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, [typeof(int), typeof(TouchLocationState), typeof(Microsoft.Xna.Framework.Vector2)]);
+		bool was;
+
+		public override void Initialize() => typeof(Mouse).GetField("PrimaryWindow", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+
+		public override void Update(Microsoft.Xna.Framework.GameTime gameTime)
+		{
+			MouseState m = Mouse.GetState(Game.Window);
+			bool down = m.LeftButton == ButtonState.Pressed;
+			if (down || was)
+				addEvent.Invoke(null, [1, !was ? TouchLocationState.Pressed : down ? TouchLocationState.Moved : TouchLocationState.Released, new Microsoft.Xna.Framework.Vector2(m.X, m.Y)]);
+			was = down;
+		}
 	}
 
 	public class AlertDialog

@@ -27,12 +27,12 @@ class Table(int no, decimal sb, decimal bb, int max, bool auto, string title)
 	public List<(int k, int n)> Board = new();
 	public Seat Turn;
 	public DateTime TurnEnd;
-	public DateTime? NextAt, RunAt;
+	public DateTime? NextAt, RunAt, FrontAt;
 }
 
 static partial class Program
 {
-	const int TurnMs = 15000;
+	const int TurnS = 15;
 
 	static string Card((int k, int n) c) => c.k + "/" + c.n;
 	static string RoomInfo(Table t) =>
@@ -63,7 +63,12 @@ static partial class Program
 		To(s, t, "usrInfo$" + string.Join("#", users) + "$" + string.Join("#", t.Board.Select(Card)) + "$" + t.InHand + "$False");
 		if (t.Booked.Count > 0) To(s, t, "bookedUserInfo$" + string.Join("#", t.Booked.Keys));
 		var me = SeatOf(t, s);
-		if (t.InHand && me != null && me.InHand) To(s, t, "recv$" + string.Join("#", me.Cards.Select(Card)) + "$0$False");
+		if (t.InHand) To(s, t, "hand$True");
+		if (t.InHand && me != null && me.InHand)
+		{
+			To(s, t, "recv$" + string.Join("#", me.Cards.Select(Card)) + "$0$True");
+			MyRank(t, me);
+		}
 		if (t.Turn != null) To(s, t, TurnMsg(t));
 	}
 
@@ -176,9 +181,15 @@ static partial class Program
 		int booked = t.Booked.FirstOrDefault(kv => kv.Value == s, new(-1, null)).Key;
 		if (amt < 0)
 		{
-			if (booked >= 0) { To(s, t, "requestParticipate$" + booked); return; }
-			int i = seat >= 0 && seat < t.Max && Free(t, seat) ? seat : Enumerable.Range(0, t.Max).FirstOrDefault(x => Free(t, x), -1);
-			if (i < 0) To(s, t, "seatFull$"); else Book(t, s, i);
+			// ok$ ends the client's wait for this request (the table stays loading until then).
+			if (booked >= 0) To(s, t, "requestParticipate$" + booked);
+			else
+			{
+				int i = seat >= 0 && seat < t.Max && Free(t, seat) ? seat : Enumerable.Range(0, t.Max).FirstOrDefault(x => Free(t, x), -1);
+				if (i < 0) { To(s, t, "seatFull$"); return; }
+				Book(t, s, i);
+			}
+			To(s, t, "ok$");
 			return;
 		}
 		string fail = seat < 0 || seat >= t.Max || !(Free(t, seat) || booked == seat) ? "seatFull$"
@@ -250,7 +261,7 @@ static partial class Program
 		u.Bonus -= add - fromCredit;
 		p.Stack += add;
 		p.TotalBuyin += add;
-		Tbl(t, "buyinCharge$" + p.Idx + "$" + N(u.Credit) + "$" + N(u.Bonus) + "$" + N(p.StartBuyin) + "$" + N(add));
+		Tbl(t, "buyinCharge$" + p.Idx + "$" + N(u.Credit) + "$" + N(u.Bonus) + "$" + N(p.StartBuyin) + "$" + N(p.Stack));
 		Abs(p.S);
 	}
 
@@ -275,7 +286,7 @@ static partial class Program
 			var add = bot.StartBuyin - bot.Stack;
 			bot.Stack += add;
 			bot.TotalBuyin += add;
-			Tbl(t, "buyinCharge$" + bot.Idx + "$0$0$" + N(bot.StartBuyin) + "$" + N(add));
+			Tbl(t, "buyinCharge$" + bot.Idx + "$0$0$" + N(bot.StartBuyin) + "$" + N(bot.Stack));
 		}
 	}
 
@@ -320,8 +331,20 @@ static partial class Program
 		t.Cur = t.Bb;
 		t.MinRaise = t.Bb;
 		t.Street = 0;
-		foreach (var p in ps) if (p.S != null) To(p.S, t, "recv$" + string.Join("#", p.Cards.Select(Card)) + "$0$False");
+		Tbl(t, "hand$False");
+		foreach (var p in ps.Where(x => x.S != null))
+		{
+			To(p.S, t, "recv$" + string.Join("#", p.Cards.Select(Card)) + "$0$False");
+			MyRank(t, p);
+		}
 		Advance(t, bb.Idx);
+	}
+
+	/// <summary>The user's hand rank (the client's RankOrder) and its best cards, whenever the user's cards or the board change.</summary>
+	static void MyRank(Table t, Seat p)
+	{
+		var b = Eval.Best(p.Cards.Concat(t.Board));
+		To(p.S, t, "myRank$" + p.Idx + "$" + p.Id + "$" + Eval.Order(b.score) + "$" + string.Join("&", b.cards.Select(Card)) + "$$");
 	}
 
 	static void Bet(Seat p, decimal amt)
@@ -342,15 +365,15 @@ static partial class Program
 		var p = t.Turn;
 		var toCall = Math.Min(t.Cur - p.StreetBet, p.Stack);
 		var minAdd = Math.Min(t.Cur + t.MinRaise - p.StreetBet, p.Stack);
-		var left = p.S == null ? TurnMs : Math.Max(0, (int)(t.TurnEnd - DateTime.UtcNow).TotalMilliseconds);
+		var left = p.S == null ? TurnS : Math.Max(0, (int)Math.Ceiling((t.TurnEnd - DateTime.UtcNow).TotalSeconds));
 		return "turn$" + p.Idx + "/" + N(toCall) + "/" + N(minAdd) + "/" + (p.Stack <= t.Cur - p.StreetBet) + "/0/" + N(p.Stack) + "/0/False/" + N(t.Bb)
-			+ "$" + t.Street + "/" + left + "/" + TurnMs;
+			+ "$" + t.Street + "/" + left + "/" + TurnS;
 	}
 
 	static void StartTurn(Table t, Seat p)
 	{
 		t.Turn = p;
-		t.TurnEnd = DateTime.UtcNow.AddMilliseconds(p.S == null ? 1000 : TurnMs);
+		t.TurnEnd = DateTime.UtcNow.AddSeconds(p.S == null ? 1 : TurnS);
 		Tbl(t, TurnMsg(t));
 	}
 
@@ -413,6 +436,7 @@ static partial class Program
 		var cards = Enumerable.Range(0, t.Street == 1 ? 3 : 1).Select(_ => t.Deck.Pop()).ToList();
 		t.Board.AddRange(cards);
 		Tbl(t, "center$" + string.Join("#", cards.Select(Card)));
+		foreach (var p in t.Hand.Where(x => x.S != null && !x.Folded && !x.Left)) MyRank(t, p);
 		if (t.Hand.Count(x => !x.Folded && !x.AllIn) < 2) t.RunAt = DateTime.UtcNow.AddSeconds(1.5);
 		else StartTurn(t, After(t.Hand, t.Dealer, x => !x.Folded && !x.AllIn));
 	}
@@ -508,6 +532,7 @@ static partial class Program
 		t.InHand = false;
 		t.NeedReset = true;
 		t.NextAt = DateTime.UtcNow.AddSeconds(5);
+		t.FrontAt = DateTime.UtcNow.AddSeconds(2.5);
 		t.ShowOk = t.Hand.Where(x => !x.Left).ToList();
 		foreach (var x in t.Hand)
 		{
@@ -531,6 +556,8 @@ static partial class Program
 				Act(t, p, p.S == null || t.Cur == p.StreetBet ? "Call" : "fold", 0);
 			}
 			if (t.InHand && t.RunAt <= now) { t.RunAt = null; EndStreet(t); }
+			// The pots won, once in front of the winners, go into their stacks before the next deal.
+			if (t.FrontAt <= now) { t.FrontAt = null; Tbl(t, "getFrontChip$False"); }
 			foreach (var p in t.Seats.Where(x => x != null && x.Paused && x.PauseEnd <= now).ToList()) LeaveSeat(t, p, false);
 			if (!t.InHand && t.NextAt <= now)
 			{
@@ -545,7 +572,7 @@ static partial class Program
 	}
 }
 
-/// <summary>Best five of seven cards; a higher score is a better hand.</summary>
+/// <summary>Best five of the cards (all of them when fewer); a higher score is a better hand.</summary>
 static class Eval
 {
 	const long Cat = 13L * 13 * 13 * 13 * 13;
@@ -555,13 +582,13 @@ static class Eval
 	{
 		var c = cards.ToArray();
 		(long score, (int k, int n)[] cards) best = (-1, null);
-		for (int i = 0; i < c.Length; i++)
-			for (int j = i + 1; j < c.Length; j++)
-			{
-				var five = c.Where((_, x) => x != i && x != j).ToArray();
-				var sc = Score(five);
-				if (sc > best.score) best = (sc, five);
-			}
+		for (int m = 0; m < 1 << c.Length; m++)
+		{
+			if (System.Numerics.BitOperations.PopCount((uint)m) != Math.Min(5, c.Length)) continue;
+			var five = c.Where((_, x) => (m >> x & 1) == 1).ToArray();
+			var sc = Score(five);
+			if (sc > best.score) best = (sc, five);
+		}
 		return best;
 	}
 
@@ -569,7 +596,7 @@ static class Eval
 	{
 		var groups = h.GroupBy(x => x.n).OrderByDescending(g => g.Count()).ThenByDescending(g => g.Key).ToList();
 		var r = h.Select(x => x.n).OrderByDescending(x => x).ToArray();
-		bool flush = h.All(x => x.k == h[0].k);
+		bool flush = h.Length == 5 && h.All(x => x.k == h[0].k);
 		int high = groups.Count < 5 ? -1 : r[0] - r[4] == 4 ? r[0] : r[0] == 12 && r[1] == 3 ? 3 : -1;
 		int a = groups[0].Count(), b = groups.Count > 1 ? groups[1].Count() : 0;
 		int cat = high >= 0 && flush ? 8 : a == 4 ? 7 : a == 3 && b == 2 ? 6 : flush ? 5 : high >= 0 ? 4 : a == 3 ? 3 : a == 2 && b == 2 ? 2 : a == 2 ? 1 : 0;
@@ -577,6 +604,13 @@ static class Eval
 		IEnumerable<int> keys = high >= 0 ? [high] : groups.Select(g => g.Key);
 		foreach (var k in keys.Concat([0, 0, 0, 0]).Take(5)) tie = tie * 13 + k;
 		return cat * Cat + tie;
+	}
+
+	/// <summary>The client's RankOrder: 4 is the straight to 5, 6 the straight to the ace (Mountain).</summary>
+	public static int Order(long score)
+	{
+		long cat = score / Cat, high = score % Cat / (Cat / 13);
+		return cat < 4 ? (int)cat : cat == 4 ? (high == 3 ? 4 : high == 12 ? 6 : 5) : cat == 8 ? (high == 12 ? 11 : 10) : (int)cat + 2;
 	}
 
 	public static string Name(long score) => score / Cat == 8 && score % Cat / (Cat / 13) == 12 ? "Royal Straight Flush" : Names[score / Cat];
