@@ -94,10 +94,10 @@ class Session
 	public User U;
 	public Conn C;
 	public string Code;
-	public bool Loaded;
+	public bool Loaded, MsgLoaded;
 	public DateTime Dropped;
 	public List<Table> Rooms = new();
-	public int ViewRoom = -1, MsgPos, MsgPage = 10;
+	public int ViewRoom = -1, MsgPos, MsgPage = 10; // MsgPos: messages the client's list holds
 	public decimal ShownC, ShownB;
 	public Dictionary<int, decimal> Profit = new();
 	public void Send(string m) => C?.Send(m);
@@ -321,15 +321,18 @@ static partial class Program
 				break;
 			case "sendMsg": SendMsg(s, m); break;
 			case "msgBoxList":
+				// The client keeps its list (and adds what okSendMsg/newMsg bring) while it runs;
+				// after the first page every open is answered Already.
+				if (s.MsgLoaded) { s.Send("okMsgBoxListAlready#$"); break; }
+				s.MsgLoaded = true;
 				s.MsgPage = int.Parse(f[2]);
-				s.MsgPos = (int.Parse(f[1]) - 1) * s.MsgPage;
+				s.MsgPos += (int.Parse(f[1]) - 1) * s.MsgPage;
 				s.Send("okMsgBoxList#$" + MsgPage(s));
 				break;
 			case "moreLoadMsgBox":
 				var more = MsgPage(s);
 				s.Send(more == "" ? "okMoreLoadMsgBoxEnd#$" : "okMoreLoadMsgBox#$" + more);
 				break;
-			case "closeMsgBoxList": s.MsgPos = 0; break;
 			case "isReadMsgBoxContent": foreach (var x in u.Box) if (x.Key == f[1]) x.Read = true; break;
 			case "deleteMsg": s.Send(u.Box.RemoveAll(x => x.Key == f[1]) > 0 ? "okDeleteMsg$" + f[1] : "failDeleteMsg$"); break;
 			case "reportMsg":
@@ -506,7 +509,11 @@ static partial class Program
 		s.U.Box.Add(sent);
 		r.Box.Add(got);
 		s.Send("okSendMsg#_" + sent);
-		Sessions.Find(x => x.U == r && x.Loaded)?.Send("newMsg#_" + Unread(r) + "#_" + got);
+		s.MsgPos++;
+		var rs = Sessions.Find(x => x.U == r && x.Loaded);
+		if (rs == null) return;
+		rs.Send("newMsg#_" + Unread(r) + "#_" + got);
+		rs.MsgPos++;
 	}
 
 	static void SendBonus(Session s, string m)

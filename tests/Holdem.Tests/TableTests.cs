@@ -32,12 +32,7 @@ namespace Holdem.Tests
         void Click(object owner, string control) => p.OnGame(() => ProgramFixture.Click(Get<object>(owner, control)));
         string Expect(int room, string prefix) => p.Server.Expect(room + "#>" + prefix);
 
-        /// <summary>Waits for the condition, then for the message handler that met it to finish.</summary>
-        void Until(Func<bool> condition, int timeoutMs = 10000)
-        {
-            p.Until(condition, timeoutMs);
-            lock (Get<object>(p.Game, "listenLock")) { }
-        }
+        void Until(Func<bool> condition, int timeoutMs = 10000) => p.Until(condition, timeoutMs);
 
         void Send(int room, params string[] msgs)
         {

@@ -84,7 +84,10 @@ namespace Holdem.Tests.Harness
                 throw new Exception("on the game thread", error);
         }
 
-        /// <summary>Waits until the condition holds, checking it between frames.</summary>
+        /// <summary>
+        /// Waits until the condition holds, then until the server message being handled, if
+        /// any, is handled to its end.
+        /// </summary>
         public void Until(Func<bool> condition, int timeoutMs = 10000)
         {
             DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
@@ -93,7 +96,10 @@ namespace Holdem.Tests.Harness
                 try
                 {
                     if (condition())
+                    {
+                        lock (Get<object>(Game, "listenLock")) { }
                         return;
+                    }
                 }
                 catch (NullReferenceException) { }
                 if (DateTime.Now > end)
