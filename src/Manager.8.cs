@@ -33,12 +33,14 @@ namespace Holdem
 
         #region Panels and windows
         /// <summary>
-        /// The table is as big as the part of the table image that Draw shows.
+        /// The table is as wide as the part of the table image that Draw shows, and 720 high: on
+        /// mobile the seat buttons lie below the image's 580, down to Sit out and Pause at
+        /// 600 + TempSetPos.
         /// </summary>
         public override void LoadContent()
         {
             base.LoadContent();
-            Size = MainActivity.IsMobile ? new Vector2(1000f, 580f) : new Vector2(1280f, 720f);
+            Size = MainActivity.IsMobile ? new Vector2(1000f, 720f) : new Vector2(1280f, 720f);
         }
 
         public void SetStartPnl(bool isEnabled)
