@@ -69,6 +69,7 @@ namespace Holdem.Controls
             {
                 cntElement++;
                 c.IsVisible = true;
+                c.Priorty = Priorty;
                 min = Vector2.Min(min, c.Location);
                 max = Vector2.Max(max, c.Location + c.OriginSize);
             }

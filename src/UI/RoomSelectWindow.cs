@@ -353,6 +353,7 @@ namespace Holdem
             var rpi = new RoomPlayerInfoPnl(dicImage, dicFont, pnlRoomPlayers.Controls.Count(c => c is RoomPlayerInfoPnl));
             rpi.Id = id;
             rpi.ChipAmt = profit;
+            rpi.Priorty = pnlRoomPlayers.Priorty;
             pnlRoomPlayers.AddControl(rpi);
             pnlRoomPlayers.ScrollMoveThumb(this, null);
         }
@@ -385,6 +386,7 @@ namespace Holdem
             {
                 api = new AllPlayerInfoPnl(dicImage, dicFont, pnlAllPlayers.Controls.Count(c => c is AllPlayerInfoPnl));
                 api.Id = id;
+                api.Priorty = pnlAllPlayers.Priorty;
                 pnlAllPlayers.AddControl(api);
                 pnlAllPlayers.ScrollMoveThumb(this, null);
             }
