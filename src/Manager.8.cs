@@ -33,14 +33,15 @@ namespace Holdem
 
         #region Panels and windows
         /// <summary>
-        /// The table is as wide as the part of the table image that Draw shows, and 720 high: on
-        /// mobile the seat buttons lie below the image's 580, down to Sit out and Pause at
-        /// 600 + TempSetPos.
+        /// The table is as wide as the part of the table image that Draw shows. On mobile the
+        /// buttons lie below the image's 580, down to "On Log Window" at 710, and the table is
+        /// stretched over the whole screen with the task bar (about 52 of 720) over its foot, so
+        /// it is 770 high for them to end above the bar.
         /// </summary>
         public override void LoadContent()
         {
             base.LoadContent();
-            Size = MainActivity.IsMobile ? new Vector2(1000f, 720f) : new Vector2(1280f, 720f);
+            Size = MainActivity.IsMobile ? new Vector2(1000f, 770f) : new Vector2(1280f, 720f);
         }
 
         public void SetStartPnl(bool isEnabled)
