@@ -81,22 +81,26 @@ namespace Android.App
 	}
 
 	// The mouse's left button as the one finger on the touch screen, given each frame to
-	// TouchPanel.AddEvent as MonoGame's Android part gives it the view's touches. As on a device,
-	// the game's own Mouse.GetState() then has no button pressed (MonoGame answers it without a
-	// primary window).
+	// TouchPanel.AddEvent as MonoGame's Android part gives it the view's touches: pressed, moved
+	// to where the pointer is now, released. As on a device, the game's own Mouse.GetState() then
+	// has no button pressed (MonoGame answers it without a primary window).
 	class MouseTouch(Microsoft.Xna.Framework.Game game) : Microsoft.Xna.Framework.GameComponent(game)
 	{
 		static readonly MethodInfo addEvent = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, [typeof(int), typeof(TouchLocationState), typeof(Microsoft.Xna.Framework.Vector2)]);
+		// SDL_GetMouseState through MonoGame's SDL binding: the buttons and the pointer in the
+		// game's window. (Mouse.GetState asks X for the pointer, which it leaves at the press point
+		// while a button is held.)
+		static readonly Delegate pointer = (Delegate)typeof(TouchPanel).Assembly.GetType("Sdl+Mouse").GetField("GetState").GetValue(null);
 		bool was;
 
 		public override void Initialize() => typeof(Mouse).GetField("PrimaryWindow", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
 		public override void Update(Microsoft.Xna.Framework.GameTime gameTime)
 		{
-			MouseState m = Mouse.GetState(Game.Window);
-			bool down = m.LeftButton == ButtonState.Pressed;
+			object[] xy = [0, 0];
+			bool down = (Convert.ToInt32(pointer.DynamicInvoke(xy)) & 1) != 0; // 1: the left button
 			if (down || was)
-				addEvent.Invoke(null, [1, !was ? TouchLocationState.Pressed : down ? TouchLocationState.Moved : TouchLocationState.Released, new Microsoft.Xna.Framework.Vector2(m.X, m.Y)]);
+				addEvent.Invoke(null, [1, !was ? TouchLocationState.Pressed : down ? TouchLocationState.Moved : TouchLocationState.Released, new Microsoft.Xna.Framework.Vector2((int)xy[0], (int)xy[1])]);
 			was = down;
 		}
 	}

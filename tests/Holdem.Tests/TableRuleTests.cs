@@ -349,6 +349,34 @@ namespace Holdem.Tests
                 Close(6);
             }
         }
+
+        [Fact]
+        public void R4_AHandDraggedOntoAnotherSlotTakesItsPlaceOnSave()
+        {
+            Manager m = Open(6, 9, "0.01/0.02", User("alice", 0), User("bob", 1));
+            try
+            {
+                AutoControlWindow ac = m.AcWin;
+                HandRankWindow hr = ProgramFixture.Get<HandRankWindow>(ac, "hrWin");
+                p.OnGame(() =>
+                {
+                    ProgramFixture.Click(ProgramFixture.Get<Control>(m, "btnAutoSetting"));
+                    ProgramFixture.Click(ProgramFixture.Get<Control>(ac, "btnModifyHandRanking"));
+                });
+                List<DragPanel> panels = ProgramFixture.Get<List<DragPanel>>(hr, "dragPnlList");
+                DragPanel first = panels.Find(d => d.Order == 0), third = panels.Find(d => d.Order == 2);
+                Vector2 from = default, to = default;
+                p.OnGame(() => (from, to) = (first.Rect.Center.ToVector2(), third.Rect.Center.ToVector2()));
+                p.Drag(from, to);
+                p.Until(() => first.Order == 2);
+                p.OnGame(() => ProgramFixture.Click(ProgramFixture.Get<Control>(hr, "btnSave")));
+                Assert.Equal(new[] { first.Hand, third.Hand }, new[] { hr.HandList[2], hr.HandList[1] });
+            }
+            finally
+            {
+                Close(6);
+            }
+        }
     }
 
     /// <summary>

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using Holdem.Controls;
@@ -10,8 +12,8 @@ namespace Holdem.Tests.Harness
 {
     /// <summary>
     /// Starts the program once for the tests of the "Program" collection, as the host does
-    /// (MainActivity.OnCreate on a thread of its own, which runs the game loop), with
-    /// ScriptedServer on the other end, and logs in to the lobby as "alice".
+    /// (in a temporary HOME; MainActivity.OnCreate on a thread of its own, which runs the game
+    /// loop), with ScriptedServer on the other end, and logs in to the lobby as "alice".
     /// </summary>
     public sealed class ProgramFixture : IDisposable
     {
@@ -25,6 +27,9 @@ namespace Holdem.Tests.Harness
 
         public ProgramFixture()
         {
+            // The host's part of the start, in a home of the tests' own: the documents folder.
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("holdem-home").FullName);
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             var started = new ManualResetEventSlim();
             new Thread(() =>
             {
@@ -42,6 +47,8 @@ namespace Holdem.Tests.Harness
             Assert.True(started.Wait(20000), "the program did not start");
             Until(() => Game.IsActive || Get<object>(Game, "masterWin") != null);
             Game.Components.Add(new GameThread(Game, onGame));
+            // The window takes the whole screen, as a window manager gives it under the start.
+            Pointer("windowsize %1 " + Game1.ScreenWidth + " " + Game1.ScreenHeight + " windowmove %1 0 0");
 
             // The server list came from the version port; the first row is this machine.
             Until(() => Get<Window>(Game, "ssWin").Controls.Count > 0 && Get<System.Collections.IList>(Get<object>(Get<Window>(Game, "ssWin"), "serverEntryContainerPnl"), "Controls").Count > 0);
@@ -121,6 +128,50 @@ namespace Holdem.Tests.Harness
                 }
             }
             throw new ArgumentException(control.GetType() + " has no OnMouseClick");
+        }
+
+        /// <summary>
+        /// Runs xdotool commands on the game's window (%1) with the X pointer, which the host
+        /// makes the touch screen; the window's pixels are the game's units.
+        /// </summary>
+        public void Pointer(string commands)
+        {
+            using (Process x = Process.Start("xdotool", "search --pid " + Environment.ProcessId + " --name . " + commands))
+            {
+                x.WaitForExit();
+                Assert.Equal(0, x.ExitCode);
+            }
+        }
+
+        /// <summary>A press and release at the point.</summary>
+        public void Tap(Vector2 at)
+        {
+            Pointer(Move(at) + " mousedown 1 sleep 0.2 mouseup 1");
+        }
+
+        /// <summary>A press at from, held, a move in four steps to to, and a release there.</summary>
+        public void Drag(Vector2 from, Vector2 to)
+        {
+            string steps = "";
+            for (int i = 1; i <= 4; i++)
+                steps += " " + Move(from + (to - from) * i / 4f) + " sleep 0.1";
+            Pointer(Move(from) + " mousedown 1 sleep 0.3" + steps + " sleep 0.1 mouseup 1");
+        }
+
+        static string Move(Vector2 v) => "mousemove --window %1 " + (int)v.X + " " + (int)v.Y;
+
+        /// <summary>Sets a field of obj, public or not, by name.</summary>
+        public static void Set(object obj, string name, object value)
+        {
+            for (Type t = obj.GetType(); ; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    f.SetValue(obj, value);
+                    return;
+                }
+            }
         }
 
         /// <summary>A field or property of obj, public or not, by name.</summary>
