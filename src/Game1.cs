@@ -312,9 +312,8 @@ namespace Holdem {
 							// most recently set by setCsPeriod$.
 							timer1 = new Timer(CheckSignal, null, 1000, period);
 						} else if (usefulData.StartsWith("failRecon$")) {
-							// A failed reconnect is final: this is flagged as a forced exit and
-							// the loop ends.
-							isExiting = true;
+							// A failed reconnect is final: this is flagged as a forced exit, the
+							// game closes and the loop ends.
 							IsForcedExit = true;
 							CloseGame();
 							break;

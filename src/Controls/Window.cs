@@ -436,7 +436,7 @@ namespace Holdem.Controls
 
 
 						if (IsPressedLeft[0] == true) {
-							if ((Mouse.GetState().LeftButton == ButtonState.Released || InputTouch.GetTouchReleased())) { // If Not Pressed Mouse
+							if ((Mouse.GetState().LeftButton == ButtonState.Released && InputTouch.GetTouchReleased())) { // If Not Pressed Mouse
 								isResizeMode = false; isRescaleMode = false;
 								diffFromMouse = Vector2.Zero; scaleOriginPoint = Vector2.Zero; scaleOriginPointDiff = Vector2.Zero;
 								IsPressedLeft[0] = false; Window.IsPressed = false;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Holdem.Controls;
@@ -214,18 +213,7 @@ namespace Holdem.Tests
                 return line;
             }
 
-            void Set(string name, object value)
-            {
-                for (Type t = p.Game.GetType(); ; t = t.BaseType)
-                {
-                    FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                    if (f != null)
-                    {
-                        f.SetValue(p.Game, value);
-                        return;
-                    }
-                }
-            }
+            void Set(string name, object value) => ProgramFixture.Set(p.Game, name, value);
         }
 
         [Fact]

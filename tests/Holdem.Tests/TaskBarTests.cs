@@ -162,5 +162,24 @@ namespace Holdem.Tests
             Bar.StartEntry(p, 6);
             Assert.False(option.IsEnabled);
         }
+
+        [Fact]
+        public void X7_AWindowDraggedByItsTitleStripStaysWhereItIsReleased()
+        {
+            Window es = Get<Window>(p.Game, "esWin");
+            Bar.StartEntry(p, 8);
+            Vector2 start = es.Pos, grip = es.Pos + new Vector2(es.Size.X / 2, 10);
+            try
+            {
+                p.Drag(grip, grip + new Vector2(60, 100));
+                p.Until(() => !Window.IsPressed && es.Pos != start);
+                Assert.Equal(start + new Vector2(60, 100), es.Pos);
+            }
+            finally
+            {
+                p.OnGame(() => es.Location2 = start);
+                Bar.StartEntry(p, 8);
+            }
+        }
     }
 }

@@ -89,6 +89,12 @@ namespace Holdem.Tests.Harness
             throw new TimeoutException("the client did not send " + prefix);
         }
 
+        /// <summary>Drops the game connection, as a server that goes away; the next one is accepted.</summary>
+        public void Drop()
+        {
+            game.Socket.Shutdown(SocketShutdown.Both);
+        }
+
         /// <summary>Forgets what the client has sent so far.</summary>
         public void Clear()
         {
