@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -38,8 +39,6 @@ namespace Holdem
             : base(dicImage, dicFont, htEffect)
         {
             DicEvent = new Dictionary<string, EventHandler>();
-            // Kept above the other windows, so neither they nor the bar's menus are drawn over.
-            IsTop = true;
 
             scMenu = new StartContextMenu(dicImage, dicFont);
             scMenu.IsEnabled = false;
@@ -81,6 +80,19 @@ namespace Holdem
 
             // High enough for the 40-high icons; Game1 sets the width to the screen's.
             Size = new Vector2(Game1.Width, 50);
+        }
+
+        /// <summary>
+        /// Keeps the bar, and its menus, in front of the lobby and the tables, which leave their
+        /// foot to it; a window brought in front of them, such as a table's auto settings window
+        /// that reaches the foot of the screen, stays in front of the bar.
+        /// </summary>
+        public override void Update(Rectangle mouseRect, GameTime gameTime)
+        {
+            List<Window> order = parentWin.SortedWindowList;
+            if (order.Skip(order.IndexOf(this)).Any(w => w is RoomSelectWindow || w is Manager))
+                SortWindow(this);
+            base.Update(mouseRect, gameTime);
         }
 
         public void SetDicEvent(string key, EventHandler handler)

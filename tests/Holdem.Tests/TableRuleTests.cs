@@ -351,6 +351,38 @@ namespace Holdem.Tests
         }
 
         [Fact]
+        public void R3_OverTheTableTheAutoWindowsSaveAndThenTheBarsStartTakeTheirTaps()
+        {
+            Manager m = Open(6, 9, "0.01/0.02", User("alice", 0), User("bob", 1));
+            try
+            {
+                AutoControlWindow ac = m.AcWin;
+                Control save = ProgramFixture.Get<Control>(ac, "btnSave"), start = ProgramFixture.Get<Control>(Bar.Tb(p), "iBtnStart");
+                p.OnGame(() =>
+                {
+                    ProgramFixture.Click(ProgramFixture.Get<Control>(m, "btnAutoSetting"));
+                    ProgramFixture.Get<Control>(ac, "txtAutoFactor1_1").Text = "30";
+                });
+                // Save lies at the foot of the screen, where the bar is over the table.
+                Vector2 at = default;
+                p.OnGame(() => at = save.Rect.Center.ToVector2());
+                p.Tap(at);
+                p.Until(() => m.AutoFactor1 == 0.3m);
+
+                // With its "Saved" notice gone, the window closes and the bar is over the table.
+                p.Until(() => !ac.SortedWindowList.Any(w => w is MessageWindow));
+                p.OnGame(() => ProgramFixture.Click(ProgramFixture.Get<Control>(m, "btnAutoSetting")));
+                p.Tap(start.Rect.Center.ToVector2());
+                p.Until(() => Bar.Menu(p).IsEnabled);
+                Bar.OpenStart(p);
+            }
+            finally
+            {
+                Close(6);
+            }
+        }
+
+        [Fact]
         public void R4_AHandDraggedOntoAnotherSlotTakesItsPlaceOnSave()
         {
             Manager m = Open(6, 9, "0.01/0.02", User("alice", 0), User("bob", 1));
