@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Holdem.Tests.Harness;
@@ -49,6 +50,10 @@ namespace Holdem.Tests
             string text = new string(Enumerable.Range(32, 95).Select(c => (char)c).ToArray()) + "ÁÉÍÑÓÚÜ¿áéíñóúü¡ 끝냄";
             foreach (KeyValuePair<string, SpriteFont> font in fonts)
                 Assert.True(font.Value.MeasureString(text).X > 0, font.Key);
+            // Labels and text boxes draw the hand ranks' suits and the times, which .NET's en-US
+            // format writes with a narrow no-break space before AM/PM.
+            string drawn = "♧◆❤♤" + new System.DateTime(2026, 1, 1, 13, 5, 0).ToString("g", new CultureInfo("en-US"));
+            Assert.Subset(new HashSet<char>(fonts["arial10"].Characters), new HashSet<char>(drawn));
         }
 
         [Theory]
