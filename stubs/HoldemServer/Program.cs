@@ -4,7 +4,10 @@
 // machine. Users, rooms, seats, messages and bonuses live in memory (users seeded from users.txt);
 // each message the client sends gets the replies that the client's handlers parse
 // (src/Game1.4.cs LoadContent, src/Game1.cs Listening, src/Game1.2.cs ListeningProc). At a table
-// with one user the stand-in seats its own player "house", which only checks or calls.
+// with one user the stand-in seats its own player "house", which only checks or calls. Users with
+// rentals (users.txt) are room managers: they rent rooms with a title and a fee, and get that share
+// of each pot there; a manager is satisfied after 10 hands at the rooms they rent, and the rental
+// period ends with the UTC month; the stand-in takes no house fee.
 // Options: --new-version <v>  the version check answers noMatchVersion$ with this version (at
 //                             least 5 characters, e.g. 1.38.0) unless the client has it;
 //          --auto-select      okMatchVer$False: the client connects to the first server itself;
@@ -77,6 +80,8 @@ class User
 {
 	public string Id, Pwd, Photo = Program.NoPhoto, Voice = "m_1_";
 	public decimal Credit, Bonus, MainCredit, MainBonus;
+	public int Rentals, MgrHands;   // rentals left; hands dealt at the rooms the user rents
+	public bool Manager;
 	public DateTime Daily;
 	public List<Msg> Box = new();
 	public List<string> DenyMsg = new(), DenyPhoto = new();
@@ -106,7 +111,8 @@ class Session
 static partial class Program
 {
 	public const string NoPhoto = "noPhoto_-.jpg", Bot = "house";
-	const int GamePort = 31324, CntRoom = 10;
+	const int GamePort = 31324, CntRoom = 10, SatisfyHands = 10;
+	const decimal MaxFee = 0.1m;
 	static readonly object G = new();
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 	static readonly Dictionary<string, User> Users = new();
@@ -138,12 +144,12 @@ static partial class Program
 		foreach (var line in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "users.txt")))
 		{
 			var f = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (f.Length < 7 || f[0].StartsWith('#') || f[0] == Bot) continue;
+			if (f.Length < 8 || f[0].StartsWith('#') || f[0] == Bot) continue;
 			Users[f[0]] = new User
 			{
 				Id = f[0], Pwd = f[1], Credit = decimal.Parse(f[2], Inv), Bonus = decimal.Parse(f[3], Inv),
 				MainCredit = decimal.Parse(f[4], Inv), MainBonus = decimal.Parse(f[5], Inv),
-				Photo = f[6] == "yes" ? f[0] + "_-1.png" : NoPhoto
+				Photo = f[6] == "yes" ? f[0] + "_-1.png" : NoPhoto, Rentals = int.Parse(f[7]), Manager = f[7] != "0"
 			};
 		}
 		Tables[1] = new Table(1, 0.01m, 0.02m, 9, false, "Good Game") { Seeded = true };
@@ -289,7 +295,7 @@ static partial class Program
 					+ "$" + vt?.Title);
 				break;
 			case "enterRoom":
-				if (Tables.TryGetValue(int.Parse(f[1]), out var et) && !et.Watch.Contains(s)) Join(et, s);
+				if (Tables.TryGetValue(int.Parse(f[1]), out var et) && !et.Watch.Contains(s) && !et.Banned.Contains(u.Id)) Join(et, s);
 				else s.Send("failEnterRoom$");
 				break;
 			case "makeRoom": MakeRoom(s, m); break;
@@ -396,7 +402,15 @@ static partial class Program
 		c.S = s;
 		Sessions.Add(s);
 		c.Send("correct$" + s.Code + "$" + Web + "upload$" + Web + "UserPhoto/$" + Web + "charge$" + Web + "withdrawal$"
-			+ Web + "autologin$" + CntRoom + "$" + u.Id + "$" + Web + "coupon$False");
+			+ Web + "autologin$" + CntRoom + "$" + u.Id + "$" + Web + "coupon$" + u.Manager + "$" + u.Rentals + "$" + MgrState(u) + "$0");
+	}
+
+	/// <summary>Satisfied, the share of the hands that satisfy, and the end of the rental period (y+M+d+H+m, UTC).</summary>
+	static string MgrState(User u)
+	{
+		var now = DateTime.UtcNow;
+		return (u.MgrHands >= SatisfyHands) + "$" + N(Math.Min(1, (decimal)u.MgrHands / SatisfyHands)) + "$"
+			+ new DateTime(now.Year, now.Month, 1).AddMonths(1).ToString("yyyy+M+d+H+m", Inv);
 	}
 
 	static void CreateGuest(Conn c)
@@ -473,14 +487,17 @@ static partial class Program
 		var stake = f[1].Split('/');
 		int no = int.Parse(f[3]);
 		bool rental = bool.Parse(f[5]);
-		if (rental && D(f[6]) > 0.1m) { s.Send("failRoomFeeRatio$0.1"); return; }
-		if (rental) { s.Send("failRoomRental$0"); return; }
+		decimal fee = rental ? D(f[6]) : 0;
+		if (fee < 0 || fee > MaxFee) { s.Send("failRoomFeeRatio$" + N(MaxFee)); return; }
+		if (rental && s.U.Rentals <= 0) { s.Send("failRoomRental$" + s.U.Rentals); return; }
 		if (no < 1 || no > CntRoom || Tables.ContainsKey(no))
 		{
 			s.Send("failRoom$" + (Tables.TryGetValue(no, out var e) ? RoomInfo(e) : ""));
 			return;
 		}
-		var t = Tables[no] = new Table(no, D(stake[0]), D(stake[1]), int.Parse(f[2]), bool.Parse(f[4]), parts.Length > 1 ? parts[1] : "");
+		var t = Tables[no] = new Table(no, D(stake[0]), D(stake[1]), int.Parse(f[2]), bool.Parse(f[4]), parts.Length > 1 ? parts[1] : "")
+			{ Fee = fee, Manager = rental ? s.U.Id : "" };
+		if (rental) s.U.Rentals--;
 		RoomChanged(t);
 		s.Send("successRoom$");
 		Join(t, s);
@@ -520,7 +537,9 @@ static partial class Program
 	{
 		var p = m.Split("#_");
 		decimal amt = p.Length > 3 && decimal.TryParse(p[3], NumberStyles.Number, Inv, out var a) ? a : 0;
-		if (p.Length < 4 || !Users.TryGetValue(p[2], out var r) || r == s.U || amt <= 0 || amt > s.U.Credit) { s.Send("failSendBonus$"); return; }
+		// Only a manager sends a bonus, to a player seated at a room the manager rents.
+		if (p.Length < 4 || !Users.TryGetValue(p[2], out var r) || r == s.U || amt <= 0 || amt > s.U.Credit
+			|| !Tables.Values.Any(t => t.Manager == s.U.Id && t.Seats.Any(x => x?.Id == r.Id))) { s.Send("failSendBonus$"); return; }
 		s.U.Credit -= amt;
 		r.Bonus += amt;
 		s.Send("okSendBonus$" + N(s.U.Credit));

@@ -1,5 +1,6 @@
 // Stand-in for the game server's rooms and tables (see Program.cs): seats, bookings, and a no-limit
-// hold'em hand with blinds, a shuffled deck, turns, streets, side pots and a showdown.
+// hold'em hand with blinds, a shuffled deck, turns, streets, side pots and a showdown; a rented
+// room's manager, title, fee and bans.
 namespace HoldemServer;
 
 class Seat
@@ -16,9 +17,10 @@ class Seat
 class Table(int no, decimal sb, decimal bb, int max, bool auto, string title)
 {
 	public int No = no, Max = max, Dealer = -1, Street, HandNo;
-	public decimal Sb = sb, Bb = bb, Cur, MinRaise;
+	public decimal Sb = sb, Bb = bb, Cur, MinRaise, Fee, MgrProfit;
 	public bool Auto = auto, Seeded, InHand, NeedReset;
-	public string Title = title;
+	public string Title = title, Manager = "";   // a rented room's manager and fee ratio
+	public HashSet<string> Banned = new();
 	public Seat[] Seats = new Seat[max];
 	public List<Session> Watch = new(), BookList = new();
 	public Dictionary<int, Session> Booked = new();
@@ -36,7 +38,7 @@ static partial class Program
 
 	static string Card((int k, int n) c) => c.k + "/" + c.n;
 	static string RoomInfo(Table t) =>
-		t.No + "#" + N(t.Sb) + "/" + N(t.Bb) + "#" + t.Seats.Count(x => x != null) + "/" + t.Max + "#" + t.BookList.Count + "#" + t.Auto + "#0##" + t.Title;
+		t.No + "#" + N(t.Sb) + "/" + N(t.Bb) + "#" + t.Seats.Count(x => x != null) + "/" + t.Max + "#" + t.BookList.Count + "#" + t.Auto + "#" + N(t.Fee) + "#" + t.Manager + "#" + t.Title;
 	static Seat SeatOf(Table t, Session s) => t.Seats.FirstOrDefault(x => x != null && x.S == s);
 	static bool Free(Table t, int i) => t.Seats[i] == null && !t.Booked.ContainsKey(i);
 	static void To(Session s, Table t, string m) => s.Send(t.No + "#>" + m);
@@ -50,7 +52,8 @@ static partial class Program
 		t.Watch.Add(s);
 		s.Rooms.Add(t);
 		To(s, t, "cntSeat$" + t.Max + "$" + t.No);
-		To(s, t, "okEnterRoom$" + N(t.Sb) + "/" + N(t.Bb) + "$0$" + t.Auto + "$False$0$" + t.Title + "$");
+		To(s, t, "okEnterRoom$" + N(t.Sb) + "/" + N(t.Bb) + "$0$" + t.Auto + "$" + (t.Manager == s.U.Id)
+			+ "$" + s.U.Rentals + "$" + t.Title + "$" + t.Manager);
 		Snapshot(t, s);
 		PlayerMoved(s);
 	}
@@ -72,7 +75,7 @@ static partial class Program
 		if (t.Turn != null) To(s, t, TurnMsg(t));
 	}
 
-	static void LeaveRoom(Table t, Session s, bool reply)
+	static void LeaveRoom(Table t, Session s, bool reply, bool ban = false)
 	{
 		var me = SeatOf(t, s);
 		if (me != null) LeaveSeat(t, me, false);
@@ -83,7 +86,7 @@ static partial class Program
 		s.Profit.Remove(t.No, out var profit);
 		if (reply)
 		{
-			To(s, t, "okSelectRoom$" + N(s.U.Credit) + "$" + N(s.U.Bonus) + "$" + N(profit) + "$0$False$False");
+			To(s, t, "okSelectRoom$" + N(s.U.Credit) + "$" + N(s.U.Bonus) + "$" + N(profit) + "$" + s.U.Rentals + "$" + ban + "$" + ban);
 			Abs(s);
 		}
 		PlayerMoved(s);
@@ -155,6 +158,30 @@ static partial class Program
 				To(s, t, (ok ? "ok" : "fail") + "AllowDeniedPhoto$" + f[1] + "$" + PhotoFor(s, f[1]));
 				break;
 		}
+		if (t.Manager != u.Id) return;
+		switch (cmd)
+		{
+			case "managerChat": Tbl(t, "managerChat$" + u.Id + "_i$_" + m["managerChat$".Length..]); break;
+			case "setRoomTitle":
+				t.Title = f[1];
+				To(s, t, "okSetRoomTitle$");
+				RoomChanged(t);
+				break;
+			case "banUser":
+				// A manager is not banned; anyone else leaves once out of the hand and may not come back.
+				if (!Users.TryGetValue(f[1], out var b)) break;
+				To(s, t, "okBanUser$" + f[1] + "$" + b.Manager);
+				if (!b.Manager) t.Banned.Add(f[1]);
+				Kick(t);
+				break;
+		}
+	}
+
+	/// <summary>Banned users leave the room, forced and banned, once they are out of the hand.</summary>
+	static void Kick(Table t)
+	{
+		foreach (var v in t.Watch.Where(v => t.Banned.Contains(v.U.Id) && !(t.InHand && SeatOf(t, v)?.InHand == true)).ToList())
+			LeaveRoom(t, v, true, true);
 	}
 
 	static void Book(Table t, Session s, int i)
@@ -508,15 +535,20 @@ static partial class Program
 		}
 		var pots = Pots(t);
 		var winners = new List<Seat>();
+		decimal fees = 0;
 		for (int i = 0; i < pots.Count; i++)
 		{
+			// A rented room's manager takes the fee share of the pot (to the 1/1000).
+			var fee = Math.Floor(pots[i].amt * t.Fee * 1000) / 1000;
+			var amt = pots[i].amt - fee;
+			fees += fee;
 			// At a showdown the best hands split the pot; the first seat after the dealer gets the odd cent.
 			var top = showdown ? pots[i].elig.Max(x => best[x].score) : 0;
 			var w = pots[i].elig.Where(x => !showdown || best[x].score == top).OrderBy(x => (x.Idx - t.Dealer - 1 + t.Max) % t.Max).ToList();
-			var share = Math.Floor(pots[i].amt * 100 / w.Count) / 100;
+			var share = Math.Floor(amt * 100 / w.Count) / 100;
 			for (int k = 0; k < w.Count; k++)
 			{
-				var a = k == 0 ? pots[i].amt - share * (w.Count - 1) : share;
+				var a = k == 0 ? amt - share * (w.Count - 1) : share;
 				w[k].Stack += a;
 				Tbl(t, "chipSplit$" + w[k].Idx + "@" + i + "@" + N(a));
 				if (!winners.Contains(w[k])) winners.Add(w[k]);
@@ -542,6 +574,24 @@ static partial class Program
 			Viewers(t, "roomUpdatePlayer$" + x.Id + "/" + N(x.Stack - x.TotalBuyin));
 			if (x.Charge) { x.Charge = false; DoCharge(t, x); }
 		}
+		if (t.Manager != "") ManageResult(t, fees);
+		Kick(t);
+	}
+
+	/// <summary>After a hand at a rented room: the fees go to the manager, who is told at the table or else in the lobby.</summary>
+	static void ManageResult(Table t, decimal fees)
+	{
+		var u = Users[t.Manager];
+		u.Credit += fees;
+		u.MgrHands++;
+		t.MgrProfit += fees;
+		var s = Sessions.Find(x => x.U == u && x.Loaded);
+		if (s != null && t.Watch.Contains(s))
+		{
+			To(s, t, "manageResult$" + N(u.Credit) + "$" + N(t.MgrProfit) + "$" + MgrState(u));
+			s.ShownC = u.Credit;
+		}
+		else s?.Send("managerOk$" + u.Rentals + "$" + MgrState(u) + "$0");
 	}
 
 	/// <summary>Every 100 ms: turns that ran out, the stand-in's player, board run-outs, next hands, pauses, dropped sessions.</summary>
