@@ -7,7 +7,7 @@
 // with one user the stand-in seats its own player "house", which only checks or calls. Users with
 // rentals (users.txt) are room managers: they rent rooms with a title and a fee, and get that share
 // of each pot there; a manager is satisfied after 10 hands at the rooms they rent, and the rental
-// period ends with the UTC month; the stand-in takes no house fee.
+// period ends with the UTC month. Amounts are in GTQ (symbol Q); the stand-in takes no house fee.
 // Options: --new-version <v>  the version check answers noMatchVersion$ with this version (at
 //                             least 5 characters, e.g. 1.38.0) unless the client has it;
 //          --auto-select      okMatchVer$False: the client connects to the first server itself;
@@ -402,7 +402,7 @@ static partial class Program
 		c.S = s;
 		Sessions.Add(s);
 		c.Send("correct$" + s.Code + "$" + Web + "upload$" + Web + "UserPhoto/$" + Web + "charge$" + Web + "withdrawal$"
-			+ Web + "autologin$" + CntRoom + "$" + u.Id + "$" + Web + "coupon$" + u.Manager + "$" + u.Rentals + "$" + MgrState(u) + "$0");
+			+ Web + "autologin$" + CntRoom + "$" + u.Id + "$" + Web + "coupon$" + u.Manager + "$" + u.Rentals + "$" + MgrState(u) + "$0$GTQ$Q");
 	}
 
 	/// <summary>Satisfied, the share of the hands that satisfy, and the end of the rental period (y+M+d+H+m, UTC).</summary>
