@@ -34,7 +34,7 @@ class Table(int no, decimal sb, decimal bb, int max, bool auto, string title)
 
 static partial class Program
 {
-	const int TurnS = 15;
+	const int TurnS = 15, BotS = 4;   // the stand-in's player leaves time to pre-select an action
 
 	static string Card((int k, int n) c) => c.k + "/" + c.n;
 	static string RoomInfo(Table t) =>
@@ -72,7 +72,7 @@ static partial class Program
 			To(s, t, "recv$" + string.Join("#", me.Cards.Select(Card)) + "$0$True");
 			MyRank(t, me);
 		}
-		if (t.Turn != null) To(s, t, TurnMsg(t));
+		if (t.Turn != null) To(s, t, TurnMsg(t, s));
 	}
 
 	static void LeaveRoom(Table t, Session s, bool reply, bool ban = false)
@@ -387,21 +387,23 @@ static partial class Program
 	static void Disp(Table t, Seat p, decimal bet) =>
 		Tbl(t, "disp$" + p.Idx + "/" + p.Word + "/" + N(bet) + "/" + N(Pot(t)) + "/" + N(p.Stack) + "/0/" + N(p.StreetStart));
 
-	static string TurnMsg(Table t)
+	/// <summary>The turn for one viewer: the buttons (stack) only for the player on turn, the pre-action box for the others still in the hand.</summary>
+	static string TurnMsg(Table t, Session v)
 	{
 		var p = t.Turn;
+		var me = SeatOf(t, v);
 		var toCall = Math.Min(t.Cur - p.StreetBet, p.Stack);
 		var minAdd = Math.Min(t.Cur + t.MinRaise - p.StreetBet, p.Stack);
-		var left = p.S == null ? TurnS : Math.Max(0, (int)Math.Ceiling((t.TurnEnd - DateTime.UtcNow).TotalSeconds));
-		return "turn$" + p.Idx + "/" + N(toCall) + "/" + N(minAdd) + "/" + (p.Stack <= t.Cur - p.StreetBet) + "/0/" + N(p.Stack) + "/0/False/" + N(t.Bb)
-			+ "$" + t.Street + "/" + left + "/" + TurnS;
+		var left = Math.Max(0, (int)Math.Ceiling((t.TurnEnd - DateTime.UtcNow).TotalSeconds));
+		return "turn$" + p.Idx + "/" + N(toCall) + "/" + N(minAdd) + "/" + (p.Stack <= t.Cur - p.StreetBet) + "/0/" + (me == p ? N(p.Stack) : "-1") + "/0/"
+			+ (me != null && me != p && me.InHand && !me.Folded && !me.AllIn) + "/" + N(t.Bb) + "$" + t.Street + "/" + left + "/" + TurnS;
 	}
 
 	static void StartTurn(Table t, Seat p)
 	{
 		t.Turn = p;
-		t.TurnEnd = DateTime.UtcNow.AddSeconds(p.S == null ? 1 : TurnS);
-		Tbl(t, TurnMsg(t));
+		t.TurnEnd = DateTime.UtcNow.AddSeconds(p.S == null ? BotS : TurnS);
+		Tbl(t, v => TurnMsg(t, v));
 	}
 
 	/// <summary>Call$, Check$, Bet$x, Raise$x (x = chips added now) and fold$ from the player on turn.</summary>
