@@ -104,7 +104,7 @@ class Session
 	public List<Table> Rooms = new();
 	public int ViewRoom = -1, MsgPos, MsgPage = 10; // MsgPos: messages the client's list holds
 	public decimal ShownC, ShownB;
-	public Dictionary<int, decimal> Profit = new();
+	public Dictionary<int, decimal> Profit = new(), Ratio = new(); // by room: profit, auto-charge %
 	public void Send(string m) => C?.Send(m);
 }
 

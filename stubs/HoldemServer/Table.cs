@@ -1,6 +1,6 @@
 // Stand-in for the game server's rooms and tables (see Program.cs): seats, bookings, and a no-limit
 // hold'em hand with blinds, a shuffled deck, turns, streets, side pots and a showdown; a rented
-// room's manager, title, fee and bans.
+// room's manager, title, fee and bans; automatic recharge after a hand.
 namespace HoldemServer;
 
 class Seat
@@ -52,7 +52,7 @@ static partial class Program
 		t.Watch.Add(s);
 		s.Rooms.Add(t);
 		To(s, t, "cntSeat$" + t.Max + "$" + t.No);
-		To(s, t, "okEnterRoom$" + N(t.Sb) + "/" + N(t.Bb) + "$0$" + t.Auto + "$" + (t.Manager == s.U.Id)
+		To(s, t, "okEnterRoom$" + N(t.Sb) + "/" + N(t.Bb) + "$" + N(s.Ratio.GetValueOrDefault(t.No)) + "$" + t.Auto + "$" + (t.Manager == s.U.Id)
 			+ "$" + s.U.Rentals + "$" + t.Title + "$" + t.Manager);
 		Snapshot(t, s);
 		PlayerMoved(s);
@@ -84,6 +84,7 @@ static partial class Program
 		t.Watch.Remove(s);
 		s.Rooms.Remove(t);
 		s.Profit.Remove(t.No, out var profit);
+		s.Ratio.Remove(t.No);
 		if (reply)
 		{
 			To(s, t, "okSelectRoom$" + N(s.U.Credit) + "$" + N(s.U.Bonus) + "$" + N(profit) + "$" + s.U.Rentals + "$" + ban + "$" + ban);
@@ -141,6 +142,7 @@ static partial class Program
 				if (p.InHand) p.Charge = true; else DoCharge(t, p);
 				break;
 			case "roomChat": Tbl(t, "roomChat$" + u.Id + "_i$_" + m["roomChat$".Length..]); break;
+			case "setAutoCharge": s.Ratio[t.No] = D(f[1]); break;
 			case "showFold":
 				if (p == null || t.InHand || !t.ShowOk.Remove(p)) break;
 				foreach (var o in t.Watch) if (o != s) To(o, t, "openHand$" + string.Join("#", p.Cards.Select(Card)) + "$" + p.Idx);
@@ -280,16 +282,23 @@ static partial class Program
 
 	static void DoCharge(Table t, Seat p)
 	{
+		var e = TopUp(p, "$");
+		if (e != null) Tbl(t, "buyinCharge$" + e);
+	}
+
+	/// <summary>Tops the stack up to the buy-in from credit, then bonus: seat, credit, bonus, buy-in and stack, or null.</summary>
+	static string TopUp(Seat p, string sep)
+	{
 		var u = p.S.U;
 		var add = Math.Min(p.StartBuyin - p.Stack, u.Credit + u.Bonus);
-		if (add <= 0) return;
+		if (add <= 0) return null;
 		var fromCredit = Math.Min(u.Credit, add);
 		u.Credit -= fromCredit;
 		u.Bonus -= add - fromCredit;
 		p.Stack += add;
 		p.TotalBuyin += add;
-		Tbl(t, "buyinCharge$" + p.Idx + "$" + N(u.Credit) + "$" + N(u.Bonus) + "$" + N(p.StartBuyin) + "$" + N(p.Stack));
 		Abs(p.S);
+		return string.Join(sep, p.Idx, N(u.Credit), N(u.Bonus), N(p.StartBuyin), N(p.Stack));
 	}
 
 	/// <summary>Between hands: the stand-in's player sits while exactly one user is seated, and refills when broke.</summary>
@@ -568,6 +577,7 @@ static partial class Program
 		t.NextAt = DateTime.UtcNow.AddSeconds(5);
 		t.FrontAt = DateTime.UtcNow.AddSeconds(2.5);
 		t.ShowOk = t.Hand.Where(x => !x.Left).ToList();
+		var auto = new List<string>();
 		foreach (var x in t.Hand)
 		{
 			x.InHand = false;
@@ -575,7 +585,10 @@ static partial class Program
 			if (x.Left) continue;
 			Viewers(t, "roomUpdatePlayer$" + x.Id + "/" + N(x.Stack - x.TotalBuyin));
 			if (x.Charge) { x.Charge = false; DoCharge(t, x); }
+			// Automatic recharge: a stack below the user's ratio of the buy-in is topped up.
+			else if (x.S != null && x.Stack < x.StartBuyin * x.S.Ratio.GetValueOrDefault(t.No) / 100 && TopUp(x, "/") is string e) auto.Add(e);
 		}
+		if (auto.Count > 0) Tbl(t, "autoBuyinCharge$" + string.Join("@", auto));
 		if (t.Manager != "") ManageResult(t, fees);
 		Kick(t);
 	}
