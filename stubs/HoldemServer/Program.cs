@@ -284,9 +284,8 @@ static partial class Program
 				s.Loaded = true;
 				SendLobby(s, "allRoomList$");
 				foreach (var o in Sessions) if (o.Loaded && o != s) o.Send("lobbyAddPlayer$" + PlayerEntry(s));
-				Daily(s, false);
 				break;
-			case "getDailyBonus": Daily(s, true); break;
+			case "getDailyBonus": Daily(s); break;
 			case "lobbyAllChat": Lobby("lobbyAllChat$" + u.Id + " : " + m["lobbyAllChat$".Length..]); break;
 			case "callRoomPlayerInfo":
 				s.ViewRoom = int.Parse(f[1]);
@@ -467,7 +466,7 @@ static partial class Program
 	}
 
 	/// <summary>The daily bonus: +1 once a UTC day while the bonus is under 10.</summary>
-	static void Daily(Session s, bool asked)
+	static void Daily(Session s)
 	{
 		var u = s.U;
 		if (u.Daily != DateTime.UtcNow.Date && u.Bonus < 10)
@@ -477,7 +476,7 @@ static partial class Program
 			s.ShownB += 1;
 			s.Send("okGetDailyBonus$1");
 		}
-		else if (asked) s.Send("failGetDailyBonus$1$10");
+		else s.Send("failGetDailyBonus$1$10");
 	}
 
 	static void MakeRoom(Session s, string m)
