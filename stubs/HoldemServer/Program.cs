@@ -8,10 +8,14 @@
 // rentals (users.txt) are room managers: they rent rooms with a title and a fee, and get that share
 // of each pot there; a manager is satisfied after 10 hands at the rooms they rent, and the rental
 // period ends with the UTC month. Amounts are in GTQ (symbol Q); the stand-in takes no house fee.
+// Operator lines "<user id> <message>", read from standard input and from the --operator file,
+// go to that user's connection as they are (a table message with its "<room>#>" prefix), e.g.
+// "alice notice$Hello$5000" or "alice 1#>requestFold$".
 // Options: --new-version <v>  the version check answers noMatchVersion$ with this version (at
 //                             least 5 characters, e.g. 1.38.0) unless the client has it;
 //          --auto-select      okMatchVer$False: the client connects to the first server itself;
-//          --http-port <n>    the web server's port (default 31280).
+//          --http-port <n>    the web server's port (default 31280);
+//          --operator <path>  a file (lines appended to it) or named pipe of operator lines.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Net;
@@ -111,7 +115,7 @@ class Session
 static partial class Program
 {
 	public const string NoPhoto = "noPhoto_-.jpg", Bot = "house";
-	const int GamePort = 31324, CntRoom = 10, SatisfyHands = 10;
+	const int GamePort = 31324, CntRoom = 10, CsPeriod = 1000, SatisfyHands = 10;
 	const decimal MaxFee = 0.1m;
 	static readonly object G = new();
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -127,11 +131,13 @@ static partial class Program
 	static void Main(string[] args)
 	{
 		int httpPort = 31280;
+		string ops = null;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--new-version") NewVersion = args[++i];
 			else if (args[i] == "--auto-select") AutoSelect = true;
 			else if (args[i] == "--http-port") httpPort = int.Parse(args[++i]);
+			else if (args[i] == "--operator") ops = args[++i];
 		}
 		if (NewVersion != null && NewVersion.Length < 5)
 		{
@@ -167,10 +173,34 @@ static partial class Program
 		Loop(() => { var tcp = game.AcceptTcpClient(); new Thread(() => ServeGame(tcp)) { IsBackground = true }.Start(); });
 		Console.WriteLine("Holdem server stand-in: 127.0.0.1 ports 31211, " + GamePort + ", http " + httpPort
 			+ (NewVersion != null ? ", newer version " + NewVersion : ""));
+		new Thread(() => Operator(Console.In, false)) { IsBackground = true }.Start();
+		if (ops != null)
+			new Thread(() =>
+			{
+				var fs = new FileStream(ops, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+				if (fs.CanSeek) fs.Seek(0, SeekOrigin.End);
+				Operator(new StreamReader(fs), true);
+			}) { IsBackground = true }.Start();
 		while (true)
 		{
 			Thread.Sleep(100);
 			lock (G) Guard(Tick);
+		}
+	}
+
+	/// <summary>Operator lines; a file or pipe is read on as lines are added, standard input to its end.</summary>
+	static void Operator(TextReader r, bool follow)
+	{
+		for (string line; (line = r.ReadLine()) != null || follow;)
+		{
+			if (line == null) { Thread.Sleep(200); continue; }
+			int sp = line.IndexOf(' ');
+			if (sp <= 0) continue;
+			lock (G)
+			{
+				var s = Sessions.Find(x => x.U.Id == line[..sp] && x.C != null);
+				if (s != null) s.Send(line[(sp + 1)..]); else Console.Error.WriteLine("operator: " + line[..sp] + " is not connected");
+			}
 		}
 	}
 
@@ -402,6 +432,7 @@ static partial class Program
 		Sessions.Add(s);
 		c.Send("correct$" + s.Code + "$" + Web + "upload$" + Web + "UserPhoto/$" + Web + "charge$" + Web + "withdrawal$"
 			+ Web + "autologin$" + CntRoom + "$" + u.Id + "$" + Web + "coupon$" + u.Manager + "$" + u.Rentals + "$" + MgrState(u) + "$0$GTQ$Q");
+		c.Send("setCsPeriod$" + CsPeriod + "$True");
 	}
 
 	/// <summary>Satisfied, the share of the hands that satisfy, and the end of the rental period (y+M+d+H+m, UTC).</summary>
