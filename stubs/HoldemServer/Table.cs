@@ -1,5 +1,6 @@
 // Stand-in for the game server's rooms and tables (see Program.cs): seats, bookings, and a no-limit
-// hold'em hand with blinds, a shuffled deck, turns, streets, side pots and a showdown.
+// hold'em hand with blinds, a shuffled deck, turns, streets, side pots and a showdown; a rented
+// room's manager, title, fee and bans; automatic recharge after a hand.
 namespace HoldemServer;
 
 class Seat
@@ -16,9 +17,10 @@ class Seat
 class Table(int no, decimal sb, decimal bb, int max, bool auto, string title)
 {
 	public int No = no, Max = max, Dealer = -1, Street, HandNo;
-	public decimal Sb = sb, Bb = bb, Cur, MinRaise;
+	public decimal Sb = sb, Bb = bb, Cur, MinRaise, Fee, MgrProfit;
 	public bool Auto = auto, Seeded, InHand, NeedReset;
-	public string Title = title;
+	public string Title = title, Manager = "";   // a rented room's manager and fee ratio
+	public HashSet<string> Banned = new();
 	public Seat[] Seats = new Seat[max];
 	public List<Session> Watch = new(), BookList = new();
 	public Dictionary<int, Session> Booked = new();
@@ -32,11 +34,11 @@ class Table(int no, decimal sb, decimal bb, int max, bool auto, string title)
 
 static partial class Program
 {
-	const int TurnS = 15;
+	const int TurnS = 15, BotS = 4;   // the stand-in's player leaves time to pre-select an action
 
 	static string Card((int k, int n) c) => c.k + "/" + c.n;
 	static string RoomInfo(Table t) =>
-		t.No + "#" + N(t.Sb) + "/" + N(t.Bb) + "#" + t.Seats.Count(x => x != null) + "/" + t.Max + "#" + t.BookList.Count + "#" + t.Auto + "#0##" + t.Title;
+		t.No + "#" + N(t.Sb) + "/" + N(t.Bb) + "#" + t.Seats.Count(x => x != null) + "/" + t.Max + "#" + t.BookList.Count + "#" + t.Auto + "#" + N(t.Fee) + "#" + t.Manager + "#" + t.Title;
 	static Seat SeatOf(Table t, Session s) => t.Seats.FirstOrDefault(x => x != null && x.S == s);
 	static bool Free(Table t, int i) => t.Seats[i] == null && !t.Booked.ContainsKey(i);
 	static void To(Session s, Table t, string m) => s.Send(t.No + "#>" + m);
@@ -50,7 +52,8 @@ static partial class Program
 		t.Watch.Add(s);
 		s.Rooms.Add(t);
 		To(s, t, "cntSeat$" + t.Max + "$" + t.No);
-		To(s, t, "okEnterRoom$" + N(t.Sb) + "/" + N(t.Bb) + "$0$" + t.Auto + "$False$0$" + t.Title + "$");
+		To(s, t, "okEnterRoom$" + N(t.Sb) + "/" + N(t.Bb) + "$" + N(s.Ratio.GetValueOrDefault(t.No)) + "$" + t.Auto + "$" + (t.Manager == s.U.Id)
+			+ "$" + s.U.Rentals + "$" + t.Title + "$" + t.Manager);
 		Snapshot(t, s);
 		PlayerMoved(s);
 	}
@@ -69,10 +72,10 @@ static partial class Program
 			To(s, t, "recv$" + string.Join("#", me.Cards.Select(Card)) + "$0$True");
 			MyRank(t, me);
 		}
-		if (t.Turn != null) To(s, t, TurnMsg(t));
+		if (t.Turn != null) To(s, t, TurnMsg(t, s));
 	}
 
-	static void LeaveRoom(Table t, Session s, bool reply)
+	static void LeaveRoom(Table t, Session s, bool reply, bool ban = false)
 	{
 		var me = SeatOf(t, s);
 		if (me != null) LeaveSeat(t, me, false);
@@ -81,9 +84,10 @@ static partial class Program
 		t.Watch.Remove(s);
 		s.Rooms.Remove(t);
 		s.Profit.Remove(t.No, out var profit);
+		s.Ratio.Remove(t.No);
 		if (reply)
 		{
-			To(s, t, "okSelectRoom$" + N(s.U.Credit) + "$" + N(s.U.Bonus) + "$" + N(profit) + "$0$False$False");
+			To(s, t, "okSelectRoom$" + N(s.U.Credit) + "$" + N(s.U.Bonus) + "$" + N(profit) + "$" + s.U.Rentals + "$" + ban + "$" + ban);
 			Abs(s);
 		}
 		PlayerMoved(s);
@@ -138,6 +142,7 @@ static partial class Program
 				if (p.InHand) p.Charge = true; else DoCharge(t, p);
 				break;
 			case "roomChat": Tbl(t, "roomChat$" + u.Id + "_i$_" + m["roomChat$".Length..]); break;
+			case "setAutoCharge": s.Ratio[t.No] = D(f[1]); break;
 			case "showFold":
 				if (p == null || t.InHand || !t.ShowOk.Remove(p)) break;
 				foreach (var o in t.Watch) if (o != s) To(o, t, "openHand$" + string.Join("#", p.Cards.Select(Card)) + "$" + p.Idx);
@@ -155,6 +160,30 @@ static partial class Program
 				To(s, t, (ok ? "ok" : "fail") + "AllowDeniedPhoto$" + f[1] + "$" + PhotoFor(s, f[1]));
 				break;
 		}
+		if (t.Manager != u.Id) return;
+		switch (cmd)
+		{
+			case "managerChat": Tbl(t, "managerChat$" + u.Id + "_i$_" + m["managerChat$".Length..]); break;
+			case "setRoomTitle":
+				t.Title = f[1];
+				To(s, t, "okSetRoomTitle$");
+				RoomChanged(t);
+				break;
+			case "banUser":
+				// A manager is not banned; anyone else leaves once out of the hand and may not come back.
+				if (!Users.TryGetValue(f[1], out var b)) break;
+				To(s, t, "okBanUser$" + f[1] + "$" + b.Manager);
+				if (!b.Manager) t.Banned.Add(f[1]);
+				Kick(t);
+				break;
+		}
+	}
+
+	/// <summary>Banned users leave the room, forced and banned, once they are out of the hand.</summary>
+	static void Kick(Table t)
+	{
+		foreach (var v in t.Watch.Where(v => t.Banned.Contains(v.U.Id) && !(t.InHand && SeatOf(t, v)?.InHand == true)).ToList())
+			LeaveRoom(t, v, true, true);
 	}
 
 	static void Book(Table t, Session s, int i)
@@ -253,16 +282,23 @@ static partial class Program
 
 	static void DoCharge(Table t, Seat p)
 	{
+		var e = TopUp(p, "$");
+		if (e != null) Tbl(t, "buyinCharge$" + e);
+	}
+
+	/// <summary>Tops the stack up to the buy-in from credit, then bonus: seat, credit, bonus, buy-in and stack, or null.</summary>
+	static string TopUp(Seat p, string sep)
+	{
 		var u = p.S.U;
 		var add = Math.Min(p.StartBuyin - p.Stack, u.Credit + u.Bonus);
-		if (add <= 0) return;
+		if (add <= 0) return null;
 		var fromCredit = Math.Min(u.Credit, add);
 		u.Credit -= fromCredit;
 		u.Bonus -= add - fromCredit;
 		p.Stack += add;
 		p.TotalBuyin += add;
-		Tbl(t, "buyinCharge$" + p.Idx + "$" + N(u.Credit) + "$" + N(u.Bonus) + "$" + N(p.StartBuyin) + "$" + N(p.Stack));
 		Abs(p.S);
+		return string.Join(sep, p.Idx, N(u.Credit), N(u.Bonus), N(p.StartBuyin), N(p.Stack));
 	}
 
 	/// <summary>Between hands: the stand-in's player sits while exactly one user is seated, and refills when broke.</summary>
@@ -360,21 +396,23 @@ static partial class Program
 	static void Disp(Table t, Seat p, decimal bet) =>
 		Tbl(t, "disp$" + p.Idx + "/" + p.Word + "/" + N(bet) + "/" + N(Pot(t)) + "/" + N(p.Stack) + "/0/" + N(p.StreetStart));
 
-	static string TurnMsg(Table t)
+	/// <summary>The turn for one viewer: the buttons (stack) only for the player on turn, the pre-action box for the others still in the hand.</summary>
+	static string TurnMsg(Table t, Session v)
 	{
 		var p = t.Turn;
+		var me = SeatOf(t, v);
 		var toCall = Math.Min(t.Cur - p.StreetBet, p.Stack);
 		var minAdd = Math.Min(t.Cur + t.MinRaise - p.StreetBet, p.Stack);
-		var left = p.S == null ? TurnS : Math.Max(0, (int)Math.Ceiling((t.TurnEnd - DateTime.UtcNow).TotalSeconds));
-		return "turn$" + p.Idx + "/" + N(toCall) + "/" + N(minAdd) + "/" + (p.Stack <= t.Cur - p.StreetBet) + "/0/" + N(p.Stack) + "/0/False/" + N(t.Bb)
-			+ "$" + t.Street + "/" + left + "/" + TurnS;
+		var left = Math.Max(0, (int)Math.Ceiling((t.TurnEnd - DateTime.UtcNow).TotalSeconds));
+		return "turn$" + p.Idx + "/" + N(toCall) + "/" + N(minAdd) + "/" + (p.Stack <= t.Cur - p.StreetBet) + "/0/" + (me == p ? N(p.Stack) : "-1") + "/0/"
+			+ (me != null && me != p && me.InHand && !me.Folded && !me.AllIn) + "/" + N(t.Bb) + "$" + t.Street + "/" + left + "/" + TurnS;
 	}
 
 	static void StartTurn(Table t, Seat p)
 	{
 		t.Turn = p;
-		t.TurnEnd = DateTime.UtcNow.AddSeconds(p.S == null ? 1 : TurnS);
-		Tbl(t, TurnMsg(t));
+		t.TurnEnd = DateTime.UtcNow.AddSeconds(p.S == null ? BotS : TurnS);
+		Tbl(t, v => TurnMsg(t, v));
 	}
 
 	/// <summary>Call$, Check$, Bet$x, Raise$x (x = chips added now) and fold$ from the player on turn.</summary>
@@ -508,15 +546,20 @@ static partial class Program
 		}
 		var pots = Pots(t);
 		var winners = new List<Seat>();
+		decimal fees = 0;
 		for (int i = 0; i < pots.Count; i++)
 		{
+			// A rented room's manager takes the fee share of the pot (to the 1/1000).
+			var fee = Math.Floor(pots[i].amt * t.Fee * 1000) / 1000;
+			var amt = pots[i].amt - fee;
+			fees += fee;
 			// At a showdown the best hands split the pot; the first seat after the dealer gets the odd cent.
 			var top = showdown ? pots[i].elig.Max(x => best[x].score) : 0;
 			var w = pots[i].elig.Where(x => !showdown || best[x].score == top).OrderBy(x => (x.Idx - t.Dealer - 1 + t.Max) % t.Max).ToList();
-			var share = Math.Floor(pots[i].amt * 100 / w.Count) / 100;
+			var share = Math.Floor(amt * 100 / w.Count) / 100;
 			for (int k = 0; k < w.Count; k++)
 			{
-				var a = k == 0 ? pots[i].amt - share * (w.Count - 1) : share;
+				var a = k == 0 ? amt - share * (w.Count - 1) : share;
 				w[k].Stack += a;
 				Tbl(t, "chipSplit$" + w[k].Idx + "@" + i + "@" + N(a));
 				if (!winners.Contains(w[k])) winners.Add(w[k]);
@@ -534,6 +577,7 @@ static partial class Program
 		t.NextAt = DateTime.UtcNow.AddSeconds(5);
 		t.FrontAt = DateTime.UtcNow.AddSeconds(2.5);
 		t.ShowOk = t.Hand.Where(x => !x.Left).ToList();
+		var auto = new List<string>();
 		foreach (var x in t.Hand)
 		{
 			x.InHand = false;
@@ -541,7 +585,28 @@ static partial class Program
 			if (x.Left) continue;
 			Viewers(t, "roomUpdatePlayer$" + x.Id + "/" + N(x.Stack - x.TotalBuyin));
 			if (x.Charge) { x.Charge = false; DoCharge(t, x); }
+			// Automatic recharge: a stack below the user's ratio of the buy-in is topped up.
+			else if (x.S != null && x.Stack < x.StartBuyin * x.S.Ratio.GetValueOrDefault(t.No) / 100 && TopUp(x, "/") is string e) auto.Add(e);
 		}
+		if (auto.Count > 0) Tbl(t, "autoBuyinCharge$" + string.Join("@", auto));
+		if (t.Manager != "") ManageResult(t, fees);
+		Kick(t);
+	}
+
+	/// <summary>After a hand at a rented room: the fees go to the manager, who is told at the table or else in the lobby.</summary>
+	static void ManageResult(Table t, decimal fees)
+	{
+		var u = Users[t.Manager];
+		u.Credit += fees;
+		u.MgrHands++;
+		t.MgrProfit += fees;
+		var s = Sessions.Find(x => x.U == u && x.Loaded);
+		if (s != null && t.Watch.Contains(s))
+		{
+			To(s, t, "manageResult$" + N(u.Credit) + "$" + N(t.MgrProfit) + "$" + MgrState(u));
+			s.ShownC = u.Credit;
+		}
+		else s?.Send("managerOk$" + u.Rentals + "$" + MgrState(u) + "$0");
 	}
 
 	/// <summary>Every 100 ms: turns that ran out, the stand-in's player, board run-outs, next hands, pauses, dropped sessions.</summary>
