@@ -225,10 +225,8 @@ namespace Holdem.Tests
         /// <summary>Sets a field of the game (or of MonoGame's Game) and returns its old value.</summary>
         object Swap(string name, object value)
         {
-            const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-            FieldInfo f = typeof(Game1).GetField(name, all) ?? typeof(Microsoft.Xna.Framework.Game).GetField(name, all);
-            object old = f.GetValue(p.Game);
-            f.SetValue(p.Game, value);
+            object old = Get<object>(p.Game, name);
+            Set(p.Game, name, value);
             return old;
         }
 
