@@ -51,9 +51,11 @@ namespace Holdem.Tests
             foreach (KeyValuePair<string, SpriteFont> font in fonts)
                 Assert.True(font.Value.MeasureString(text).X > 0, font.Key);
             // Labels and text boxes draw the hand ranks' suits and the times, which .NET's en-US
-            // format writes with a narrow no-break space before AM/PM.
-            string drawn = "♧◆❤♤" + new System.DateTime(2026, 1, 1, 13, 5, 0).ToString("g", new CultureInfo("en-US"));
-            Assert.Subset(new HashSet<char>(fonts["arial10"].Characters), new HashSet<char>(drawn));
+            // format writes with a narrow no-break space before AM/PM; the manager's end date in
+            // the corner is drawn with arial11.
+            string time = new System.DateTime(2026, 1, 1, 13, 5, 0).ToString(new CultureInfo("en-US"));
+            Assert.Subset(new HashSet<char>(fonts["arial10"].Characters), new HashSet<char>("♧◆❤♤" + time));
+            Assert.Subset(new HashSet<char>(fonts["arial11"].Characters), new HashSet<char>(time));
         }
 
         [Theory]
