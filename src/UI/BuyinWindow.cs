@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -193,7 +194,7 @@ namespace Holdem.UI
 
             if (!(Parent as Manager).IsParticipated)
             {
-                (Parent as Manager).TransactionMsg("participate$" + buyin + "$" + SeatNum, true);
+                (Parent as Manager).TransactionMsg("participate$" + buyin.ToString(CultureInfo.InvariantCulture) + "$" + SeatNum, true);
             }
             // Writes base.IsEnabled directly, so the start panel is not shown again the way Cancel
             // and close show it.

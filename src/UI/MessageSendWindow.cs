@@ -78,17 +78,25 @@ namespace Holdem.UI
         void BtnSend_MouseClick(object sender, MouseEventArgs e)
         {
             // The send packet uses "#_" as its field separator, so line breaks and the "#_", "#@",
-            // "#%", "#$" and "#>" sequences are removed first; otherwise content could split or
-            // corrupt the fields. The stripped text is also written back into the box.
-            txtContent.Text = txtContent.Text.Replace("\r\n", string.Empty);
-            txtContent.Text = txtContent.Text.Replace("#_", string.Empty);
-            txtContent.Text = txtContent.Text.Replace("#@", string.Empty);
-            txtContent.Text = txtContent.Text.Replace("#%", string.Empty);
-            txtContent.Text = txtContent.Text.Replace("#$", string.Empty);
-            txtContent.Text = txtContent.Text.Replace("#>", string.Empty);
+            // "#%", "#$" and "#>" sequences are removed first from the recipient and the content,
+            // again until none is left; otherwise they could split or corrupt the fields. The
+            // stripped text is also written back into the box.
+            foreach (TextBox box in new TextBox[] { txtToId, txtContent })
+            {
+                string text;
+                do
+                {
+                    text = box.Text;
+                    box.Text = box.Text.Replace("\r\n", string.Empty);
+                    box.Text = box.Text.Replace("#_", string.Empty);
+                    box.Text = box.Text.Replace("#@", string.Empty);
+                    box.Text = box.Text.Replace("#%", string.Empty);
+                    box.Text = box.Text.Replace("#$", string.Empty);
+                    box.Text = box.Text.Replace("#>", string.Empty);
+                } while (box.Text != text);
+            }
 
-            // Packet layout: sendMsg, sender id, recipient id, content, separated by "#_". The
-            // recipient id is not stripped, so it goes out as typed.
+            // Packet layout: sendMsg, sender id, recipient id, content, separated by "#_".
             RWConnection.Write("sendMsg#_" + UserInfo.Id + "#_" + txtToId.Text + "#_" + txtContent.Text, false);
 
             // The window is marked loading until a result comes back; NoticeResult is the route

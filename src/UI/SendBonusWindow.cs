@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -88,14 +89,23 @@ namespace Holdem.UI
         private void BtnSend_MouseClick(object sender, MouseEventArgs e)
         {
             // Line breaks and the "#" pairs used as markers by the outgoing protocol are removed
-            // from the message, so user text cannot add or shift fields in the "#_"-separated
+            // from the recipient and the message, again until none is left (removing "#_" from
+            // "##__" leaves "#_"), so user text cannot add or shift fields in the "#_"-separated
             // command.
-            this.txtContent.Text = this.txtContent.Text.Replace("\r\n", string.Empty);
-            this.txtContent.Text = this.txtContent.Text.Replace("#_", string.Empty);
-            this.txtContent.Text = this.txtContent.Text.Replace("#@", string.Empty);
-            this.txtContent.Text = this.txtContent.Text.Replace("#%", string.Empty);
-            this.txtContent.Text = this.txtContent.Text.Replace("#$", string.Empty);
-            this.txtContent.Text = this.txtContent.Text.Replace("#>", string.Empty);
+            foreach (TextBox box in new TextBox[] { this.txtToId, this.txtContent })
+            {
+                string text;
+                do
+                {
+                    text = box.Text;
+                    box.Text = box.Text.Replace("\r\n", string.Empty);
+                    box.Text = box.Text.Replace("#_", string.Empty);
+                    box.Text = box.Text.Replace("#@", string.Empty);
+                    box.Text = box.Text.Replace("#%", string.Empty);
+                    box.Text = box.Text.Replace("#$", string.Empty);
+                    box.Text = box.Text.Replace("#>", string.Empty);
+                } while (box.Text != text);
+            }
 
 
             Decimal bonus;
@@ -108,7 +118,7 @@ namespace Holdem.UI
                 RWConnection.Write("sendBonus" + "#_"
                                         + UserInfo.Id + "#_"
                                         + this.txtToId.Text + "#_"
-                                        + bonus.ToString("0.###") + "#_"
+                                        + bonus.ToString("0.###", CultureInfo.InvariantCulture) + "#_"
                                         + this.txtContent.Text
                                         );
                 // Marks the window as waiting for the server's reply after the request has been

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -168,8 +169,9 @@ namespace Holdem.UI
             IsEnabled = false;
 
             // Sends the game-wallet share of credit and bonus; the main-wallet share is the total
-            // minus these. Decimals are formatted with the current culture.
-            RWConnection.Write("setMainCredit$" + this.holdemCredit + "$" + this.holdemBonus, true, this);
+            // minus these. Decimals are formatted with the invariant culture, so the server reads
+            // a '.' on a device whose culture writes a ','.
+            RWConnection.Write("setMainCredit$" + this.holdemCredit.ToString(CultureInfo.InvariantCulture) + "$" + this.holdemBonus.ToString(CultureInfo.InvariantCulture), true, this);
         }
 
         public void SetCreditMinMax(decimal min, decimal max)

@@ -157,6 +157,27 @@ namespace Holdem.Tests
         }
 
         [Fact]
+        public void W5_SendBonusStripsNestedMarkersFromRecipientAndMessageAndSendsAPoint()
+        {
+            Window send = Get<Window>(p.Game, "sbWin");
+            AtTable(true, m =>
+            {
+                Tap(m, "btnSendBonus");
+                p.OnGame("de-DE", () =>
+                {
+                    Get<TextBox>(send, "txtToId").Text = "bo#_b";
+                    Get<TextBox>(send, "txtBonus").Text = "2,5";
+                    Get<TextBox>(send, "txtContent").Text = "thanks ##__for##>> playing";
+                    Click(Get<object>(send, "btnSend"));
+                });
+                Assert.Equal("sendBonus#_alice#_bob#_2.5#_thanks for playing", p.Server.Expect("sendBonus#_"));
+                p.Server.Send("okSendBonus$1000");
+                p.Until(() => !send.IsLoading);
+                Tap(send, "btnCancel");
+            });
+        }
+
+        [Fact]
         public void W6_AReceivedBonusOpensItsWindowAndSetsTheBonus()
         {
             Control root = Get<Control>(p.Game, "masterWin");

@@ -67,6 +67,28 @@ namespace Holdem.Tests
         }
 
         [Fact]
+        public void T2_TheBuyInGoesOutWithAPointOnACommaCulture()
+        {
+            Manager m = Open(2);
+            try
+            {
+                Click(Get<StartPnl>(m, "startPnl"), "btnStart");
+                Expect(2, "participate$");
+                Send(2, "booking$0", "requestParticipate$0");
+                BuyinWindow win = Get<BuyinWindow>(m, "buyinWin");
+                Until(() => win.IsEnabled);
+                p.OnGame("de-DE", () => ProgramFixture.Click(Get<object>(win, "btnOk")));
+                Assert.Equal(0.8m, decimal.Parse(Expect(2, "participate$").Split('$')[1], CultureInfo.InvariantCulture));
+                Send(2, "notEnoughCredit$");
+                Until(() => !m.IsLoading);
+            }
+            finally
+            {
+                Leave(2);
+            }
+        }
+
+        [Fact]
         public void T1_EnteringARoomOpensTheTableWithItsPlayersAndStakes()
         {
             Manager m = Open(1);

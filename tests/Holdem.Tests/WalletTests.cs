@@ -51,6 +51,20 @@ namespace Holdem.Tests
         }
 
         [Fact]
+        public void OkSendsTheSplitWithAPointOnACommaCulture()
+        {
+            var wallet = Get<WalletWindow>(p.Game, "walWin");
+            Bar.StartEntry(p, 0);
+            p.Server.Send("okGetMainCredit$5.5$0.5");
+            p.Until(() => wallet.IsEnabled && !wallet.IsLoading);
+            p.Server.Clear();
+            p.OnGame("de-DE", () => Click(Get<object>(wallet, "btnOk")));
+            Assert.Equal("setMainCredit$5.5$0.5", p.Server.Expect("setMainCredit$"));
+            p.Server.Send("okSetMainCredit$" + UserInfo.Credit + "$" + UserInfo.Bonus);
+            p.Until(() => !wallet.IsLoading);
+        }
+
+        [Fact]
         public void RefreshAddsTheRepliedDeltasToTheLobbyBalances()
         {
             Control lobbyCredit = Get<Control>(Get<Window>(p.Game, "rsWin"), "lBtnCredit");

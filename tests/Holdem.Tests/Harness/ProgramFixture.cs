@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -90,6 +91,15 @@ namespace Holdem.Tests.Harness
             if (error != null)
                 throw new Exception("on the game thread", error);
         }
+
+        /// <summary>Runs the action on the game's thread under a culture, as on a device set to it.</summary>
+        public void OnGame(string culture, Action action) => OnGame(() =>
+        {
+            CultureInfo was = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            try { action(); }
+            finally { CultureInfo.CurrentCulture = was; }
+        });
 
         /// <summary>
         /// Waits until the condition holds, then until the server message being handled, if
