@@ -55,8 +55,8 @@ namespace Holdem.UI
                 parentWin.IsLoading = true;
 
                 // Sorted by descending creation time so the newest folder gets Order 0 and is
-                // listed first.
-                string[] dirs = Directory.GetDirectories(path).OrderByDescending(d => new DirectoryInfo(d).CreationTime).ToArray();
+                // listed first. A missing folder lists nothing.
+                string[] dirs = Directory.Exists(path) ? Directory.GetDirectories(path).OrderByDescending(d => new DirectoryInfo(d).CreationTime).ToArray() : new string[0];
                 int i = 0;
                 foreach (var dir in dirs)
                 {
@@ -79,18 +79,25 @@ namespace Holdem.UI
                         {
                             // Names look like "HoldemLog" followed by dash-separated fields: year,
                             // month, day, hour, minute, second, then at least two more, the eighth
-                            // being the table number. Fewer than eight fields or a non-numeric
-                            // date part throws on this thread.
-                            var fileNames = filename.Replace("HoldemLog", string.Empty).Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
-                            int year = Convert.ToInt32(fileNames[0]);
-                            int month = Convert.ToInt32(fileNames[1]);
-                            int day = Convert.ToInt32(fileNames[2]);
-                            int hour = Convert.ToInt32(fileNames[3]);
-                            int minute = Convert.ToInt32(fileNames[4]);
-                            int second = Convert.ToInt32(fileNames[5]);
-                            string tableNo = fileNames[7];
-                            DateTime creationTime = new DateTime(year, month, day, hour, minute, second);
-                            fipnl.Value = creationTime.ToString("g", myCIclone.DateTimeFormat) + " [" + tableNo + "]";
+                            // being the table number. A name with fewer than eight fields or a
+                            // non-numeric date part is shown as it is.
+                            try
+                            {
+                                var fileNames = filename.Replace("HoldemLog", string.Empty).Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+                                int year = Convert.ToInt32(fileNames[0]);
+                                int month = Convert.ToInt32(fileNames[1]);
+                                int day = Convert.ToInt32(fileNames[2]);
+                                int hour = Convert.ToInt32(fileNames[3]);
+                                int minute = Convert.ToInt32(fileNames[4]);
+                                int second = Convert.ToInt32(fileNames[5]);
+                                string tableNo = fileNames[7];
+                                DateTime creationTime = new DateTime(year, month, day, hour, minute, second);
+                                fipnl.Value = creationTime.ToString("g", myCIclone.DateTimeFormat) + " [" + tableNo + "]";
+                            }
+                            catch (Exception)
+                            {
+                                fipnl.Value = filename;
+                            }
                         }
                         else
                         {

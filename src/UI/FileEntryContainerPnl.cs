@@ -51,73 +51,87 @@ namespace Holdem.UI
             // thread finishes.
             new Thread(() =>
             {
-                parentWin.IsLoading = true;
-                string[] files = Directory.GetFiles(path).OrderByDescending(f => new FileInfo(f).CreationTime).ToArray();
-                int i = 0;
-                foreach (var file in files)
+                // One listing at a time: a second call waits for the first, so both do not add
+                // rows for the same files.
+                lock (fileNameList)
                 {
-                    // Matching is done on the name without extension, so two files differing only
-                    // by extension share one row.
-                    var control = fileNameList.Find(f => f.FileName == Path.GetFileNameWithoutExtension(file));
-                    if (control == null)
+                    parentWin.IsLoading = true;
+                    // A missing folder lists nothing.
+                    string[] files = Directory.Exists(path) ? Directory.GetFiles(path).OrderByDescending(f => new FileInfo(f).CreationTime).ToArray() : new string[0];
+                    int i = 0;
+                    foreach (var file in files)
                     {
-                        CultureInfo ci = CultureInfo.CurrentCulture;
-                        CultureInfo myCIclone = (CultureInfo)ci.Clone();
-                        myCIclone.DateTimeFormat.AMDesignator = "AM";
-                        myCIclone.DateTimeFormat.PMDesignator = "PM";
-                        myCIclone.DateTimeFormat.DateSeparator = "/";
-                                            
-                        FileInfoPnl fipnl = new FileInfoPnl(dicTexture, dicFont, i, isViewDate);
-                        FileInfo fi = new FileInfo(file);
-                        string filename = Path.GetFileNameWithoutExtension(fi.Name);
-                        if (filename.StartsWith("HoldemLog"))
+                        // Matching is done on the name without extension, so two files differing only
+                        // by extension share one row.
+                        var control = fileNameList.Find(f => f.FileName == Path.GetFileNameWithoutExtension(file));
+                        if (control == null)
                         {
-                            // This uses the same field layout as the folder names, plus a ninth
-                            // field holding the player nickname. Fewer than nine fields throws on
-                            // this thread.
-                            var fileNames = filename.Replace("HoldemLog", string.Empty).Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
-                            int year = Convert.ToInt32(fileNames[0]);
-                            int month = Convert.ToInt32(fileNames[1]);
-                            int day = Convert.ToInt32(fileNames[2]);
-                            int hour = Convert.ToInt32(fileNames[3]);
-                            int minute = Convert.ToInt32(fileNames[4]);
-                            int second = Convert.ToInt32(fileNames[5]);
-                            string tableNo = fileNames[7];
-                            string nickname = fileNames[8];                            
-                            DateTime creationTime = new DateTime(year, month, day, hour, minute, second);
-                            fipnl.Value = nickname + " [" + Translation.Trans("Room") + " " + tableNo + "] " + creationTime.ToString("g", myCIclone.DateTimeFormat);
+                            CultureInfo ci = CultureInfo.CurrentCulture;
+                            CultureInfo myCIclone = (CultureInfo)ci.Clone();
+                            myCIclone.DateTimeFormat.AMDesignator = "AM";
+                            myCIclone.DateTimeFormat.PMDesignator = "PM";
+                            myCIclone.DateTimeFormat.DateSeparator = "/";
+                                            
+                            FileInfoPnl fipnl = new FileInfoPnl(dicTexture, dicFont, i, isViewDate);
+                            FileInfo fi = new FileInfo(file);
+                            string filename = Path.GetFileNameWithoutExtension(fi.Name);
+                            if (filename.StartsWith("HoldemLog"))
+                            {
+                                // This uses the same field layout as the folder names, plus a ninth
+                                // field holding the player nickname. A name with fewer than nine
+                                // fields is shown as it is.
+                                try
+                                {
+                                    var fileNames = filename.Replace("HoldemLog", string.Empty).Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+                                    int year = Convert.ToInt32(fileNames[0]);
+                                    int month = Convert.ToInt32(fileNames[1]);
+                                    int day = Convert.ToInt32(fileNames[2]);
+                                    int hour = Convert.ToInt32(fileNames[3]);
+                                    int minute = Convert.ToInt32(fileNames[4]);
+                                    int second = Convert.ToInt32(fileNames[5]);
+                                    string tableNo = fileNames[7];
+                                    string nickname = fileNames[8];                            
+                                    DateTime creationTime = new DateTime(year, month, day, hour, minute, second);
+                                    fipnl.Value = nickname + " [" + Translation.Trans("Room") + " " + tableNo + "] " + creationTime.ToString("g", myCIclone.DateTimeFormat);
+                                }
+                                catch (Exception)
+                                {
+                                    fipnl.Value = filename;
+                                }
+                            }
+                            else
+                            {
+                                fipnl.Value = filename;
+                            }
+
+                            fipnl.FileName = filename;
+                            if (isViewDate)
+                            {
+                                // Shows the file system creation time, which can differ from the time
+                                // encoded in the name.
+                                fipnl.CreatedDate = fi.CreationTime.ToString("g", myCIclone.DateTimeFormat);
+                            }
+                            fileNameList.Add(fipnl);
+                            fipnl.Priorty = Priorty + 0.1f;
+                            fipnl.MouseClick += (sender, e) =>
+                                {
+                                    OnSelectFile(sender, null);
+                                };
+                            fipnl.LoadContent();
+                            fipnl.IsVisible = false;                     
                         }
                         else
                         {
-                            fipnl.Value = filename;
+                            control.Order = i;
                         }
-
-                        fipnl.FileName = filename;
-                        if (isViewDate)
-                        {
-                            // Shows the file system creation time, which can differ from the time
-                            // encoded in the name.
-                            fipnl.CreatedDate = fi.CreationTime.ToString("g", myCIclone.DateTimeFormat);
-                        }
-                        fileNameList.Add(fipnl);
-                        fipnl.Priorty = Priorty + 0.1f;
-                        fipnl.MouseClick += (sender, e) =>
-                            {
-                                OnSelectFile(sender, null);
-                            };
-                        fipnl.LoadContent();
-                        fipnl.IsVisible = false;                     
+                        ++i;
                     }
-                    else
-                    {
-                        control.Order = i;
-                    }
-                    ++i;
-                }
                 
-                AddRangeControl(fileNameList);
-                ScrollMoveThumb(null, null);
-                parentWin.IsLoading = false;
+                    // Rows added by an earlier call are in Controls already.
+                    AddRangeControl(fileNameList.Where(f => !Controls.Contains(f)).ToArray());
+                    ScrollMoveThumb(null, null);
+                    parentWin.IsLoading = false;
+                }
             }).Start();
         }
 

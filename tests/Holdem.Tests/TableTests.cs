@@ -517,5 +517,42 @@ namespace Holdem.Tests
                 p.OnGame(() => dirs.IBtnClose_MouseClick(null, null));
             }
         }
+
+        [Fact]
+        public void G3_HistoryShowsShortNamesAsTheyAreAMissingFolderAsEmptyAndARereadOnce()
+        {
+            // A session folder made before the user's id is known has seven fields.
+            string log = Path.GetDirectoryName(Game1.LogFolderName), odd = "HoldemLog2026-01-01-10-00-00-000", gone = "HoldemLogGone";
+            Directory.CreateDirectory(Path.Combine(log, gone));
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(log, odd)).FullName, odd + "-1.alf"), "");
+            p.OnGame(() => Get<TaskBar>(p.Game, "tb").DicEvent["OpenLogViewer"](null, EventArgs.Empty));
+            LogDirViewerWindow dirs = (LogDirViewerWindow)Get<Window>(p.Game, "masterWin").SortedWindowList.First(w => w is LogDirViewerWindow);
+            try
+            {
+                Until(() => dirs.IsExistsDirName(odd));
+                List<DirectoryInfoPnl> dirRows = Get<List<DirectoryInfoPnl>>(Get<object>(dirs, "decPnl"), "dirNameList");
+                Assert.Equal(odd, dirRows.Find(d => d.DirName == odd).Value);
+                Directory.Delete(Path.Combine(log, gone));
+                p.OnGame(() => ProgramFixture.Click(dirRows.Find(d => d.DirName == gone)));
+                Until(() => !Get<LogFileEntryViewerWindow>(dirs, "lfevWin").IsLoading);
+                p.OnGame(() => ProgramFixture.Click(dirRows.Find(d => d.DirName == odd)));
+
+                LogFileEntryViewerWindow files = Get<LogFileEntryViewerWindow>(dirs, "lfevWin");
+                Panel panel = Get<Panel>(files, "fecPnl");
+                List<FileInfoPnl> rows = Get<List<FileInfoPnl>>(panel, "fileNameList");
+                Until(() => rows.Count == 1 && !files.IsLoading);
+                Assert.Equal(odd + "-1", rows[0].Value);
+                // A second reading, as the save dialog's after a save, adds only the new file's row.
+                File.WriteAllText(Path.Combine(log, odd, odd + "-2.alf"), "");
+                p.OnGame(() => files.ReadFileEntry(files.UpperDirectory, false));
+                Until(() => rows.Count == 2 && !files.IsLoading);
+                Assert.Equal(2, panel.Controls.OfType<FileInfoPnl>().Count());
+            }
+            finally
+            {
+                p.OnGame(() => dirs.IBtnClose_MouseClick(null, null));
+                Directory.Delete(Path.Combine(log, odd), true);
+            }
+        }
     }
 }
