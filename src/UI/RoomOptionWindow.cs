@@ -139,7 +139,7 @@ namespace Holdem.UI
         public RoomOptionWindow(Dictionary<string, Texture2D> dicImage,
                                 Dictionary<string, SpriteFont> dicFont,
                                 Hashtable htEffect)
-            : base(dicImage, dicFont, null)
+            : base(dicImage, dicFont, htEffect)
         {
             this.HasComboBox = true;
             this.HasCloseWin = true;
@@ -258,9 +258,9 @@ namespace Holdem.UI
         /// </summary>
         private void BtnCancel_MouseClick(object sender, MouseEventArgs e)
         {
-            // Returns the checkbox to the committed state; isTempMute keeps the discarded value
-            // until the next click or LoadContent.
+            // Returns the checkbox and the pending mute state to the committed state.
             chkMute.IsChecked = IsMute; //cancle restore value
+            isTempMute = IsMute;
             SetSliderAutoChargeRatio(tempThumbLoc); //cancle restore value
 
             IsEnabled = false;

@@ -214,6 +214,22 @@ namespace Holdem.Tests
         }
 
         [Fact]
+        public void T8_AMuteCancelledInTheRoomsOptionsIsNotCommittedByALaterOk()
+        {
+            AtTable(false, m =>
+            {
+                RoomOptionWindow option = Get<RoomOptionWindow>(m, "roWin");
+                Tap(m, "btnRoomOption");
+                Tap(option, "chkMute");
+                Tap(option, "btnCancel");
+                Tap(m, "btnRoomOption");
+                Tap(option, "btnOk");
+                Expect("setAutoCharge$");
+                Assert.False(option.IsMute);
+            });
+        }
+
+        [Fact]
         public void X8_ANoticeFromTheServerShowsItsText()
         {
             Control root = Get<Control>(p.Game, "masterWin");
