@@ -1112,7 +1112,7 @@ namespace Holdem.UI
             Control lblRankProbability = this.Controls.FirstOrDefault(c => c is Label && c.Name == ("lblRank" + ranking + "Probability"));
             if (lblRankProbability != null)
             {
-                (lblRankProbability as Label).Text = probability.ToString("0.##") + " %";
+                (lblRankProbability as Label).Text = dicRankingProb[ranking].ToString("0.##") + " %";
             }
 
             for (int i = 20; i < 25; i++)

@@ -109,7 +109,7 @@ namespace Holdem.UI
         /// fields.
         /// </summary>
         public OptionWindow(Dictionary<string, Texture2D> dicImage, Dictionary<string, SpriteFont> dicFont, Hashtable htEffect)
-            : base(dicImage, dicFont)
+            : base(dicImage, dicFont, htEffect)
         {
             HasComboBox = true;
             HasCloseWin = true;

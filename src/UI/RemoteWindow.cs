@@ -16,11 +16,8 @@ namespace Holdem.UI
             set
             {
                 isAutoRoom = value;
-                // Setting false does not hide lblAuto, so once shown the AUTO label stays visible.
-                if (value)
-                {
-                    lblAuto.IsEnabled = true;
-                }
+                // The AUTO label is shown while the room is automatic and hidden again after.
+                lblAuto.IsEnabled = value;
             }
         }
 

@@ -404,6 +404,7 @@ namespace Holdem.UI
             if (CntLimitPlayers == -1)
             {
                 this.IsExistRoom = false;
+                SetBackColor();
                 btnEnter.Text = Translation.Trans("Create");
                 btnEnter.BackColor = Color.Goldenrod;
                 return;
