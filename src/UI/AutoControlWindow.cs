@@ -791,7 +791,8 @@ namespace Holdem.UI
                 }
                 cbSelectSplit.SetKeyByValue(factors[6]);
                 cbSelectCalcMethod.SetKeyByValue(factors[7]);
-                this.SetAutoFactors();
+                if (!this.SetAutoFactors())
+                    return false;
 
                 string[] handList = samullFileArr[1].Split(new char[] { '@' }, StringSplitOptions.RemoveEmptyEntries);
                 hrWin.HandList = new List<int[]>();
@@ -887,6 +888,7 @@ namespace Holdem.UI
             }
             catch (Exception)
             {
+                msWin.NoticeMsg(Translation.Trans("Fail to save"), 1000, "fail");
             }
         }
 
