@@ -13,7 +13,7 @@ namespace Holdem
         }
         public int GetHashCode(Card obj)
         {
-            return obj.GetHashCode();
+            return obj.Num.GetHashCode();
         }
     }
 }

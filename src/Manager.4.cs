@@ -570,20 +570,31 @@ namespace Holdem
 
                 if (rank == 7)
                 {
-                    // Only the top five cards of the flush suit are tested for a straight flush. A
-                    // lower run inside a six- or seven-card flush is not detected, and neither is
-                    // an A-2-3-4-5 suited run. A top card of Num 12 turns the straight flush into
-                    // rank 11.
-                    if (retTempCardList[0].Num - retTempCardList[4].Num == 4)
+                    // Each run of five cards of the flush suit is tested for a straight flush,
+                    // highest first, and then the A-2-3-4-5 suited run. A top card of Num 12
+                    // turns the straight flush into rank 11.
+                    for (int i = 0; rank == 7 && i + 4 < retTempCardList.Count; i++)
                     {
-                        if (retTempCardList[0].Num == 12)
+                        if (retTempCardList[i].Num - retTempCardList[i + 4].Num == 4)
                         {
-                            rank = 11;
+                            if (retTempCardList[i].Num == 12)
+                            {
+                                rank = 11;
+                            }
+                            else
+                            {
+                                rank = 10;
+                            }
+
+                            retTempCardList = retTempCardList.GetRange(i, 5);
                         }
-                        else
-                        {
-                            rank = 10;
-                        }
+                    }
+
+                    // As for the plain wheel, the ace is added back by the top-card fill.
+                    if (rank == 7 && retTempCardList[0].Num == 12 && retTempCardList.Count(c => c.Num < 4) == 4)
+                    {
+                        rank = 10;
+                        retTempCardList = retTempCardList.Where(c => c.Num < 4).ToList();
                     }
                 }
             }

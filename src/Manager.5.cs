@@ -191,8 +191,7 @@ namespace Holdem
                             break;
                     }
                     // Below rank 7 only outcomes ranking 7, 10 or 11 are kept. From 7 up to 9
-                    // every outcome is removed, so slot 22 can come out negative by the 10 and 11
-                    // count.
+                    // only the 10 and 11 outcomes are kept, so slot 22 comes out 0.
                     if (pMyRank < 7)
                     {
                         if (thisRank != 7 && thisRank != 10 && thisRank != 11)
@@ -202,7 +201,10 @@ namespace Holdem
                     }
                     else if (pMyRank < 10)
                     {
-                        sfCountClone.Remove(sfCount);
+                        if (thisRank != 10 && thisRank != 11)
+                        {
+                            sfCountClone.Remove(sfCount);
+                        }
                     }
                 }
 
@@ -223,7 +225,7 @@ namespace Holdem
         }
 
         /// <summary>
-        /// Groups board cards that share a Num. Jumping i to j skips the matched cards, so three of
+        /// Groups board cards that share a Num. A card already in a group starts none, so three of
         /// a kind gives one group of three, not also a group of two.
         /// </summary>
         private List<List<Card>> GetCenterCardPairList(List<Card> pCenterCardList)
@@ -232,6 +234,11 @@ namespace Holdem
 
             for (int i = 0; i < pCenterCardList.Count; i++)
             {
+                if (pairCenterCardList.Exists(g => g.Contains(pCenterCardList[i])))
+                {
+                    continue;
+                }
+
                 var innerCenterCardList = new List<Card>();
 
                 for (int j = i + 1; j < pCenterCardList.Count; j++)
@@ -243,9 +250,6 @@ namespace Holdem
                             innerCenterCardList.Add(pCenterCardList[i]);
                         }
                         innerCenterCardList.Add(pCenterCardList[j]);
-                        // This also moves the outer index, so cards between i and j that were not
-                        // matched are passed over.
-                        i = j;
                     }
                 }
 

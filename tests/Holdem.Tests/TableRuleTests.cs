@@ -351,6 +351,28 @@ namespace Holdem.Tests
         }
 
         [Fact]
+        public void AFlushDrawCountsNoOutcomesWhenTheUsersHandIsAFlushAlready()
+        {
+            Manager m = Open(6, 9, "0.01/0.02", User("bob", 1));
+            try
+            {
+                // The flush is bettered only by the straight flushes (4h with any card, 8h 9h), which
+                // slot 23 shows; slot 22 keeps no other outcome.
+                List<Card> center = HandRankRuleTests.Cards("5h 6h 7h"), mine = HandRankRuleTests.Cards("2h 3h"), deck = new List<Card>();
+                p.OnGame(() =>
+                {
+                    Call(m, "SetDeckList", deck, center, mine);
+                    Call(m, "PrevFlushProbability", deck, center, mine, 7);
+                });
+                Assert.Equal(0m, ProgramFixture.Get<Dictionary<int, decimal>>(m.AcWin, "dicRankingProb")[22]);
+            }
+            finally
+            {
+                Close(6);
+            }
+        }
+
+        [Fact]
         public void R3_OverTheTableTheAutoWindowsSaveAndThenTheBarsStartTakeTheirTaps()
         {
             Manager m = Open(6, 9, "0.01/0.02", User("alice", 0), User("bob", 1));
@@ -446,6 +468,8 @@ namespace Holdem.Tests
         [InlineData("As Ad Ah Kc Ks Kd 2h", 8)]
         [InlineData("As Ad Ah Ac Ks Kd Kh", 9)]
         [InlineData("5h 6h 7h 8h 9h Ad As", 10)]
+        [InlineData("5h 6h 7h 8h 9h Kh Ad", 10)]
+        [InlineData("Ah 2h 3h 4h 5h 9d Kc", 10)]
         [InlineData("Th Jh Qh Kh Ah 2d 2s", 11)]
         public void EvaluatorRanksHighCardToRoyalFlush(string cards, int rank)
         {
@@ -466,6 +490,20 @@ namespace Holdem.Tests
             Call("SetDeckList", deck, center, mine);
             int rank = (int)Call("SetRank", center.Concat(mine).ToList());
             Assert.Equal((decimal)beat / of, (decimal)Call("GetMyRankOfRankRatio", rank, deck, center, mine));
+        }
+
+        [Fact]
+        public void BoardCardsOfOneNumberAreGroupedWhereverTheyLie()
+        {
+            var groups = (List<List<Card>>)Call("GetCenterCardPairList", Cards("Ks 9h Kd 9c 2s"));
+            Assert.Equal(new[] { 11, 7 }, groups.Select(g => g.Count == 2 ? g[0].Num : -1));
+        }
+
+        [Fact]
+        public void TheNumberComparerHashesCardsOfOneNumberAlike()
+        {
+            var byNum = new CardNumComaprer();
+            Assert.Single(Cards("9s 9h").Distinct(byNum));
         }
     }
 }
