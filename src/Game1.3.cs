@@ -101,15 +101,19 @@ namespace Holdem
         }
 
         /// <summary>
-        /// Closing the alert with either OK or dismiss sets isCheckedConFail.
+        /// Closing the alert with either OK or dismiss sets isCheckedConFail. The alert is made
+        /// on the UI thread, also for callers on the reader, timer and prediction threads.
         /// </summary>
         public static void MsgBox(string msg, int delayTime = 0)
         {
-            AlertDialog alert = new AlertDialog.Builder(Game.Activity).Create();
-            alert.SetMessage(msg);
-            alert.DismissEvent += (s, e) => { isCheckedConFail = true; };
-            alert.SetButton("OK", (s, e) => { isCheckedConFail = true; });
-            alert.Show();
+            Game.Activity.RunOnUiThread(() =>
+            {
+                AlertDialog alert = new AlertDialog.Builder(Game.Activity).Create();
+                alert.SetMessage(msg);
+                alert.DismissEvent += (s, e) => { isCheckedConFail = true; };
+                alert.SetButton("OK", (s, e) => { isCheckedConFail = true; });
+                alert.Show();
+            });
         }
 
         /// <summary>
@@ -961,6 +965,8 @@ namespace Holdem
                     }
                     else
                     {
+                        // A client that connected while shutdown began is closed, not left open.
+                        UserInfo.Client?.Close();
                         Game1.MsgBox("Connection fail\r\nPlease check http://gameportal.example");
                         Game1.IsForcedExit = true;
 
@@ -969,6 +975,7 @@ namespace Holdem
                 }
                 catch (System.Exception ex)
                 {
+                    UserInfo.Client?.Close();
                     Game1.MsgBox("Connection fail\r\nPlease check http://gameportal.example");
                     Game1.IsForcedExit = true;
 
