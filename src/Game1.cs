@@ -120,7 +120,7 @@ namespace Holdem {
 			// Only when the screen is taller than the Width:Height aspect allows is Height
 			// rescaled; wider or equal screens keep the values as they are.
 			if (ScreenHeight > ScreenWidth * Height / Width) {
-				Height = (int)(Height * (float)ScreenHeight / ScreenHeight);
+				Height = (int)(Height * (float)ScreenHeight / (ScreenWidth * Height / Width));
 			}
 			ReadEnvironmentFile();
 			// The device's decimal separator is captured before the culture is forced to en-US, so
@@ -223,9 +223,10 @@ namespace Holdem {
 		private static string file_get_contents(string fileName) {
 			string body = string.Empty;
 			if (fileName.ToLower().StartsWith("http:") || fileName.ToLower().StartsWith("https:")) {
-				WebClient webClient = new WebClient();
-				byte[] data = webClient.DownloadData(fileName);
-				body = Encoding.ASCII.GetString(data);
+				using (WebClient webClient = new WebClient()) {
+					byte[] data = webClient.DownloadData(fileName);
+					body = Encoding.ASCII.GetString(data);
+				}
 			}
 			return body;
 		}
@@ -308,8 +309,9 @@ namespace Holdem {
 						} else if (usefulData.StartsWith("okReconnect$")) {
 							isSetReconnect = true;
 							managerList.ForEach(m => m.SetSaveLog(this, new StateEventArgs("Reconnect _ " + GetDateTime()))); 
-							// Each okReconnect$ creates a fresh signal timer, using the period
-							// most recently set by setCsPeriod$.
+							// Each okReconnect$ replaces the signal timer with a fresh one, using
+							// the period most recently set by setCsPeriod$.
+							timer1?.Dispose();
 							timer1 = new Timer(CheckSignal, null, 1000, period);
 						} else if (usefulData.StartsWith("failRecon$")) {
 							// A failed reconnect is final: this is flagged as a forced exit, the
