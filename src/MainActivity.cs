@@ -99,7 +99,7 @@ namespace Holdem
                     et.Text = tbSender.Text;
                     if (tbSender.IsNumber)
                     {
-                        et.InputType = Android.Text.InputTypes.NumberFlagDecimal;
+                        et.InputType = Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
                     }
                     if (tbSender.IsPassword)
                     {
@@ -170,9 +170,9 @@ namespace Holdem
             else
             {
                 var k = (char)e.Event.UnicodeChar;
-                if (e.Event.Action == KeyEventActions.Down)
+                if (e.Event.Action == KeyEventActions.Up)
                 {
-                    InboundCharEvent(k);
+                    InboundCharEvent?.Invoke(k);
                 }
             }
 

@@ -78,6 +78,7 @@ namespace Android.Text
 	public enum InputTypes
 	{
 		ClassText = 0x1,
+		ClassNumber = 0x2,
 		TextVariationPassword = 0x80,
 		NumberFlagDecimal = 0x2000,
 	}
