@@ -21,11 +21,12 @@ namespace Holdem
             {
 
                 chipAmount = value;
-                // Locks the old list, then swaps in a new one, so a Draw running at the same time
-                // keeps its own list to read.
+                // Refills the one list under its lock, so a Draw running at the same time reads
+                // the old piles to their end first.
                 lock (chipSplit)
                 {
-                    chipSplit = ChipCount.Count(chipAmount);
+                    chipSplit.Clear();
+                    chipSplit.AddRange(ChipCount.Count(chipAmount));
                 }
             }
         }

@@ -267,6 +267,11 @@ namespace Holdem
                                 {
                                     isError = true;
                                 }
+                                finally
+                                {
+                                    imgClient.DownloadDataCompleted -= dcHandler;
+                                    imgClient.Dispose();
+                                }
                             };
                             imgClient.DownloadDataAsync(new Uri(url));
                             isWait = true;

@@ -28,6 +28,7 @@ namespace Holdem
             tv.Text = "Downloading...";
             new Thread(() =>
             {
+                FileOutputStream outputStream = null;
                 try
                 {
                     Game1.NewVersion.Remove(Game1.NewVersion.Length - 1);
@@ -39,10 +40,10 @@ namespace Holdem
                     Java.IO.File extStorageDirectory = Android.OS.Environment.ExternalStorageDirectory;
                     string path = System.IO.Path.Combine(extStorageDirectory.Path, "Download", "com.elrotix.holdem.apk");
                     var file = new Java.IO.File(path);
-                    var outputStream = new FileOutputStream(file);
+                    outputStream = new FileOutputStream(file);
 
                     Log.Info("DOWNLOAD", "saving...");
-                    Stream input = c.InputStream;
+                    using Stream input = c.InputStream;
                     int totalSize = c.ContentLength;
                     viewDrawer.Progress = 0;
                     viewDrawer.Max = totalSize;
@@ -90,6 +91,7 @@ namespace Holdem
                 }
                 finally
                 {
+                    outputStream?.Close();
                     System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
                 }
             }).Start();

@@ -212,7 +212,7 @@ namespace Holdem
         {
             // predicateCnt is raised before the lock is taken, so it also counts callers that are
             // still waiting to enter.
-            predicateCnt++;
+            System.Threading.Interlocked.Increment(ref predicateCnt);
             lock (predicateLock)
             {
                 if (acWin != null && acWin.IsOn)
@@ -274,6 +274,7 @@ namespace Holdem
                             }
                             // The exception is rethrown after it is shown. The finally block still
                             // moves the round forward and clears isProcPredicate.
+                            System.Threading.Interlocked.Decrement(ref predicateCnt);
                             throw;
                         }
                         finally
@@ -299,9 +300,8 @@ namespace Holdem
                         }
                     }
                 }
-                // This line only runs inside the lock, so it always balances the increment made
-                // above.
-                predicateCnt--;
+                // This line, or the one before the rethrow, balances the increment made above.
+                System.Threading.Interlocked.Decrement(ref predicateCnt);
             }
         }
 

@@ -246,6 +246,7 @@ namespace Holdem
             // Drops any chip animation still in flight, so it cannot later add ReturnAmt to a new
             // occupant.
             RemoveControl(mtm);
+            mtm = null;
         }
 
         /// <summary>
@@ -1140,8 +1141,7 @@ namespace Holdem
         {
             try
             {
-                // TimeSpan.Milliseconds is only the 0..999 part of the elapsed time, and every
-                // timer below adds that part.
+                // Every timer below adds the whole elapsed time in milliseconds.
                 intv = DateTime.Now - prevDT;
                 prevDT = DateTime.Now;
 
@@ -1156,7 +1156,7 @@ namespace Holdem
                         // exclusive, or exactly 1 second when the delay option is off. It is drawn
                         // once and kept until the sit-out fires.
                         if (rndDelay == 0) rndDelay = MainActivity.IsSitDelay ? StaticRandom.Instance.Next(1, 13) : 1;
-                        autoSitOutTime += intv.Milliseconds;
+                        autoSitOutTime += (int)intv.TotalMilliseconds;
                         if (autoSitOutTime > rndDelay * 1000)
                         {
                             rndDelay = 0;
@@ -1297,7 +1297,7 @@ namespace Holdem
                     // Turn Count
                     if (IsTurn && IsStartTimer)
                     {
-                        time += intv.Milliseconds;
+                        time += (int)intv.TotalMilliseconds;
 
                         if (id == UserInfo.Id)
                         {
@@ -1326,7 +1326,7 @@ namespace Holdem
                     {
                         // This shares the time counter with the turn timer. Frames 0..3 of the
                         // winner strip advance every 200 ms.
-                        time += intv.Milliseconds;
+                        time += (int)intv.TotalMilliseconds;
                         if (time > 200)
                         {
                             time = 0;
@@ -1340,7 +1340,7 @@ namespace Holdem
                     {
                         // The charge effect has 5 columns and 2 rows of frames, steps every 150
                         // ms, and stops after about 3 s.
-                        chargeTime += intv.Milliseconds;
+                        chargeTime += (int)intv.TotalMilliseconds;
                         if (chargeTime > 150)
                         {
                             chargeDueTime += chargeTime;
@@ -1367,7 +1367,7 @@ namespace Holdem
                     // Bankrupt
                     if (IsBankrupt)
                     {
-                        bankruptTime += intv.Milliseconds;
+                        bankruptTime += (int)intv.TotalMilliseconds;
                         if (bankruptTime > 20)
                         {
                             bankruptDueTime += bankruptTime;
@@ -1388,7 +1388,7 @@ namespace Holdem
                     // Chat Message
                     if (!string.IsNullOrEmpty(ChatMsg))
                     {
-                        chatTime += intv.Milliseconds;
+                        chatTime += (int)intv.TotalMilliseconds;
 
                         // Chat bubbles clear themselves after 5 seconds.
                         if (chatTime > 5000)

@@ -79,6 +79,8 @@ namespace Holdem
             remove
             {
                 pressBtnBookDele -= value;
+                if (btnBook != null)
+                    btnBook.MouseClick -= value;
             }
         }
 
@@ -93,6 +95,8 @@ namespace Holdem
             remove
             {
                 pressBtnStartDele -= value;
+                if (btnStart != null)
+                    btnStart.MouseClick -= value;
             }
         }
 
