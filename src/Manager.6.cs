@@ -116,7 +116,7 @@ namespace Holdem
                 {
                     // The chat timer uses wall-clock time between updates, not game time; after
                     // ten seconds the message is cleared.
-                    managerChatTime += intv.Milliseconds;
+                    managerChatTime += (int)intv.TotalMilliseconds;
                     if (managerChatTime > 10 * 1000)
                     {
                         managerChatTime = 0;
