@@ -247,6 +247,7 @@ namespace Holdem
             // occupant.
             RemoveControl(mtm);
             mtm = null;
+            ReturnAmt = 0;
         }
 
         /// <summary>
