@@ -22,6 +22,15 @@ namespace Holdem.Collections
         }
 
         /// <summary>
+        /// Takes the listeners of list, whose place this copy takes
+        /// </summary>
+        public void TakeListeners(GameList<T> list)
+        {
+            Changed = list.Changed;
+            ChangedRange = list.ChangedRange;
+        }
+
+        /// <summary>
         /// Raise changed event
         /// </summary>
         public event EventHandler<StateEventArgs> Changed;

@@ -33,7 +33,7 @@ namespace Holdem.Controls
         public Control()
         {
             // Handlers on Changed run when the list itself raises it; AddControl and the other
-            // copy-and-swap methods replace the list instead and repeat this setup by hand.
+            // copy-and-swap methods hand them on to the new list and repeat this setup by hand.
             Controls = new GameList<Control>();
             Controls.Changed += SetIniPos;
             Controls.Changed += SetParent;
@@ -175,7 +175,7 @@ namespace Holdem.Controls
                     list.ForEach(c =>
                     {
                         if (parentCtrlList.Contains(c))
-                            cnt = 0;
+                            cnt--;
                     });
                 }
             }
@@ -692,6 +692,7 @@ namespace Holdem.Controls
                 list.Add(ctrl);
                 if (!ctrl.isLoadedContent)
                     ctrl.LoadContent();
+                list.TakeListeners(Controls);
                 Controls = list;
                 ctrl.Parent = this;
                 // The new child takes this control's current scale and snapshot before layout
@@ -701,6 +702,8 @@ namespace Holdem.Controls
                 SetLevel(this, null);
                 SetChildPos();
                 ctrl.GetParentWindow(ctrl, ref ctrl.parentWin);
+                if (this is Window && ctrl is Window)
+                    (this as Window).AddChildWindow(ctrl as Window);
             }
         }
 
@@ -710,6 +713,7 @@ namespace Holdem.Controls
             {
                 GameList<Control> list = new GameList<Control>(Controls);
                 list.AddRange(ctrlList);
+                list.TakeListeners(Controls);
                 Controls = list;
                 SetLevel(null, null);
                 foreach (Control c in ctrlList)
@@ -720,6 +724,8 @@ namespace Holdem.Controls
                     c.SetIniScale3(Scale3);
                     c.SetPrevScale(prevScale);
                     c.GetParentWindow(c, ref c.parentWin);
+                    if (this is Window && c is Window)
+                        (this as Window).AddChildWindow(c as Window);
                 }
                 SetChildPos();
             }
@@ -733,6 +739,7 @@ namespace Holdem.Controls
                 list.Insert(index, ctrl);
                 if (!ctrl.isLoadedContent)
                     ctrl.LoadContent();
+                list.TakeListeners(Controls);
                 Controls = list;
                 ctrl.Parent = this;
                 ctrl.SetIniScale3(Scale3);
@@ -740,6 +747,8 @@ namespace Holdem.Controls
                 SetLevel(this, null);
                 SetChildPos();
                 ctrl.GetParentWindow(ctrl, ref ctrl.parentWin);
+                if (this is Window && ctrl is Window)
+                    (this as Window).AddChildWindow(ctrl as Window);
             }
         }
 
@@ -749,6 +758,7 @@ namespace Holdem.Controls
             {
                 GameList<Control> list = new GameList<Control>(Controls);
                 list.Remove(ctrl);
+                list.TakeListeners(Controls);
                 Controls = list;
             }
         }
@@ -762,6 +772,7 @@ namespace Holdem.Controls
                 {
                     list.Remove(c);
                 }
+                list.TakeListeners(Controls);
                 Controls = list;
             }
         }

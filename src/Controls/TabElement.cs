@@ -72,11 +72,11 @@ namespace Holdem.Controls
 
                 lBtnTab.BackColor = Color.White;
             }
-            // Every child except the LabelButton header follows the enabled state, so inactive
+            // Every child except the header button follows the enabled state, so inactive
             // tabs can still be clicked.
             for (int i = 0; i < Controls.Count; i++)
             {
-                if (!(Controls[i] is Controls.LabelButton))
+                if (Controls[i] != lBtnTab)
                     Controls[i].IsEnabled = isEnabled;
             }
         }

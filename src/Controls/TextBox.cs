@@ -68,10 +68,9 @@ namespace Holdem.Controls
                                 else {
                                     isEndRow = false;
                                     isStartRow = false;
-                                    // This reads the row above by index Y - 1, so it assumes
-                                    // dispCursorPos.Y is at least 1 here. On row 0 the index would
-                                    // be -1.
-                                    dispCursorPos.X = dispRowList[dispCursorPos.Y - 1].Length -1;
+                                    // This reads the row above by index Y - 1, clamped to 0 as
+                                    // below, since Up can carry a row flag onto row 0.
+                                    dispCursorPos.X = dispRowList[dispCursorPos.Y -1 > 0 ? dispCursorPos.Y -1 : 0].Length -1;
                                     dispCursorPos.Y += dispCursorPos.Y > 0 ? -1 : 0;
                                     cursorLoc = new Vector2(GetLengthOfXVector(dispCursorPos), dispCursorPos.Y * fontHeight);
                                 }

@@ -177,15 +177,15 @@ namespace Holdem.Controls
 					// With no parent, placement uses the game screen size. With a parent, it uses
 					// the parent's size. The TopLeft, TopRight, TopOut and TopRightHalf positions
 					// apply only when there is a parent.
-					if (winLoc == WindowLocation.Left) Location = new Vector2(0, Game1.Height/2 + Size.Y/2);
-					else if (winLoc == WindowLocation.Right) Location = new Vector2(Game1.Width - Size.X, Game1.Height / 2 + Size.Y / 2);
+					if (winLoc == WindowLocation.Left) Location = new Vector2(0, Game1.Height/2 - Size.Y/2);
+					else if (winLoc == WindowLocation.Right) Location = new Vector2(Game1.Width - Size.X, Game1.Height / 2 - Size.Y / 2);
 					else if (winLoc == WindowLocation.Top) Location = new Vector2(Game1.Width / 2 - Size.X / 2, 0);
 					else if (winLoc == WindowLocation.Bottom) Location = new Vector2(Game1.Width / 2 - Size.X / 2, Game1.Height - Size.Y);
 					else if (winLoc == WindowLocation.Center) Location = new Vector2(Game1.Width / 2 - Size.X / 2, Game1.Height / 2 - Size.Y / 2);
 				}
 				else {
-					if (winLoc == WindowLocation.Left) Location = new Vector2(0, (Parent as Control).Size.Y / 2 + Size.Y / 2);
-					else if (winLoc == WindowLocation.Right) Location = new Vector2((Parent as Control).Size.X - Size.X, (Parent as Control).Size.Y / 2 + Size.Y / 2);
+					if (winLoc == WindowLocation.Left) Location = new Vector2(0, (Parent as Control).Size.Y / 2 - Size.Y / 2);
+					else if (winLoc == WindowLocation.Right) Location = new Vector2((Parent as Control).Size.X - Size.X, (Parent as Control).Size.Y / 2 - Size.Y / 2);
 					else if (winLoc == WindowLocation.Top) Location = new Vector2((Parent as Control).Size.X / 2 - Size.X / 2, 0);
 					else if (winLoc == WindowLocation.Bottom) Location = new Vector2((Parent as Control).Size.X / 2 - Size.X / 2, (Parent as Control).Size.Y - Size.Y);
 					else if (winLoc == WindowLocation.Center) Location = new Vector2((Parent as Control).Size.X / 2 - Size.X / 2, (Parent as Control).Size.Y / 2 - Size.Y / 2);

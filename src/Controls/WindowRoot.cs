@@ -852,7 +852,6 @@ namespace Holdem.Controls
             win.parentWin = this as Window;
             win.IsCreatedAfterStart = true;
             win.IsAbleDispose = true;
-            AddChildWindow(win);
             SortWindow(win);
             // A window that has just been created is never registered as front until its own
             // Update sees the pointer over it.
