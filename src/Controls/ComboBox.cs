@@ -266,6 +266,9 @@ namespace Holdem.Controls
                     }
                     else
                     {
+                        // Leaving the row drops a latched press, so only a release over it
+                        // counts.
+                        pressState[0] = false;
                         OnOffCursor(null);
                     }
                 }

@@ -298,9 +298,11 @@ namespace Holdem.Controls
                             isPressedRight[1] = false;
                         }
                         // Releasing outside drops a press that began inside, so dragging off the
-                        // panel and letting go is not a click.
+                        // panel and letting go is not a click, and with it any pending double press.
                         isPressedLeft[0] = false;
                         isPressedRight[0] = false;
+                        isWaitTime = false;
+                        isDoublePressed = false;
                     }
                 }
             }

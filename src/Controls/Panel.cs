@@ -591,6 +591,8 @@ namespace Holdem.Controls
                             // 패널 밖으로 마우스가 나갔을 경우 클릭 중이던 모든 컨트롤의 클릭 효과를 해제함
                             this.pressState[0] = false;
                             this.isPressedRight[0] = false;
+                            this.isWaitTime = false;
+                            this.isDoublePressed = false;
                         }
                     }
                 }

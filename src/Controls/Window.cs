@@ -28,12 +28,12 @@ namespace Holdem.Controls
 			get { return isMinimized; } 
 			set {
 				// A change requested while the minimize animation is starting is ignored.
-				// IsMinimizing is raised across the propagation to child windows so that recursive
-				// sets do not start again.
+				// Only this window's flag is raised while the change propagates, so each child
+				// window still takes the change.
 				if (IsMinimizing) {
 					return;
 				}
-				IsMinimizing = true;
+				isMinimizing = true;
 				isMinimized = value;
 				// if parent is minimized, Don't propagated to all the child.
 				if (!this.parentWin.IsMinimized) {

@@ -13,7 +13,7 @@ namespace Holdem.Tests
 {
     /// <summary>
     /// The UI toolkit's controls, through the program's windows where a job shows them, else on
-    /// controls made on the game's thread. Room 11 is this file's own.
+    /// controls made on the game's thread. Room 4 (after TableRuleTests) is this file's own.
     /// </summary>
     [Collection("Program")]
     public class ControlTests
@@ -28,7 +28,7 @@ namespace Holdem.Tests
         RoomSelectWindow Lobby => Get<RoomSelectWindow>(p.Game, "rsWin");
         Dictionary<string, Texture2D> Images => Get<Dictionary<string, Texture2D>>(p.Game, "dicImage");
         Dictionary<string, SpriteFont> Fonts => Get<Dictionary<string, SpriteFont>>(p.Game, "dicFont");
-        Manager Table => Get<List<Manager>>(p.Game, "managerList").Find(m => m.RoomNum == 11);
+        Manager Table => Get<List<Manager>>(p.Game, "managerList").Find(m => m.RoomNum == 4);
         Vector2 CenterOf(Control c)
         {
             Vector2 at = default;
@@ -36,16 +36,16 @@ namespace Holdem.Tests
             return at;
         }
 
-        /// <summary>Runs the test with room 11's table open, bob in seat 1, then leaves it.</summary>
+        /// <summary>Runs the test with room 4's table open, bob in seat 1, then leaves it.</summary>
         void AtTable(Action<Manager> test)
         {
-            foreach (string msg in new[] { "cntSeat$9$11", "okEnterRoom$0.01/0.02$0$False$False$0$Eleven$", "usrInfo$bob/1//0/2/0/bob/noPhoto_-.jpg/False/2$$False$False" })
-                p.Server.Send("11#>" + msg);
+            foreach (string msg in new[] { "cntSeat$9$4", "okEnterRoom$0.01/0.02$0$False$False$0$Four$", "usrInfo$bob/1//0/2/0/bob/noPhoto_-.jpg/False/2$$False$False" })
+                p.Server.Send("4#>" + msg);
             p.Until(() => Table != null && Table.IsGotUserInfo && !Table.IsLoading);
             try { test(Table); }
             finally
             {
-                p.Server.Send("11#>okSelectRoom$1000$50$0$0$True$False");
+                p.Server.Send("4#>okSelectRoom$1000$50$0$0$True$False");
                 p.Until(() => Table == null);
             }
         }
@@ -120,6 +120,70 @@ namespace Holdem.Tests
                 win.Controls.Add(other);
                 outer.IsActive = other.IsActive = true;
                 Assert.True(inner.HasActiveControl(inner));
+            });
+        }
+
+        [Fact]
+        public void ARowPressedAndLeftDoesNotPickItselfWhenThePointerIsOverItLater()
+        {
+            RoomMakerWindow maker = Get<RoomMakerWindow>(Lobby, "rmWin");
+            ComboBox players = Get<ComboBox>(maker, "cbCntPlayer");
+            p.OnGame(() => Click(Get<MainButton>(Get<List<RoomPnl>>(Lobby, "roomPnlList")[3], "btnEnter")));
+            try
+            {
+                p.OnGame(() => Click(players));
+                ComboBoxElementPnl six = Get<Panel>(players, "elementContainerPnl").Controls.OfType<ComboBoxElementPnl>().First(r => r.Order == 1);
+                p.Drag(CenterOf(six), CenterOf(maker) - new Vector2(0, maker.Rect.Height / 2 - 10));
+                p.Until(() => InputTouch.GetTouchReleased());
+                // Reopened, the list sees the pointer over the row with no button down, as on the
+                // first frame of a touch there.
+                p.OnGame(() =>
+                {
+                    Click(players);
+                    six.Update(new Rectangle(six.Rect.Center, new Point(1, 1)), new GameTime());
+                });
+                Assert.Equal("9", players.SelectedKeyValue.Key);
+            }
+            finally
+            {
+                p.OnGame(() =>
+                {
+                    players.SelectedKeyValue = new KeyValuePair<string, string>("9", "9");
+                    players.SetActive(false);
+                    Click(Get<MainButton>(maker, "btnCancel"));
+                });
+            }
+        }
+
+        [Fact]
+        public void ATapOnASeatLeftAtOnceDoesNotMakeTheNextTapADoubleTap()
+        {
+            AtTable(m =>
+            {
+                Player bob = Get<List<Player>>(m, "playerList")[1];
+                Control menu = Get<Control>(m, "pcm");
+                // The tap on bob's seat waits to tell a double tap apart; the pointer then shows
+                // up off the seat with no button down, as on the first frame of a touch elsewhere.
+                p.Tap(CenterOf(m));
+                p.Tap(CenterOf(bob));
+                p.Until(() => InputTouch.GetTouchReleased());
+                p.OnGame(() => bob.Update(new Rectangle(0, 0, 1, 1), new GameTime()));
+                System.Threading.Thread.Sleep(500);
+                p.Tap(CenterOf(bob));
+                Assert.Throws<TimeoutException>(() => p.Until(() => menu.IsEnabled, 1000));
+            });
+        }
+
+        [Fact]
+        public void MinimizingTheTableMinimizesItsLogWindowToo()
+        {
+            AtTable(m =>
+            {
+                LogTabWindow log = Get<LogTabWindow>(m, "ltWin");
+                p.OnGame(() => Click(Get<ImageButton>(m, "iBtnMin")));
+                Assert.True(log.IsMinimized);
+                p.OnGame(() => m.IsMinimized = false);
+                Assert.False(log.IsMinimized);
             });
         }
     }
