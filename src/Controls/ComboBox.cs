@@ -128,7 +128,7 @@ namespace Holdem.Controls
 
                 // The list is one 20-pixel row per option. For example, 5 options give a container
                 // 100 high.
-                elementContainerPnl.Size = new Vector2(120, elementContainerPnl.Controls.Count(e => e is ComboBoxElementPnl) * 20);
+                elementContainerPnl.Size = new Vector2(width, elementContainerPnl.Controls.Count(e => e is ComboBoxElementPnl) * 20);
                 elementContainerPnl.HasScrollBar = false;
 
                 foreach (Control control in elementContainerPnl.Controls)

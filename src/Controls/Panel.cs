@@ -102,6 +102,10 @@ namespace Holdem.Controls
                     sb.Location = new Vector2(OriginSize.X - sb.OriginSize.X, sb.OriginSize.X);
                     sb.SetMinValue(0, 1);
                 }
+                else
+                {
+                    sb.IsEnabled = false;
+                }
             }
         }
 
@@ -145,7 +149,7 @@ namespace Holdem.Controls
 
         public Panel(Dictionary<string, Texture2D> dicImage, Dictionary<string, SpriteFont> dicFont)
         {
-            // The scroll bar is always a child, but stays disabled until HasScrollBar is set.
+            // The scroll bar is always a child, but stays disabled while HasScrollBar is not set.
             sb = new ScrollBar(dicImage, true);
             sb.ThumbMoved += new EventHandler(ScrollMoveThumb);
             sb.ClickedUpButton += new EventHandler<MouseEventArgs>(ScrollUp);

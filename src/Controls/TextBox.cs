@@ -148,10 +148,9 @@ namespace Holdem.Controls
                         isBlink = true;
                         if (IsMultiLine) {
                             if (dispRowList.Count > 1) {
-                                // Y may reach dispRowList.Count here. ConvertDispToOriginCursorPos
-                                // skips the missing row, and the check below clamps cursorPos back
+                                // Y stops at the last row. The check below clamps cursorPos back
                                 // to Text.Length.
-                                if (dispCursorPos.Y < dispRowList.Count) {                                    
+                                if (dispCursorPos.Y < dispRowList.Count - 1) {                                    
                                     dispCursorPos.Y++;
                                     ConvertDispToOriginCursorPos();
                                     if (cursorPos > Text.Length) {
@@ -189,18 +188,18 @@ namespace Holdem.Controls
                 } else {
                     typedText = value;
                 }
-                // The limit is checked before inserting, so a multi-character string can push Text
-                // past MaxChar. For example, with MaxChar 5 and 4 characters typed, inserting "ab"
-                // gives 6.
+                // The limit is checked before inserting, and a multi-character string is cut to the
+                // slots left. For example, with MaxChar 5 and 4 characters typed, inserting "ab"
+                // inserts "a".
                 if (Text.Length < MaxChar) {
+                    typedText = typedText.Substring(0, Math.Min(typedText.Length, MaxChar - Text.Length));
                     if (cursorPos == Text.Length) {
                         Text += typedText;
                         cursorPos = Text.Length;
                     } else {
                         Text = Text.Insert(cursorPos, typedText);
-                        // Mid-text inserts advance the cursor by one no matter how long the
-                        // inserted string is.
-                        cursorPos ++;
+                        // Mid-text inserts advance the cursor past the inserted string.
+                        cursorPos += typedText.Length;
                     }
                 }
                 isStartRow = false;
@@ -476,9 +475,9 @@ namespace Holdem.Controls
                         txt += msg[i];
                         if (Font.MeasureString(txt).X > OriginSize.X) {
                             // A line break is inserted before the character that overflowed. txt
-                            // keeps growing across breaks, so once one row has overflowed, every
-                            // later character also triggers a break. i is advanced by 2 to step
-                            // over the inserted "\r\n".
+                            // takes the same breaks, and MeasureString gives the width of its
+                            // widest row, so each row is measured on its own. i is advanced by 2
+                            // to step over the inserted "\r\n".
                             txt = txt.Insert(i - 1, "\r\n");
                             msg = msg.Insert(i - 1, "\r\n");
                             i += 2;

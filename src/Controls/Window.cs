@@ -601,6 +601,7 @@ namespace Holdem.Controls
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
 			autoresetevent.WaitOne();
+			autoresetevent.Dispose();
 		}
 
 
