@@ -13,7 +13,7 @@ namespace Holdem.Tests
 {
     /// <summary>
     /// The UI toolkit's controls, through the program's windows where a job shows them, else on
-    /// controls made on the game's thread. Room 4 (after TableRuleTests) is this file's own.
+    /// controls made on the game's thread. Their table is room 4's, which each test closes again.
     /// </summary>
     [Collection("Program")]
     public class ControlTests
