@@ -128,7 +128,7 @@ namespace Holdem.Controls
 
                 // The list is one 20-pixel row per option. For example, 5 options give a container
                 // 100 high.
-                elementContainerPnl.Size = new Vector2(120, elementContainerPnl.Controls.Count(e => e is ComboBoxElementPnl) * 20);
+                elementContainerPnl.Size = new Vector2(width, elementContainerPnl.Controls.Count(e => e is ComboBoxElementPnl) * 20);
                 elementContainerPnl.HasScrollBar = false;
 
                 foreach (Control control in elementContainerPnl.Controls)
@@ -266,6 +266,9 @@ namespace Holdem.Controls
                     }
                     else
                     {
+                        // Leaving the row drops a latched press, so only a release over it
+                        // counts.
+                        pressState[0] = false;
                         OnOffCursor(null);
                     }
                 }

@@ -102,6 +102,10 @@ namespace Holdem.Controls
                     sb.Location = new Vector2(OriginSize.X - sb.OriginSize.X, sb.OriginSize.X);
                     sb.SetMinValue(0, 1);
                 }
+                else
+                {
+                    sb.IsEnabled = false;
+                }
             }
         }
 
@@ -145,7 +149,7 @@ namespace Holdem.Controls
 
         public Panel(Dictionary<string, Texture2D> dicImage, Dictionary<string, SpriteFont> dicFont)
         {
-            // The scroll bar is always a child, but stays disabled until HasScrollBar is set.
+            // The scroll bar is always a child, but stays disabled while HasScrollBar is not set.
             sb = new ScrollBar(dicImage, true);
             sb.ThumbMoved += new EventHandler(ScrollMoveThumb);
             sb.ClickedUpButton += new EventHandler<MouseEventArgs>(ScrollUp);
@@ -591,6 +595,8 @@ namespace Holdem.Controls
                             // 패널 밖으로 마우스가 나갔을 경우 클릭 중이던 모든 컨트롤의 클릭 효과를 해제함
                             this.pressState[0] = false;
                             this.isPressedRight[0] = false;
+                            this.isWaitTime = false;
+                            this.isDoublePressed = false;
                         }
                     }
                 }
