@@ -22,6 +22,7 @@ namespace Holdem.Tests.Harness
         public MainActivity Activity { get; private set; }
         public Game1 Game { get; private set; }
         readonly ConcurrentQueue<Action> onGame = new ConcurrentQueue<Action>();
+        readonly GameThread gameThread;
 
         /// <summary>What the client sent while the fixture started it, in order.</summary>
         public string[] StartMessages { get; }
@@ -47,7 +48,7 @@ namespace Holdem.Tests.Harness
             }) { IsBackground = true }.Start();
             Assert.True(started.Wait(20000), "the program did not start");
             Until(() => Game.IsActive || Get<object>(Game, "masterWin") != null);
-            Game.Components.Add(new GameThread(Game, onGame));
+            Game.Components.Add(gameThread = new GameThread(Game, onGame));
             // The window takes the whole screen, as a window manager gives it under the start.
             Pointer("windowsize %1 " + Game1.ScreenWidth + " " + Game1.ScreenHeight + " windowmove %1 0 0");
 
@@ -153,19 +154,31 @@ namespace Holdem.Tests.Harness
             }
         }
 
-        /// <summary>A press and release at the point.</summary>
+        /// <summary>A press and release at the point, each seen by a frame however slow.</summary>
         public void Tap(Vector2 at)
         {
-            Pointer(Move(at) + " mousedown 1 sleep 0.2 mouseup 1");
+            Seen(Move(at) + " mousedown 1 sleep 0.2");
+            Seen("mouseup 1");
         }
 
         /// <summary>A press at from, held, a move in four steps to to, and a release there.</summary>
         public void Drag(Vector2 from, Vector2 to)
         {
-            string steps = "";
+            Seen(Move(from) + " mousedown 1 sleep 0.3");
             for (int i = 1; i <= 4; i++)
-                steps += " " + Move(from + (to - from) * i / 4f) + " sleep 0.1";
-            Pointer(Move(from) + " mousedown 1 sleep 0.3" + steps + " sleep 0.1 mouseup 1");
+                Seen(Move(from + (to - from) * i / 4f) + " sleep 0.1");
+            Seen("sleep 0.1 mouseup 1");
+        }
+
+        /// <summary>
+        /// Runs the pointer commands, then waits for two frames to be drawn: the game reads the
+        /// pointer once a frame, so a slow frame would miss what came and went between two.
+        /// </summary>
+        void Seen(string commands)
+        {
+            Pointer(commands);
+            int drawn = gameThread.Drawn;
+            Until(() => gameThread.Drawn >= drawn + 2);
         }
 
         static string Move(Vector2 v) => "mousemove --window %1 " + (int)v.X + " " + (int)v.Y;
@@ -206,9 +219,10 @@ namespace Holdem.Tests.Harness
         }
 
         /// <summary>Runs the queued test actions from the game's own update.</summary>
-        sealed class GameThread : GameComponent
+        sealed class GameThread : DrawableGameComponent
         {
             readonly ConcurrentQueue<Action> queue;
+            public volatile int Drawn;
 
             public GameThread(Microsoft.Xna.Framework.Game game, ConcurrentQueue<Action> queue) : base(game)
             {
@@ -220,6 +234,8 @@ namespace Holdem.Tests.Harness
                 while (queue.TryDequeue(out Action a))
                     a();
             }
+
+            public override void Draw(GameTime gameTime) => Drawn++;
         }
     }
 
