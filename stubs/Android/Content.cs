@@ -98,17 +98,17 @@ namespace Android.Content.Res
 	public class Resources
 	{
 		// The screen the game runs on: SDL's current mode of display 0, asked before the game
-		// starts SDL for itself (MonoGame's GraphicsAdapter needs the game's window).
+		// starts SDL for itself (MonoGame's GraphicsAdapter needs the game's window). Video stays
+		// initialized for the game to share: an X connection opened again at once after one is
+		// closed is now and then refused, and SDL then falls back to a 1024x768 offscreen display.
 		public DisplayMetrics DisplayMetrics
 		{
 			get
 			{
 				SDL_Init(SdlInitVideo);
 				int result = SDL_GetCurrentDisplayMode(0, out SdlDisplayMode mode);
-				string error = result < 0 ? Marshal.PtrToStringUTF8(SDL_GetError()) : null;
-				SDL_QuitSubSystem(SdlInitVideo);
-				if (error != null)
-					throw new InvalidOperationException(error);
+				if (result < 0)
+					throw new InvalidOperationException(Marshal.PtrToStringUTF8(SDL_GetError()));
 				return new DisplayMetrics { WidthPixels = mode.W, HeightPixels = mode.H };
 			}
 		}
@@ -125,7 +125,6 @@ namespace Android.Content.Res
 		}
 
 		[DllImport(Sdl)] static extern int SDL_Init(uint flags);
-		[DllImport(Sdl)] static extern void SDL_QuitSubSystem(uint flags);
 		[DllImport(Sdl)] static extern int SDL_GetCurrentDisplayMode(int displayIndex, out SdlDisplayMode mode);
 		[DllImport(Sdl)] static extern IntPtr SDL_GetError();
 	}
