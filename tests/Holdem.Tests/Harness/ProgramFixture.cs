@@ -218,7 +218,7 @@ namespace Holdem.Tests.Harness
             Server.Dispose();
         }
 
-        /// <summary>Runs the queued test actions from the game's own update.</summary>
+        /// <summary>Runs the queued test actions from the game's own update, and counts the frames drawn.</summary>
         sealed class GameThread : DrawableGameComponent
         {
             readonly ConcurrentQueue<Action> queue;
