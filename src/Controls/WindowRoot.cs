@@ -346,11 +346,11 @@ namespace Holdem.Controls
         {
             // Returns 1 when the window is last in the sorted list, which is the front position,
             // and 0 otherwise, including for an empty list.
-            var win2 = sortedWindowList.LastOrDefault();
+            var frontWin = sortedWindowList.LastOrDefault();
             int rtnVal = 0;
-            if (win2 != null)
+            if (frontWin != null)
             {
-                rtnVal = win2.Equals(win) ? 1 : 0;
+                rtnVal = frontWin.Equals(win) ? 1 : 0;
             }
             return rtnVal;
         }
@@ -372,8 +372,8 @@ namespace Holdem.Controls
                     // Windows with IsTop set are held at the end of the list. A normal window goes
                     // just before the first of them, so it rises above every other normal window
                     // but stays under all IsTop windows.
-                    Window IsTopWin = tempSortedWindowList.FirstOrDefault(w => w.IsTop == true);
-                    if (IsTopWin == null)
+                    Window topWin = tempSortedWindowList.FirstOrDefault(w => w.IsTop == true);
+                    if (topWin == null)
                     {
                         tempSortedWindowList.Add(win);
                     }
@@ -381,7 +381,7 @@ namespace Holdem.Controls
                     {
                         // The index is taken after the Remove above, so it points into the copy as
                         // it now stands.
-                        tempSortedWindowList.Insert(tempSortedWindowList.IndexOf(IsTopWin), win);
+                        tempSortedWindowList.Insert(tempSortedWindowList.IndexOf(topWin), win);
                     }
                 }
                 else
@@ -622,11 +622,11 @@ namespace Holdem.Controls
                 }
             }
 
-            catch (Exception aa)
+            catch (Exception ex)
             {
                 // Any exception here is shown in a message box, not thrown, so one bad chain does
                 // not stop the frame.
-                Manager.MsgBox("error =" + aa);
+                Manager.MsgBox("error =" + ex);
             }
         }
 
@@ -880,7 +880,7 @@ namespace Holdem.Controls
                     // When the window has no parent, GetParentWindow is used to fill parentWin in
                     // before it is unlinked. The unlinking below reads parentWin without checking
                     // it for null.
-                    GetParentWindow((Control)this, ref parentWin);
+                    GetParentWindow(this, ref parentWin);
                 }
 
                 // 프론트컨트롤에서 삭제
@@ -936,7 +936,7 @@ namespace Holdem.Controls
         public void AlignWindow<T, TKey>(T item, Func<Window, TKey> keySelector, bool isAnimate) where T : Window where TKey : struct
         {
             int count = sortedWindowList.Count(s => s is T);
-            Window win = (Window)item;
+            Window win = item;
             // Tiling keeps the item's width-to-height ratio. Example: origin 400x300 gives a ratio
             // of 1.333, so a tile 200 wide is 150 high.
             float originRatio = win.OriginSize.X / win.OriginSize.Y;
@@ -971,7 +971,7 @@ namespace Holdem.Controls
                 }
             }
 
-            int num = 1;
+            int columns = 1;
             int row = 0, col = 0;
             foreach (Window child in sortedWindowList.Where(s => s is T).OrderBy(keySelector))
             {
@@ -1003,23 +1003,22 @@ namespace Holdem.Controls
 
                 col++;
 
-                // Wraps to a new row once the next tile would reach the right edge. num keeps the
-                // column count for the height worked out below.
+                // Wraps to a new row once the next tile would reach the right edge. columns keeps
+                // the column count for the height worked out below.
                 if (col * childSize.X + 1 * Scale3.X >= Size.X)
                 {
-                    num = col;
+                    columns = col;
                     col = 0;
                     row++;
                 }
                 child.OnAlignWindows(null);
             }
 
-            Window win2 = this as Window;
-            if (win2.IsResizable && !isAnimate)
+            if ((this as Window).IsResizable && !isAnimate)
             {
                 // The height comes from the rows used plus 40 scaled units, and is divided by
                 // Scale3 because Size is set in unscaled units.
-                Size = (new Vector2(Size.X, desY * (float)Math.Ceiling(((float)count / num))) + new Vector2(0, 40) * Scale3) / Scale3;
+                Size = (new Vector2(Size.X, desY * (float)Math.Ceiling(((float)count / columns))) + new Vector2(0, 40) * Scale3) / Scale3;
             }
             SortAfterEvent(item, keySelector);
         }
@@ -1034,7 +1033,7 @@ namespace Holdem.Controls
         /// <param name="isAnimate">isAnimate.</param>
         public void CascadeWindow<T, TKey>(T item, Func<Window, TKey> keySelector, bool isAnimate) where T : Window where TKey : struct
         {
-            Window win = (Window)item;
+            Window win = item;
             float originRatio = win.OriginSize.X / win.OriginSize.Y;
             float desX;
             // A cascade uses the item's starting scale when that scale is not 1.
@@ -1102,13 +1101,12 @@ namespace Holdem.Controls
         /// <param name="keySelector"></param>
         private void SortAfterEvent<T, TKey>(T item, Func<Window, TKey> keySelector)
         {
-            List<Window> ttt = new List<Window>(sortedWindowList);
-            List<Window> sortResult = new List<Window>();
+            List<Window> windows = new List<Window>(sortedWindowList);
             // Final order: other windows, then the aligned type sorted by key, then the IsTop
             // windows, so IsTop windows stay in front.
-            sortResult = ttt.Where(s => s is T == false && s.IsTop == false).ToList();
-            sortResult.AddRange(ttt.Where(s => s is T == true && s.IsTop == false).OrderBy(keySelector));
-            sortResult.AddRange(ttt.Where(s => s.IsTop == true));
+            List<Window> sortResult = windows.Where(s => s is T == false && s.IsTop == false).ToList();
+            sortResult.AddRange(windows.Where(s => s is T == true && s.IsTop == false).OrderBy(keySelector));
+            sortResult.AddRange(windows.Where(s => s.IsTop == true));
             sortedWindowList = sortResult;
         }
 
