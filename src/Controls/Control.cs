@@ -167,8 +167,7 @@ namespace Holdem.Controls
             int cnt = 1;
             if (parentWin != null)
             {
-                List<Control> list = new List<Control>();
-                list = parentWin.Controls.FindAll(c => c != sender && !(c is Window) && c.IsActive);
+                List<Control> list = parentWin.Controls.FindAll(c => c != sender && !(c is Window) && c.IsActive);
                 cnt = list.Count;
                 if (cnt > 0)
                 {

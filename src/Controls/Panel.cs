@@ -217,7 +217,7 @@ namespace Holdem.Controls
                 {
                     if (sum >= pos.Y)
                     {
-                        fEPnl = d as ElementPanel;
+                        fEPnl = d;
                         break;
                     }
                     sum += d.OriginSize.Y;
@@ -241,23 +241,23 @@ namespace Holdem.Controls
         /// </summary>
         public void SetControlLoc(ElementPanel pFirstEPnl)
         {
-            ElementPanel infTopEPnl = null;
+            ElementPanel topEPnl = null;
             if (pFirstEPnl != null)
             {
-                infTopEPnl = pFirstEPnl;
+                topEPnl = pFirstEPnl;
             }
             else
             {
-                infTopEPnl = this.Controls.Find(f => (f is ElementPanel) && (f as ElementPanel).IsEnabled) as ElementPanel;
+                topEPnl = this.Controls.Find(f => (f is ElementPanel) && (f as ElementPanel).IsEnabled) as ElementPanel;
             }
 
-            if (infTopEPnl != null)
+            if (topEPnl != null)
             {
                 foreach (var c in this.Controls.Where(c => (c is ElementPanel)).Select(c => (c as ElementPanel)))
                 {
                     // Rows are placed by Order relative to the top row, every row taking its own
                     // height as the step, so equal row heights are assumed.
-                    c.Location = new Vector2(c.Location.X, (c.Order - infTopEPnl.Order) * c.OriginSize.Y);
+                    c.Location = new Vector2(c.Location.X, (c.Order - topEPnl.Order) * c.OriginSize.Y);
 
                     // A row is enabled only when its top plus 5 lies within the panel height; rows
                     // above or below are disabled so they neither draw nor take input.
