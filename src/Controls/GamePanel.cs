@@ -18,19 +18,19 @@ namespace Holdem.Controls
         {
             // Copy to a local so a handler removed on another thread between the null check and
             // the call cannot leave a null delegate.
-            MouseEventHandler mouseclickHandler = this.MouseRightClick;
-            if (mouseclickHandler != null)
+            MouseEventHandler handler = this.MouseRightClick;
+            if (handler != null)
             {
-                mouseclickHandler(this, e);
+                handler(this, e);
             }
         }
         public event MouseEventHandler MouseOutClick = null;
         protected virtual void OnMouseOutClick(MouseEventArgs e)
         {
-            MouseEventHandler mouseclickHandler = this.MouseOutClick;
-            if (mouseclickHandler != null)
+            MouseEventHandler handler = this.MouseOutClick;
+            if (handler != null)
             {
-                mouseclickHandler(this, e);
+                handler(this, e);
             }
         }
         /// <summary>
@@ -309,30 +309,30 @@ namespace Holdem.Controls
         }
         void OnOffCursor(MouseEventArgs e)
         {
-            MouseEventHandler mouseclickHandler = this.offCursorEventDele;
-            if (mouseclickHandler != null)
+            MouseEventHandler handler = this.offCursorEventDele;
+            if (handler != null)
             {
                 // Hover and click handlers always receive null args; only right and outside clicks
                 // carry the pointer rectangle.
-                mouseclickHandler(this, null);
+                handler(this, null);
             }
 
         }
         void OnMouseClick(MouseEventArgs e)
         {
-            MouseEventHandler mouseclickHandler = this.mouseClickEventDele;
-            if (mouseclickHandler != null)
+            MouseEventHandler handler = this.mouseClickEventDele;
+            if (handler != null)
             {
-                mouseclickHandler(this, null);
+                handler(this, null);
             }
 
         }
         void OnOnCursor(MouseEventArgs e)
         {
-            MouseEventHandler mouseclickHandler = this.onCursorEventDele;
-            if (mouseclickHandler != null)
+            MouseEventHandler handler = this.onCursorEventDele;
+            if (handler != null)
             {
-                mouseclickHandler(this, e);
+                handler(this, e);
             }
 
         }
