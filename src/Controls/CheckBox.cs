@@ -61,8 +61,7 @@ namespace Holdem.Controls
             {
                 if (Rect.Intersects(mouseRect))
                 {
-                    MouseState mouse = Mouse.GetState();
-                    if (mouse.LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed())
+                    if (Mouse.GetState().LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed())
                         isPressed = true;
                     // A click needs the mouse released, touch released and a press that came
                     // before, so a touch-only release also depends on the mouse button reading as

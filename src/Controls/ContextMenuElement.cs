@@ -21,9 +21,7 @@ namespace Holdem.Controls
             {
                 base.Order = value;
 
-                Vector2 size = this.Size;
-
-                this.Location = new Vector2(0, base.Order * size.Y);
+                this.Location = new Vector2(0, base.Order * this.Size.Y);
             }
         }
 

@@ -91,7 +91,7 @@ namespace Holdem.Controls
                     {
                         Vector2 distance = this.Pos - this.DestPos;
                         // A stepCnt of zero divides by zero here, giving an infinite or NaN step.
-                        this.stepPos = distance / (float)stepPosCnt;
+                        this.stepPos = distance / stepPosCnt;
                     }                    
 
                     stepPosCnt--;
@@ -99,7 +99,7 @@ namespace Holdem.Controls
                     {
                         // Position walks from the start toward DestPos and lands on it exactly
                         // when the count reaches 0.
-                        this.Location2 = this.DestPos + this.stepPos * (float)stepPosCnt;
+                        this.Location2 = this.DestPos + this.stepPos * stepPosCnt;
                     }
                     else
                     {
@@ -131,9 +131,7 @@ namespace Holdem.Controls
             {
                 if (this.Rect.Intersects(mouseRect))
                 {
-                    var mouseState = Mouse.GetState();
-
-                    if (mouseState.LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed())
+                    if (Mouse.GetState().LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed())
                     {                        
                         if (this.isPressedLeft == false)
                         {

@@ -46,9 +46,7 @@ namespace Holdem.Controls
             {
                 // Pixel offset of Min along the unscaled width. Example: Min 20, Max 100, width
                 // 200 gives 40. A zero Max gives 0 so the division cannot fail.
-                float loc = Max == 0 ? 0 : (float)Min / (float)Max * OriginSize.X; 
-
-                return loc;
+                return Max == 0 ? 0 : (float)Min / (float)Max * OriginSize.X;
             }
             private set { }
         }

@@ -95,17 +95,13 @@ namespace Holdem.Controls
             if (IsEnabled && IsFront)
             {
 
-                Rectangle rect = Rect;
-
-                if (rect.Intersects(mouseRect))
+                if (Rect.Intersects(mouseRect))
                 {
                     OnOnCursor(null);
 
 
-                    MouseState mState = Mouse.GetState();
-
                    
-                    if (mState.LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed())
+                    if (Mouse.GetState().LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed())
                     {
                         // The grab offset is recorded only on the first pressed frame, so the
                         // thumb does not jump to the pointer while it is dragged.

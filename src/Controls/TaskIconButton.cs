@@ -50,7 +50,7 @@ namespace Holdem.Controls
                 {
                     timeOfTurn = value;
                     Player me = linkedWindow.Controls.OfType<Player>().First(p => p.Id == UserInfo.Id);
-                    processRate = (float)(timeOfTurn + me.OriginWaitTime - me.WaitTime) / (float)me.OriginWaitTime;
+                    processRate = (float)(timeOfTurn + me.OriginWaitTime - me.WaitTime) / me.OriginWaitTime;
                 }
             }
         }

@@ -348,8 +348,7 @@ namespace Holdem.Controls
         public override void Update(Rectangle mouseRect, GameTime gameTime) {
             if (IsEnabled && !IsReadOnly) {
                 if (IsFront) {
-                    var rect = Rect;
-                    if (rect.Intersects(mouseRect)) {
+                    if (Rect.Intersects(mouseRect)) {
                         if (Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton == ButtonState.Pressed || InputTouch.GetTouchPressed()) {
                             if (isPressed == false) isPressed = true;
                         } else {
@@ -670,7 +669,7 @@ namespace Holdem.Controls
             try {
                 // This maps a 0..1 scroll ratio onto the pixel overflow height and converts it to
                 // a starting row, rounding up.
-                txtStartRow = Convert.ToInt32(Math.Ceiling((height * (float)(float)scrollRatio) / fontHeight));
+                txtStartRow = Convert.ToInt32(Math.Ceiling((height * (float)scrollRatio) / fontHeight));
 
                 txtEndRow = txtStartRow + Convert.ToInt32(OriginSize.Y / fontHeight);
                 if (txtEndRow > txtArr.Length - 1) {
