@@ -34,7 +34,7 @@ namespace Holdem.Controls
                 {
                     // Resizes only the ElementPanel children, such as tabs, leaving a 5-pixel
                     // margin.
-                    if (con is Controls.ElementPanel)
+                    if (con is ElementPanel)
                         con.Size = new Vector2(Size.X - 5, Size.Y - 5);
                 }
             }
@@ -55,7 +55,7 @@ namespace Holdem.Controls
             Controls.Add(tElement);
         }
 
-        public void SetElemnetDisenabled(TabElement sender)
+        public void SetOtherTabsDisabled(TabElement sender)
         {
             foreach (TabElement element in elementList)
             {
@@ -82,7 +82,7 @@ namespace Holdem.Controls
 
             // Passing null disables every tab, since no element equals null; then only the tab
             // with order 0 is enabled.
-            SetElemnetDisenabled(null);
+            SetOtherTabsDisabled(null);
             foreach (TabElement element in elementList)
             {
                 if (element.Order == 0)

@@ -91,7 +91,7 @@ namespace Holdem.Controls
             // Enables this tab before the container disables the others, because the container
             // skips the sender.
             SetTabEnabled(true);
-            (Parent as TabContainer).SetElemnetDisenabled(this);
+            (Parent as TabContainer).SetOtherTabsDisabled(this);
 
             // Panels with scroll bars get their thumb position re-applied when the tab becomes
             // active.
