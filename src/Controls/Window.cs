@@ -394,7 +394,7 @@ namespace Holdem.Controls
 
 								// The top 30 units, scaled by Scale3.Y, count as the title strip
 								// used for dragging.
-								if (mouseRect.Y < Rect.Top + (30) * Scale3.Y && isAbleMoveWin) IsIntersectsComboBox = true;
+								if (mouseRect.Y < Rect.Top + BarHeight * Scale3.Y && isAbleMoveWin) IsIntersectsComboBox = true;
 								else IsIntersectsComboBox = false;
 
 								if (ScaleRect.Intersects(mouseRect) && isAbleReSizeScale) Game1.ResizeCursor = this.GetHashCode();  // ※ 모든 커서가 동작해야 하기 때문에 이곳으로 보낸다.
@@ -527,7 +527,7 @@ namespace Holdem.Controls
                 // 0.1.
                 sp.Draw(Image, Pos, null, Color.Gainsboro, 0, Center, new Vector2(Size.X, Size.Y), SpriteEffects.None, Level / 1000f + Priorty + 0.008f);
 				sp.Draw(Image, Pos, null, Color.CornflowerBlue, 0, Center,
-					new Vector2(Size.X, 30 * Scale3.Y), SpriteEffects.None, Level / 1000f + Priorty + ((this.IsIntersectsComboBox) ? 0.05f : 0.0081f));
+					new Vector2(Size.X, BarHeight * Scale3.Y), SpriteEffects.None, Level / 1000f + Priorty + ((this.IsIntersectsComboBox) ? 0.05f : 0.0081f));
 			}
 			else {
 				sp.Draw(Image, Pos, null, BackColor, 0, Center, new Vector2(Size.X, Size.Y), SpriteEffects.None, Level / 1000f + Priorty + 0.008f);

@@ -953,7 +953,7 @@ namespace Holdem.Controls
                     desY = desX / originRatio;
                     // With a combo box, 30 scaled units at the top hold the combo box and buttons
                     // and are taken off the height.
-                    float tempHeight = Size.Y - ((this as Window).HasComboBox ? 30 : 0) * Scale2.Y * Scale3.Y; // 콤보박스,버튼 높이
+                    float tempHeight = Size.Y - ((this as Window).HasComboBox ? Window.BarHeight : 0) * Scale2.Y * Scale3.Y; // 콤보박스,버튼 높이
                     if (desY * Math.Ceiling(((float)count / j)) <= tempHeight)
                     {
                         break;
@@ -993,12 +993,12 @@ namespace Holdem.Controls
 
                 if (isAnimate)
                 {
-                    child.DestPos = new Vector2(col * childSize.X, row * childSize.Y) + Pos + ((this as Window).HasComboBox ? new Vector2(0, 30) : Vector2.Zero) * Scale2 * Scale3;
+                    child.DestPos = new Vector2(col * childSize.X, row * childSize.Y) + Pos + ((this as Window).HasComboBox ? new Vector2(0, Window.BarHeight) : Vector2.Zero) * Scale2 * Scale3;
                     child.SetPosAnimate(5, 0);
                 }
                 else
                 {
-                    child.Location2 = new Vector2(col * childSize.X, row * childSize.Y) + Pos + ((this as Window).HasComboBox ? new Vector2(0, 30) : Vector2.Zero) * Scale2 * Scale3;
+                    child.Location2 = new Vector2(col * childSize.X, row * childSize.Y) + Pos + ((this as Window).HasComboBox ? new Vector2(0, Window.BarHeight) : Vector2.Zero) * Scale2 * Scale3;
                 }
 
                 col++;
@@ -1070,12 +1070,12 @@ namespace Holdem.Controls
                 Vector2 v = (rowStep * new Vector2(30, 30) + colStep * new Vector2(50, 0)) * Scale2 * Scale3;
                 if (isAnimate)
                 {
-                    child.DestPos = v + Pos + ((this as Window).HasComboBox ? new Vector2(0, 30) : Vector2.Zero) * Scale2 * Scale3; // 콤보박스,버튼 높이
+                    child.DestPos = v + Pos + ((this as Window).HasComboBox ? new Vector2(0, Window.BarHeight) : Vector2.Zero) * Scale2 * Scale3; // 콤보박스,버튼 높이
                     child.SetPosAnimate(5, 0);
                 }
                 else
                 {
-                    child.Location2 = v + Pos + ((this as Window).HasComboBox ? new Vector2(0, 30) : Vector2.Zero) * Scale2 * Scale3;
+                    child.Location2 = v + Pos + ((this as Window).HasComboBox ? new Vector2(0, Window.BarHeight) : Vector2.Zero) * Scale2 * Scale3;
                 }
 
                 rowStep += 1;
