@@ -263,8 +263,7 @@ namespace Holdem.Controls
         /// </summary>
         public void HasFrontChildWindowInPos(Rectangle mouseRect, ref bool hasWin)
         {
-            Window window = this as Window;
-            foreach (Window win in window.SortedWindowList)
+            foreach (Window win in (this as Window).SortedWindowList)
             {
                 if (win.IsEnabled)
                 {
