@@ -127,10 +127,10 @@ namespace Holdem.UI
                 chkFullScreen.FontSize = 1;
                 // The click only marks that full screen changed. The caller reads IsFullScreen and
                 // IsChangedFullScreen to apply it.
-                chkFullScreen.MouseClick += (MouseEventHandler)((s, e) =>
+                chkFullScreen.MouseClick += (s, e) =>
                 {
                     IsChangedFullScreen = true;
-                });
+                };
             }
             {//lblVoice
                 lblVoice = new Label(dicImage, dicFont);

@@ -443,26 +443,26 @@ namespace Holdem.UI
             btnBuyinCharge.Location = new Vector2(460, 70);
             btnBuyinCharge.Text = Translation.Trans("Charge");
             btnBuyinCharge.IsEnabled = false;
-            btnBuyinCharge.MouseClick += (MouseEventHandler)((object s, MouseEventArgs e) =>
+            btnBuyinCharge.MouseClick += (object s, MouseEventArgs e) =>
             {
                 // After sending the request the button disables itself and tells the manager to
                 // hide its own charge control, so one click sends one request.
                 linkedManager.TransactionMsg("buyinCharge$", false);
                 LinkedManager.SetBtnChargeByRemote(false);
                 btnBuyinCharge.IsEnabled = false;                
-            });
+            };
             btnShow = new MainButton(dicImage, dicFont);
             btnShow.Location = new Vector2(580, 70);
             btnShow.Text = Translation.Trans("Show\r\nCard");
             btnShow.IsEnabled = false;
-            btnShow.MouseClick += (MouseEventHandler)((object s, MouseEventArgs e) =>
+            btnShow.MouseClick += (object s, MouseEventArgs e) =>
             {
                 // Sends the show request once, then hides the manager's show/muck panel and
                 // disables this button.
                 linkedManager.TransactionMsg("showFold$", false);
                 LinkedManager.SetShowMuckPnlByRemote(false);
                 btnShow.IsEnabled = false;               
-            });
+            };
             remoteControlContainerPnl = new Panel(dicImage, dicFont);
             remoteControlContainerPnl.Name = "remoteEntryContainerPnl";
             remoteControlContainerPnl.Controls.Add(lblRoomNum);
