@@ -759,8 +759,7 @@ namespace Holdem.UI
         {
             try
             {
-                string filePath = path;
-                string samullFile = Decrypt(File.ReadAllText(filePath), true);
+                string samullFile = Decrypt(File.ReadAllText(path), true);
                 string[] samullFileArr = samullFile.Split(new char[] { '$' }, StringSplitOptions.RemoveEmptyEntries);
                 string[] factors = samullFileArr[0].Split(new char[] { '@' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int r = 0; r < factors.Count(); r++)

@@ -193,8 +193,7 @@ namespace Holdem.UI
 			int i = 0;
 			foreach (int[] hand in HandList)
 			{
-				int[] localH = hand;
-				DragPanel selectedDPnl = dragPnlList.Find(d => d.Hand[0] == localH[0] && d.Hand[1] == localH[1]);
+				DragPanel selectedDPnl = dragPnlList.Find(d => d.Hand[0] == hand[0] && d.Hand[1] == hand[1]);
 				selectedDPnl.Order = i;
 				selectedDPnl.Text = (selectedDPnl.Order + 1) + "\r\n " + ConvertCardNum(hand[0]) + ", " + ConvertCardNum(hand[1]);
 				// Slot i lies at column i % maxCol and row i / maxCol. With maxCol 10, slot 23 is

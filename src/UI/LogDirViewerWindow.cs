@@ -118,8 +118,7 @@ namespace Holdem.UI
                     string[] decText = new string[fileText.Length];
                     for (int i = 0; i < fileText.Length; i++)
                     {
-                        string dec = Decrypt(fileText[i], true);
-                        decText[i] = dec;
+                        decText[i] = Decrypt(fileText[i], true);
                     }
 
                     (logWin as LogContentViewer).SetContent(decText);
