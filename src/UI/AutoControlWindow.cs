@@ -759,9 +759,9 @@ namespace Holdem.UI
         {
             try
             {
-                string samullFile = Decrypt(File.ReadAllText(path), true);
-                string[] samullFileArr = samullFile.Split(new char[] { '$' }, StringSplitOptions.RemoveEmptyEntries);
-                string[] factors = samullFileArr[0].Split(new char[] { '@' }, StringSplitOptions.RemoveEmptyEntries);
+                string fileText = Decrypt(File.ReadAllText(path), true);
+                string[] fileTextArr = fileText.Split(new char[] { '$' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] factors = fileTextArr[0].Split(new char[] { '@' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int r = 0; r < factors.Count(); r++)
                 {
                     string[] fArr = factors[r].Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
@@ -793,7 +793,7 @@ namespace Holdem.UI
                 if (!this.SetAutoFactors())
                     return false;
 
-                string[] handList = samullFileArr[1].Split(new char[] { '@' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] handList = fileTextArr[1].Split(new char[] { '@' }, StringSplitOptions.RemoveEmptyEntries);
                 hrWin.HandList = new List<int[]>();
                 foreach (string h in handList)
                 {
