@@ -103,8 +103,8 @@ namespace Holdem.UI
                 mainText = UserInfo.CapitalSymbol + ((totalBonus - this.holdemBonus) * Game1.UsdCredit).ToString((sender as Slider).Max * Game1.UsdCredit > 10 ? "0.##" : "0.####");
             else
             {
-                decimal mainCredit = totalBonus - this.holdemBonus;
-                mainText = mainCredit.ToString((sender as Slider).Max > 1 ? "0.##" : "0.###");
+                decimal mainBonus = totalBonus - this.holdemBonus;
+                mainText = mainBonus.ToString((sender as Slider).Max > 1 ? "0.##" : "0.###");
             }
             lBtnMainBonus.Text = Translation.Trans("Wallet") + " Bonus : " + mainText;
         }
