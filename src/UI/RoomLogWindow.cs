@@ -69,7 +69,7 @@ namespace Holdem.UI
         }
         #endregion
 
-        public void AddAllPlayer(string date, string logCode)
+        public void AddLog(string date, string logCode)
         {
             try
             {
@@ -81,12 +81,12 @@ namespace Holdem.UI
 
                 // Rows are numbered by how many exist: the new row gets Order cnt and displays No
                 // cnt + 1, so the first row shows 1.
-                RoomLogPnl userinfo = new RoomLogPnl(dicImage, dicFont, cnt);
-                userinfo.LoadContent();
-                userinfo.Order = cnt;
-                userinfo.LogDate = date;
-                userinfo.LogCode = logCode;
-                userinfo.No = cnt + 1;
+                RoomLogPnl logPnl = new RoomLogPnl(dicImage, dicFont, cnt);
+                logPnl.LoadContent();
+                logPnl.Order = cnt;
+                logPnl.LogDate = date;
+                logPnl.LogCode = logCode;
+                logPnl.No = cnt + 1;
 
                 //순서에 따른 좌표 결정
                 if (cnt != 0)
@@ -94,22 +94,22 @@ namespace Holdem.UI
                     // Each new row is placed relative to the row with Order 0, so rows stay
                     // aligned if that row has moved. With a row height of 20, row 3 sits 60 below
                     // row 0.
-                    RoomLogPnl[] sInfoListSelect = roomLogEntryContainerPnl.Controls.Where(r => r is RoomLogPnl && (r as RoomLogPnl).Order == 0).Select(r => r as RoomLogPnl).ToArray();
-                    if (sInfoListSelect.Length > 0)
-                        userinfo.Location = new Vector2(0, sInfoListSelect[0].Location.Y + userinfo.Size.Y * cnt);
+                    RoomLogPnl[] firstLogPnls = roomLogEntryContainerPnl.Controls.Where(r => r is RoomLogPnl && (r as RoomLogPnl).Order == 0).Select(r => r as RoomLogPnl).ToArray();
+                    if (firstLogPnls.Length > 0)
+                        logPnl.Location = new Vector2(0, firstLogPnls[0].Location.Y + logPnl.Size.Y * cnt);
                     else
-                        userinfo.Location = new Vector2(0, userinfo.Size.Y + userinfo.Size.Y * cnt);
+                        logPnl.Location = new Vector2(0, logPnl.Size.Y + logPnl.Size.Y * cnt);
                 }
                 else
                 {
-                    userinfo.Location = new Vector2(0, 0);
+                    logPnl.Location = new Vector2(0, 0);
                 }
                 // Rows alternate background colour by position: even rows are LightGray and odd
                 // rows are GhostWhite.
-                userinfo.DefaultBackColor = (cnt % 2 == 0 ? Color.LightGray : Color.GhostWhite);
+                logPnl.DefaultBackColor = (cnt % 2 == 0 ? Color.LightGray : Color.GhostWhite);
 
 
-                roomLogEntryContainerPnl.AddControl(userinfo);
+                roomLogEntryContainerPnl.AddControl(logPnl);
                 // Called after each add so the scroll position is refreshed to include the new
                 // row.
                 roomLogEntryContainerPnl.ScrollMoveThumb(this, null);
