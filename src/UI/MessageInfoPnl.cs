@@ -242,7 +242,7 @@ namespace Holdem.UI
             else if (IsRead)
                 DefaultBackColor = Color.LightGray;
             else                
-                DefaultBackColor = new Color((int)Color.LightGray.R, Color.LightGray.G - 30, Color.LightGray.B - 70);
+                DefaultBackColor = new Color(Color.LightGray.R, Color.LightGray.G - 30, Color.LightGray.B - 70);
         }
 
         public override void Draw(SpriteBatch sp)

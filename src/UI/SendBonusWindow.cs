@@ -153,7 +153,7 @@ namespace Holdem.UI
             MessageWindow msgW = new MessageWindow(this.dicImage, this.dicFont, this.htEffect, true);
             this.CreateWindow(msgW);
             msgW.NoticeMsg(msg, dueTime, effect);
-            msgW.Location2 = this.Pos + new Vector2(this.Size.X / 2 - (msgW).Size.X / 2, 0);
+            msgW.Location2 = this.Pos + new Vector2(this.Size.X / 2 - msgW.Size.X / 2, 0);
         }
 
         public override void LoadContent()
