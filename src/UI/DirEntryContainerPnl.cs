@@ -72,10 +72,10 @@ namespace Holdem.UI
                         myCIclone.DateTimeFormat.PMDesignator = "PM";
                         myCIclone.DateTimeFormat.DateSeparator = "/";
                      
-                        DirectoryInfoPnl fipnl = new DirectoryInfoPnl(dicTexture, dicFont, i, false);
-                        DirectoryInfo fi = new DirectoryInfo(dir);
-                        string filename = fi.Name;
-                        if (filename.StartsWith("HoldemLog"))
+                        DirectoryInfoPnl dipnl = new DirectoryInfoPnl(dicTexture, dicFont, i, false);
+                        DirectoryInfo di = new DirectoryInfo(dir);
+                        string dirName = di.Name;
+                        if (dirName.StartsWith("HoldemLog"))
                         {
                             // Names look like "HoldemLog" followed by dash-separated fields: year,
                             // month, day, hour, minute, second, then at least two more, the eighth
@@ -83,7 +83,7 @@ namespace Holdem.UI
                             // non-numeric date part is shown as it is.
                             try
                             {
-                                var fileNames = filename.Replace("HoldemLog", string.Empty).Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+                                var fileNames = dirName.Replace("HoldemLog", string.Empty).Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
                                 int year = Convert.ToInt32(fileNames[0]);
                                 int month = Convert.ToInt32(fileNames[1]);
                                 int day = Convert.ToInt32(fileNames[2]);
@@ -92,30 +92,30 @@ namespace Holdem.UI
                                 int second = Convert.ToInt32(fileNames[5]);
                                 string tableNo = fileNames[7];
                                 DateTime creationTime = new DateTime(year, month, day, hour, minute, second);
-                                fipnl.Value = creationTime.ToString("g", myCIclone.DateTimeFormat) + " [" + tableNo + "]";
+                                dipnl.Value = creationTime.ToString("g", myCIclone.DateTimeFormat) + " [" + tableNo + "]";
                             }
                             catch (Exception)
                             {
-                                fipnl.Value = filename;
+                                dipnl.Value = dirName;
                             }
                         }
                         else
                         {
-                            fipnl.Value = filename;
+                            dipnl.Value = dirName;
                         }
                         
-                        fipnl.DirName = filename;
-                        dirNameList.Add(fipnl);
+                        dipnl.DirName = dirName;
+                        dirNameList.Add(dipnl);
                         // Rows are drawn just above the container so they stay in front of it.
-                        fipnl.Priorty = Priorty + 0.1f;
-                        fipnl.MouseClick += (sender, e) =>
+                        dipnl.Priorty = Priorty + 0.1f;
+                        dipnl.MouseClick += (sender, e) =>
                             {
                                 OnSelectDir(sender, null);
                             };
-                        fipnl.LoadContent();
+                        dipnl.LoadContent();
                         // Rows start hidden; ScrollMoveThumb afterwards decides which ones fall
                         // inside the visible area.
-                        fipnl.IsVisible = false;
+                        dipnl.IsVisible = false;
                     }
                     else
                     {
