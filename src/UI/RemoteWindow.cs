@@ -250,9 +250,7 @@ namespace Holdem.UI
         public RemoteWindow(Dictionary<string, Texture2D> dicImage, Dictionary<string, SpriteFont> dicFont, Manager manager)
             : base(dicImage, dicFont)
         {
-            {
-                HasComboBox = true;
-            }
+            HasComboBox = true;
 
 
             linkedManager = manager;
