@@ -99,14 +99,14 @@ namespace Holdem.UI
             pnl.Location = new Vector2(0, cnt * pnl.OriginSize.Y);
             pnl.Priorty = 0.3f;
 
-            pnl.MouseClick += new MouseEventHandler((s, e) =>
+            pnl.MouseClick += (s, e) =>
             {
                 UserInfo.ServerName = (s as ServerInfoPnl).ServerName;
                 UserInfo.ServerHost = (s as ServerInfoPnl).ServerHost;
                 UserInfo.Port = (s as ServerInfoPnl).Port;
                 OnCloseWindow(null);
                 this.IsEnabled = false;
-            });
+            };
             return pnl;
         }
 
