@@ -16,14 +16,14 @@ namespace Holdem
 		/// </summary>
 		private void ListeningProc(int msgRoom, string msg, Manager manager)
 		{
-			// ppp counts calls still in progress. A nonzero value here means this handler was
+			// procDepth counts calls still in progress. A nonzero value here means this handler was
 			// entered again before the previous call returned, and the box reports it.
-			if (ppp != 0) {
+			if (procDepth != 0) {
 				Manager.MsgBox("ppp");
 			}
 			// Every path through the chain falls through to the decrement at the end. An exception
-			// that leaves a branch uncaught skips it, and ppp then stays raised.
-			ppp++;
+			// that leaves a branch uncaught skips it, and procDepth then stays raised.
+			procDepth++;
 			// Cards arrive as "left/right" pairs joined by '#'. An empty list skips SetHand
 			// entirely.
 			if (msg.StartsWith("recv$")) {
@@ -1636,7 +1636,7 @@ namespace Holdem
 					manager.NoticeResult(Translation.Trans("{0} will be banned after this game.", pid), 3000, "confirm");
 				}
 			}
-			ppp--;
+			procDepth--;
 		}
 		
 	}

@@ -40,7 +40,7 @@ namespace Holdem {
 		bool isUpdate;
 		string updateAddr;
 		public static bool IsExit;
-		private int ppp;
+		private int procDepth;
 		int cntRoom = 50;
 		object lockObj = new object();
 		private string clockStr = string.Empty;
