@@ -158,26 +158,26 @@ namespace Holdem
                             // The face cell is read from the sheet in reverse order: column 12 -
                             // Num and row 3 - Kind. A community card shown in front is raised 10
                             // units.
-                            sp.Draw(this.cardImg, Pos + sc * Scale3, new Microsoft.Xna.Framework.Rectangle?(new Microsoft.Xna.Framework.Rectangle((Num - 12) * -1 * (int)OriginSize2.X, (Kind - 3) * -1 * (int)OriginSize2.Y, (int)OriginSize2.X, (int)OriginSize2.Y)), cardBackColor, this.Rotation, this.Center, Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
+                            sp.Draw(this.cardImg, Pos + sc * Scale3, new Rectangle((Num - 12) * -1 * (int)OriginSize2.X, (Kind - 3) * -1 * (int)OriginSize2.Y, (int)OriginSize2.X, (int)OriginSize2.Y), cardBackColor, this.Rotation, this.Center, Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
                         }
                         else
                         {
                             // Flip frames are 84 x 200 pixel cells in a row, with frame a at x = a
                             // * 84; the origin is moved down 41 to line the strip up with the
                             // card.
-                            sp.Draw(this.turnCardAni, Pos, new Microsoft.Xna.Framework.Rectangle?(new Microsoft.Xna.Framework.Rectangle(a * 84, 0, 84, 200)), Color.White, 0, Center + new Vector2(0, 41), Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
+                            sp.Draw(this.turnCardAni, Pos, new Rectangle(a * 84, 0, 84, 200), Color.White, 0, Center + new Vector2(0, 41), Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
                         }
                     }
                     else
                     {
                         // Column 13, row 3 is the card back. It is drawn before the card arrives,
                         // for a blank card, or while IsShowBack is set.
-                        sp.Draw(this.cardImg, Pos, new Microsoft.Xna.Framework.Rectangle?(new Microsoft.Xna.Framework.Rectangle(13 * (int)OriginSize2.X, 3 * (int)OriginSize2.Y, (int)OriginSize2.X, (int)OriginSize2.Y)), Color.White, this.Rotation, this.Center, Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
+                        sp.Draw(this.cardImg, Pos, new Rectangle(13 * (int)OriginSize2.X, 3 * (int)OriginSize2.Y, (int)OriginSize2.X, (int)OriginSize2.Y), Color.White, this.Rotation, this.Center, Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
                     }
                 }
                 else
                 {
-                    sp.Draw(cardImg, Pos, new Rectangle?(new Rectangle(13 * (int)OriginSize2.X, 3 * (int)OriginSize2.Y, (int)OriginSize2.X, (int)OriginSize2.Y)), Color.White, Rotation, Center, Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
+                    sp.Draw(cardImg, Pos, new Rectangle(13 * (int)OriginSize2.X, 3 * (int)OriginSize2.Y, (int)OriginSize2.X, (int)OriginSize2.Y), Color.White, Rotation, Center, Scale * Scale2 * Scale3, SpriteEffects.None, Level / 1000f + Priorty + Order / 1000f);
                 }
             }
         }

@@ -78,7 +78,7 @@ namespace Holdem
                                     // The chip colour is set by digit position: a 39-pixel cell
                                     // starting at 78 + (c % 11) * 39, with 78 taken off when c >
                                     // 10. Each chip sits 3 units above the one below it.
-                                    sp.Draw(chipImg, Pos + (new Vector2(-((c-k) * 20), -a * 3) - Magnification * 20) * Scale3, new Rectangle?(new Rectangle((78 + (c % 11) * 39) - (c > 10 ? 78 : 0), 0, 39, 33)), Color.White, 0, Vector2.Zero, (new Vector2(0.5f, 0.5f) + Magnification / 6) * Scale3, SpriteEffects.None, Level / 1000f + Priorty + a / 200f);
+                                    sp.Draw(chipImg, Pos + (new Vector2(-((c-k) * 20), -a * 3) - Magnification * 20) * Scale3, new Rectangle((78 + (c % 11) * 39) - (c > 10 ? 78 : 0), 0, 39, 33), Color.White, 0, Vector2.Zero, (new Vector2(0.5f, 0.5f) + Magnification / 6) * Scale3, SpriteEffects.None, Level / 1000f + Priorty + a / 200f);
                                     // Shadow drawn below the chips. a / 10 is integer division, so
                                     // the shadow scale only grows from the tenth chip up.
                                     sp.Draw(chipImg, Pos + new Vector2((float)(-((c - k) * 20) + (a + 1) * 2), ((a + 1) * 2)) * Scale3, new Rectangle((78 + (c % 11) * 39) - (c > 10 ? 78 : 0), 0, 39, 33), new Color(0, 0, 0, .3f), 0, Vector2.Zero, new Vector2(.5f * (1 + a / 10), .4f * (1 + a / 10)) * Scale3, SpriteEffects.None, Level / 1000f + Priorty - 0.201f);

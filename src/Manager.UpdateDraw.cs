@@ -167,10 +167,10 @@ namespace Holdem
                 // Mobile takes a 1000 by 580 region starting at 232, 10 of the texture; other
                 // devices take the full 1280 by 720.
                 sp.Draw(this.dicImage[roWin.SelectedTable], this.Pos,
-               new Rectangle?(MainActivity.IsMobile ? new Rectangle(232, 10, 1000, 580) : new Rectangle(0, 0, 1280, 720)), Color.White, 0f, this.Center, Scale3,
+               MainActivity.IsMobile ? new Rectangle(232, 10, 1000, 580) : new Rectangle(0, 0, 1280, 720), Color.White, 0f, this.Center, Scale3,
                SpriteEffects.None, 0.021f);
                 sp.Draw(this.dicImage[roWin.SelectedBgImage], this.Pos,
-                 new Rectangle?(MainActivity.IsMobile  ? new Rectangle(232, 10, 1000, 580) : new Rectangle(0, 0, 1280, 720)), Color.White, 0f, this.Center, Scale3,
+                 MainActivity.IsMobile  ? new Rectangle(232, 10, 1000, 580) : new Rectangle(0, 0, 1280, 720), Color.White, 0f, this.Center, Scale3,
                  SpriteEffects.None, 0.02f);
 
 
