@@ -442,7 +442,7 @@ namespace Holdem
 				lgWin.SetPrincipalWindowScale3();
 				lgWin.SetScale3();
 
-				float screenRatio = (float)ActivityWidth / (float)ActivityHeight;
+				float screenRatio = (float)ActivityWidth / ActivityHeight;
 
 				if (MainActivity.IsMobile)
 				{

@@ -183,12 +183,12 @@ namespace Holdem {
 								// The service returns BTC per 1 USD. Dividing 0.0001 by it gives
 								// the USD value of 0.0001 BTC; for example, at 0.00002 BTC/USD
 								// this gives 5 USD per credit unit.
-								UsdCredit = (decimal)0.0001 / exchangeRate;
+								UsdCredit = 0.0001m / exchangeRate;
 								IsUsdMode = true;
 								isChangedUsdMode = true;
 							}
 						} else if (UserInfo.Capital == "GTQ") {
-							UsdCredit = (decimal)0.1;
+							UsdCredit = 0.1m;
 							IsUsdMode = true;
 							isChangedUsdMode = true;
 						}

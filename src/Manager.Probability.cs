@@ -312,7 +312,7 @@ namespace Holdem
             {
                 // This is the falling product n·(n-1)…(n-r+1) divided by r!. For example, C(47,2)
                 // = 47·46/2 = 1081. The ulong product may overflow for a large r.
-                return Convert.ToDecimal((decimal)Factorial(n, r) / (decimal)Factorial(r));
+                return (decimal)Factorial(n, r) / Factorial(r);
             }
             else
             {
@@ -372,7 +372,7 @@ namespace Holdem
             }
 
             // This gives the position as a percentage of the list.
-            acWin.SetCenterProbability(-1, (decimal)i/(decimal)handList.Count * 100);
+            acWin.SetCenterProbability(-1, (decimal)i/handList.Count * 100);
         }
 
         //0. None

@@ -303,7 +303,7 @@ namespace Holdem
         {
             // SetRanking sorts the cards high to low by Num, then by Kind. Both the pair grouping
             // and the straight scan depend on that order. cardList itself is left unsorted.
-            List<Card> tempCardList = cardList.Where(c=>true).OrderByDescending(c => c.Num).ThenByDescending(c => c.Kind).ToList();
+            List<Card> tempCardList = cardList.OrderByDescending(c => c.Num).ThenByDescending(c => c.Kind).ToList();
             List<Card> tempRecvCardList2 = new List<Card>();
             tempRecvCardList2.AddRange(tempCardList);
             List<Card>[] cardsNumList = new List<Card>[3];
@@ -709,7 +709,7 @@ namespace Holdem
                 // Combination(n, 1) is n, so the result is hits divided by all enumerated
                 // outcomes. Example on the turn: 46 deck cards give hits / 46 * 100.
                 this.acWin.SetCenterProbability(20,
-                    (decimal)newList.Count / this.Combination((ulong)(numerator), 1) * 100);
+                    (decimal)newList.Count / this.Combination(numerator, 1) * 100);
             }
             else
             {
