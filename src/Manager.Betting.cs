@@ -79,8 +79,8 @@ namespace Holdem
                 // The copy starts with every outcome and is filtered down, so the original list
                 // can still be enumerated while entries are removed from the copy.
                 var sfCountClone = new List<List<Card>>(sfCounts);
-                var listType10 = new List<List<Card>>();
-                var listType11 = new List<List<Card>>();
+                var straightFlushList = new List<List<Card>>();
+                var royalStraightFlushList = new List<List<Card>>();
 
                 foreach (var sfCount in sfCounts)
                 {
@@ -88,10 +88,10 @@ namespace Holdem
                     switch (thisRank)
                     {
                         case 10:
-                            listType10.Add(sfCount);
+                            straightFlushList.Add(sfCount);
                             break;
                         case 11:
-                            listType11.Add(sfCount);
+                            royalStraightFlushList.Add(sfCount);
                             break;
                     }
                     // Below rank 4 an outcome is kept only when it ranks 4, 5, 6, 10 or 11; from 4
@@ -115,9 +115,9 @@ namespace Holdem
                 // Slot 21 is the kept share minus the 10 and 11 outcomes, which slots 23 and 24
                 // show. Combination(loop, 1) is the outcome count, so 54 kept of 1081 gives about
                 // 5.0. Slot 21 is set fresh, while 23 and 24 are added to.
-                acWin.SetCenterProbability(21, (decimal)(sfCountClone.Count - (listType10.Count + listType11.Count)) / Combination(loop, 1) * 100);
-                acWin.AddCenterProbability(23, (decimal)listType10.Count / Combination(loop, 1) * 100);
-                acWin.AddCenterProbability(24, (decimal)listType11.Count / Combination(loop, 1) * 100);
+                acWin.SetCenterProbability(21, (decimal)(sfCountClone.Count - (straightFlushList.Count + royalStraightFlushList.Count)) / Combination(loop, 1) * 100);
+                acWin.AddCenterProbability(23, (decimal)straightFlushList.Count / Combination(loop, 1) * 100);
+                acWin.AddCenterProbability(24, (decimal)royalStraightFlushList.Count / Combination(loop, 1) * 100);
             }
             else
             {
@@ -175,8 +175,8 @@ namespace Holdem
                 }
 
                 var sfCountClone = new List<List<Card>>(sfCounts);
-                var listType10 = new List<List<Card>>();
-                var listType11 = new List<List<Card>>();
+                var straightFlushList = new List<List<Card>>();
+                var royalStraightFlushList = new List<List<Card>>();
 
                 foreach (var sfCount in sfCounts)
                 {
@@ -184,10 +184,10 @@ namespace Holdem
                     switch (thisRank)
                     {
                         case 10:
-                            listType10.Add(sfCount);
+                            straightFlushList.Add(sfCount);
                             break;
                         case 11:
-                            listType11.Add(sfCount);
+                            royalStraightFlushList.Add(sfCount);
                             break;
                     }
                     // Below rank 7 only outcomes ranking 7, 10 or 11 are kept. From 7 up to 9
@@ -210,9 +210,9 @@ namespace Holdem
 
                 // When both this method and the straight method run, slots 23 and 24 hold the sum
                 // of what each adds after their last Set.
-                acWin.SetCenterProbability(22, (decimal)(sfCountClone.Count - (listType10.Count + listType11.Count)) / Combination(loop, 1) * 100);
-                acWin.AddCenterProbability(23, (decimal)listType10.Count / Combination(loop, 1) * 100);
-                acWin.AddCenterProbability(24, (decimal)listType11.Count / Combination(loop, 1) * 100);
+                acWin.SetCenterProbability(22, (decimal)(sfCountClone.Count - (straightFlushList.Count + royalStraightFlushList.Count)) / Combination(loop, 1) * 100);
+                acWin.AddCenterProbability(23, (decimal)straightFlushList.Count / Combination(loop, 1) * 100);
+                acWin.AddCenterProbability(24, (decimal)royalStraightFlushList.Count / Combination(loop, 1) * 100);
 
                 return;
             }
