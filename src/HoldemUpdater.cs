@@ -20,10 +20,10 @@ namespace Holdem
         {
             base.OnCreate(bundle);
 
-            SetContentView(2130903040);
-            var viewDrawer = FindViewById<ProgressBar>(2131034113);
-            var tv = FindViewById<TextView>(2131034114);
-            var tvWarn = FindViewById<TextView>(2131034112);
+            SetContentView(Resource.Layout.HoldemUpdater);
+            var viewDrawer = FindViewById<ProgressBar>(Resource.Id.progressBar1);
+            var tv = FindViewById<TextView>(Resource.Id.textView1);
+            var tvWarn = FindViewById<TextView>(Resource.Id.textView2);
             tvWarn.Text = "";
             tv.Text = "Downloading...";
             new Thread(() =>
