@@ -21,7 +21,7 @@ namespace Holdem
             base.OnCreate(bundle);
 
             SetContentView(Resource.Layout.HoldemUpdater);
-            var viewDrawer = FindViewById<ProgressBar>(Resource.Id.progressBar1);
+            var progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar1);
             var tv = FindViewById<TextView>(Resource.Id.textView1);
             var tvWarn = FindViewById<TextView>(Resource.Id.textView2);
             tvWarn.Text = "";
@@ -45,8 +45,8 @@ namespace Holdem
                     Log.Info("DOWNLOAD", "saving...");
                     using Stream input = c.InputStream;
                     int totalSize = c.ContentLength;
-                    viewDrawer.Progress = 0;
-                    viewDrawer.Max = totalSize;
+                    progressBar.Progress = 0;
+                    progressBar.Max = totalSize;
                     string[] sizes = { "B", "KB", "MB", "GB" };
                     int order = 0;
                     int size = totalSize;
@@ -67,7 +67,7 @@ namespace Holdem
                         downloadedSize += bufferLength;
                         RunOnUiThread(() =>
                          {
-                             viewDrawer.Progress = downloadedSize;
+                             progressBar.Progress = downloadedSize;
                              tv.Text = "Downloading... " + string.Format("{0:0.##} {1}",
                                 downloadedSize / Math.Pow(1024, order), sizes[order])
                                 + " / " + string.Format("{0:0.##} {1}",
