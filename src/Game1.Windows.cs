@@ -29,13 +29,13 @@ namespace Holdem
         /// Each message arrives as five fields in order: sender id, recipient id, nickname, photo
         /// id and send time.
         /// </summary>
-        private void AddNewMsgBox(string[] str2)
+        private void AddNewMsgBox(string[] fields)
         {
-            string fromid = str2[0];
-            string toid = str2[1];
-            string nick = str2[2];
-            string photoid = str2[3];
-            string datetime = str2[4];
+            string fromid = fields[0];
+            string toid = fields[1];
+            string nick = fields[2];
+            string photoid = fields[3];
+            string datetime = fields[4];
 
             // The server time is shifted by UtcDiff to get UTC, then by the device's local offset.
             // For example, with UtcDiff at 9 hours and a local offset of +2 hours, 12:00 becomes
@@ -60,27 +60,27 @@ namespace Holdem
             string msg = str[1];
             // Records are separated by "#%" and empty records are dropped. Fields inside a record
             // are split on "#@" with no option, so empty fields keep their positions.
-            string[] strArr0 = msg.Split(new string[] { "#%" },
+            string[] records = msg.Split(new string[] { "#%" },
                         StringSplitOptions.RemoveEmptyEntries);
 
-            foreach (string s in strArr0)
+            foreach (string s in records)
             {
                 // A record that has too few fields or a value that won't parse is skipped, and the
                 // remaining records are still added.
                 try
                 {
-                    string[] strArr1
+                    string[] fields
                         = s.Split(new string[] { "#@" },
                         StringSplitOptions.None);
 
-                    string fromId = strArr1[0];
-                    string toId = strArr1[1];
-                    string nick = strArr1[2];
-                    string photoId = strArr1[3];
-                    string date = strArr1[4];
+                    string fromId = fields[0];
+                    string toId = fields[1];
+                    string nick = fields[2];
+                    string photoId = fields[3];
+                    string date = fields[4];
                     // The sixth field holds the read state and must be a value that
                     // Convert.ToBoolean accepts, such as "True" or "False".
-                    bool isRead = Convert.ToBoolean(strArr1[5]);
+                    bool isRead = Convert.ToBoolean(fields[5]);
 
                     // This uses the same conversion from server time to local time as
                     // AddNewMsgBox.

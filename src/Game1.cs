@@ -248,12 +248,12 @@ namespace Holdem {
 						// A message is either "payload" or "room#>payload". Without a room prefix,
 						// msgRoom stays -1 and is matched only by a manager whose RoomNum is -1,
 						// if there is one.
-						string[] testStr = data.Split(new string[] { "#>" }, StringSplitOptions.RemoveEmptyEntries);
-						if (testStr.Length == 1) {
-							usefulData = testStr[0];
+						string[] roomAndPayload = data.Split(new string[] { "#>" }, StringSplitOptions.RemoveEmptyEntries);
+						if (roomAndPayload.Length == 1) {
+							usefulData = roomAndPayload[0];
 						} else {
-							msgRoom = Convert.ToInt32(testStr[0]);
-							usefulData = testStr[1];
+							msgRoom = Convert.ToInt32(roomAndPayload[0]);
+							usefulData = roomAndPayload[1];
 						}
 
 						managerControl = managerList.Find(m => m.RoomNum == msgRoom);
