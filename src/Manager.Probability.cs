@@ -411,9 +411,9 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
             List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
@@ -457,9 +457,9 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
             List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
@@ -498,9 +498,9 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
             List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
@@ -540,9 +540,9 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
             List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);

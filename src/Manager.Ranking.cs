@@ -407,7 +407,7 @@ namespace Holdem
             }
 
             /* 포카드 */
-            List<Card> tempSpecialList3 = new List<Card>();
+            List<Card> fourCardList = new List<Card>();
 
             foreach (List<Card> t in cardsNumList)
             {
@@ -416,7 +416,7 @@ namespace Holdem
                 if (t.Count >= 4)
                 {
                     rank = 9;
-                    tempSpecialList3.AddRange(t);
+                    fourCardList.AddRange(t);
                 }
             }
 
@@ -479,28 +479,28 @@ namespace Holdem
             /* 스트레이트 , 백스트레이트 , 마운틴 */
             if (rank < 4)
             {
-                List<Card> tempList3 = new List<Card>();
+                List<Card> distinctNumCards = new List<Card>();
 
                 foreach (Card c in tempRecvCardList2)
                 {
-                    if (!tempList3.Contains(c, new CardNumComaprer()))
+                    if (!distinctNumCards.Contains(c, new CardNumComaprer()))
                     {
-                        tempList3.Add(c);
+                        distinctNumCards.Add(c);
                     }
                 }
 
                 // The comparer matches on Num only, so a Kind of -1 in these probe cards never
                 // matters.
-                if (tempList3.Contains(new Card(-1, 12), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 0), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 1), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 2), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 3), new CardNumComaprer()))
+                if (distinctNumCards.Contains(new Card(-1, 12), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 0), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 1), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 2), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 3), new CardNumComaprer()))
                 {
                     rank = 4;
                     // The ace is left out of retTempCardList here. It is added back later by the
                     // top-card fill, which brings the list up to five.
-                    retTempCardList = tempList3.Where(c => c.Num < 4).ToList();
+                    retTempCardList = distinctNumCards.Where(c => c.Num < 4).ToList();
                 }
             }
 
@@ -602,7 +602,7 @@ namespace Holdem
             /* 포카드 */
             if (rank == 9)
             {
-                foreach (Card t in tempSpecialList3)
+                foreach (Card t in fourCardList)
                 {
                     retTempCardList.Add(t);
                 }
