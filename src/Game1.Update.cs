@@ -23,7 +23,7 @@ namespace Holdem
 
     public partial class Game1 : Microsoft.Xna.Framework.Game
     {
-        void LoadContent2()
+        void LoadContentAfterLogin()
         {
             htEffect.Add("chip1", Content.Load<SoundEffect>("Sound/effect/chip1").CreateInstance());
             htEffect.Add("chip2", Content.Load<SoundEffect>("Sound/effect/chip2").CreateInstance());
@@ -620,7 +620,7 @@ namespace Holdem
                     masterWin.Update(mouseRect, gameTime);
 
                     // After login the login window is hidden, and the lobby loads once more than
-                    // 500 ms have built up. The IsLoaded check stops LoadContent2 from running
+                    // 500 ms have built up. The IsLoaded check stops LoadContentAfterLogin from running
                     // twice.
                     if (lgWin != null && lgWin.IsEnabled && lgWin.IsLogin)
                     {
@@ -633,7 +633,7 @@ namespace Holdem
                                 lgWin.IsEnabled = false;
                                 smWin.IsEnabled = false;
                                 gsWin.IsEnabled = false;
-                                LoadContent2();
+                                LoadContentAfterLogin();
                                 RWConnection.Write("isOnSelect$");
                             }
                         }

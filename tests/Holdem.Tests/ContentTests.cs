@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Holdem.Tests
 {
-    /// <summary>The built content as Game1's own LoadContent and LoadContent2 loaded it at start.</summary>
+    /// <summary>The built content as Game1's own LoadContent and LoadContentAfterLogin loaded it at start.</summary>
     [Collection("Program")]
     public class ContentTests
     {
