@@ -1000,8 +1000,7 @@ namespace Holdem
         {
             Card[] arr = new Card[2];
             handArr.CopyTo(arr, 0);
-            List<Card> li = arr.ToList();
-            return li;
+            return arr.ToList();
         }
 
         public void RecvHand(int kind, int num, bool isMoving)
@@ -1064,15 +1063,15 @@ namespace Holdem
         {
             if (kind != -1 && num != -1)
             {
-                Card ho = new Card(dicImage);
-                ho.Priorty = 0.02f;
-                ho.SetCard(kind, num);
-                ho.IsTop5Card = true;
-                Top5CardList.Add(ho);
+                Card top5Card = new Card(dicImage);
+                top5Card.Priorty = 0.02f;
+                top5Card.SetCard(kind, num);
+                top5Card.IsTop5Card = true;
+                Top5CardList.Add(top5Card);
 
                 foreach (Card h in handArr)
                 {
-                    if (h.Kind == ho.Kind && h.Num == ho.Num)
+                    if (h.Kind == top5Card.Kind && h.Num == top5Card.Num)
                         h.IsTop5Card = true;
                 }
             }
