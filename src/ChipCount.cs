@@ -36,32 +36,32 @@ namespace Holdem
         public static decimal Convert4Numbers(decimal k)
         {
             // Works in hundredths and keeps three significant digits, rounding up: 12345.67
-            // becomes 1234567, k4 becomes 1000000, num is 1000, and the result is 1235000, which
+            // becomes 1234567, powerOfTen becomes 1000000, num is 1000, and the result is 1235000, which
             // is 12350.
-            decimal _k = k * 100;
-            decimal k4 = 1;
-            while (k4 < _k)
+            decimal hundredths = k * 100;
+            decimal powerOfTen = 1;
+            while (powerOfTen < hundredths)
             {
-                k4 *= 10;
+                powerOfTen *= 10;
             }
-            // If _k is an exact power of ten, k4 is already right; otherwise it steps down to the
-            // power of ten just below _k.
-            if (k4 != _k)
+            // If hundredths is an exact power of ten, powerOfTen is already right; otherwise it steps down to the
+            // power of ten just below hundredths.
+            if (powerOfTen != hundredths)
             {
-                k4 /= 10;
+                powerOfTen /= 10;
             }
-            if (k4 > 1000)
+            if (powerOfTen > 1000)
             {
-                decimal num = k4 / 1000;
+                decimal num = powerOfTen / 1000;
                
-                _k /= num;
+                hundredths /= num;
 
-                _k = Math.Ceiling(_k);
-                _k *= num;
+                hundredths = Math.Ceiling(hundredths);
+                hundredths *= num;
                 
             }
-            _k /= 100;
-            return _k;
+            hundredths /= 100;
+            return hundredths;
         }
     }
 }
