@@ -159,31 +159,31 @@ namespace Holdem
             }
         }
 
-        void SetRankOfRank(List<TempPlayer> winnerList2, int cntOfComparedCard, int rank)
+        void SetRankOfRank(List<TempPlayer> winnerList, int cntOfComparedCard, int rank)
         {
             try
             {
                 // Any exception thrown here, such as a TopCard holding fewer than
                 // cntOfComparedCard cards, is swallowed, which can leave the sub-ranks only partly
                 // set.
-                for (int i = 0; i < winnerList2.Count; i++)
+                for (int i = 0; i < winnerList.Count; i++)
                 {
                     // Every player first gets its position in the sorted list as its sub-rank, so
                     // 0 is the strongest hand of this rank.
-                    winnerList2[i].RankOfRankArr[rank] = i;
+                    winnerList[i].RankOfRankArr[rank] = i;
                 }
 
                 // Pairs are compared in sorted order, so a later player whose first
                 // cntOfComparedCard card numbers all match an earlier one takes that player's
                 // position, which makes tied hands share a sub-rank.
-                for (int i = 0; i < winnerList2.Count - 1; i++)
+                for (int i = 0; i < winnerList.Count - 1; i++)
                 {
-                    for (int j = i + 1; j < winnerList2.Count; j++)
+                    for (int j = i + 1; j < winnerList.Count; j++)
                     {
                         int count = 0;
                         for (int k = 0; k < cntOfComparedCard; k++)
                         {
-                            if (winnerList2[i].TopCard[k].Num == winnerList2[j].TopCard[k].Num)
+                            if (winnerList[i].TopCard[k].Num == winnerList[j].TopCard[k].Num)
                             {
                                 count++;
                             }
@@ -193,7 +193,7 @@ namespace Holdem
                             // Because i runs upward, a run of three equal hands all collapse to
                             // the first index. For example, positions 0,1,2 with identical cards
                             // all end as 0.
-                            winnerList2[j].RankOfRankArr[rank] = winnerList2[i].RankOfRankArr[rank];
+                            winnerList[j].RankOfRankArr[rank] = winnerList[i].RankOfRankArr[rank];
                         }
                     }
                 }
