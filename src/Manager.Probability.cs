@@ -416,22 +416,20 @@ namespace Holdem
                 allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 0)
+                if (SetRank(list) != 0)
                 {
                     // Removing by reference is enough here, because every list in
                     // allTmpCenterCardList is a distinct object.
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
             // The denominator is every two-card draw from the unseen cards. For example, with 3
             // center cards it is C(47,2) = 1081.
-            acWin.SetCenterProbability(0, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(0, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
 
         //1. OnePair
@@ -462,18 +460,16 @@ namespace Holdem
                 allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 1)
+                if (SetRank(list) != 1)
                 {
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
-            acWin.SetCenterProbability(1, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(1, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
 
         //2. TwoPair
@@ -503,18 +499,16 @@ namespace Holdem
                 allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 2)
+                if (SetRank(list) != 2)
                 {
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
-            acWin.SetCenterProbability(2, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(2, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
 
         //3. Triple
@@ -545,18 +539,16 @@ namespace Holdem
                 allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 3)
+                if (SetRank(list) != 3)
                 {
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
-            acWin.SetCenterProbability(3, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(3, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
         #endregion
     }
