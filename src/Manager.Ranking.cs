@@ -304,8 +304,8 @@ namespace Holdem
             // SetRanking sorts the cards high to low by Num, then by Kind. Both the pair grouping
             // and the straight scan depend on that order. cardList itself is left unsorted.
             List<Card> tempCardList = cardList.OrderByDescending(c => c.Num).ThenByDescending(c => c.Kind).ToList();
-            List<Card> tempRecvCardList2 = new List<Card>();
-            tempRecvCardList2.AddRange(tempCardList);
+            List<Card> sortedCards = new List<Card>();
+            sortedCards.AddRange(tempCardList);
             List<Card>[] cardsNumList = new List<Card>[3];
 
             for (int i = 0; i < cardsNumList.Length; i++)
@@ -313,23 +313,23 @@ namespace Holdem
                 cardsNumList[i] = new List<Card>();
             }
 
-            List<Card> tempCardList2 = new List<Card>();
+            List<Card> sameNumCards = new List<Card>();
             int cardsIndex = 0;
 
             // This walks the full sorted copy but searches tempCardList, which shrinks as groups
             // are removed. So each rank is grouped only once, and its repeats come back empty.
             // cardsNumList has three slots, so a fourth group of two or more would index past the
             // array.
-            for (int i = 0; i < tempRecvCardList2.Count; i++)
+            for (int i = 0; i < sortedCards.Count; i++)
             {
-                tempCardList2 = tempCardList.FindAll(c => c.Num == tempRecvCardList2[i].Num);
+                sameNumCards = tempCardList.FindAll(c => c.Num == sortedCards[i].Num);
 
-                if (tempCardList2.Count >= 2)
+                if (sameNumCards.Count >= 2)
                 {
-                    cardsNumList[cardsIndex].AddRange(tempCardList2);
+                    cardsNumList[cardsIndex].AddRange(sameNumCards);
                     cardsIndex++;
 
-                    foreach (Card c in tempCardList2)
+                    foreach (Card c in sameNumCards)
                     {
                         tempCardList.Remove(c);
                     }
@@ -481,7 +481,7 @@ namespace Holdem
             {
                 List<Card> distinctNumCards = new List<Card>();
 
-                foreach (Card c in tempRecvCardList2)
+                foreach (Card c in sortedCards)
                 {
                     if (!distinctNumCards.Contains(c, new CardNumComaprer()))
                     {
@@ -509,7 +509,7 @@ namespace Holdem
             {
                 List<Card> tempStraightList = new List<Card>();
 
-                foreach (Card c in tempRecvCardList2)
+                foreach (Card c in sortedCards)
                 {
                     if (!tempStraightList.Contains(c, new CardNumComaprer()))
                     {
@@ -611,7 +611,7 @@ namespace Holdem
             /* 탑 뽑기 */
             if (retTempCardList.Count < 5)
             {
-                foreach (Card t in tempRecvCardList2)
+                foreach (Card t in sortedCards)
                 {
                     if (!retTempCardList.Contains(t, new CardNumComaprer()))
                     {
