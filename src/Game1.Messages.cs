@@ -42,7 +42,7 @@ namespace Holdem
 					}
 				}
 			} else if (msg.StartsWith("openHand$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				// An empty hand list leaves the player's cards and the card sound untouched.
 				if (split[1] != "")
@@ -75,13 +75,13 @@ namespace Holdem
 			} else if (msg.StartsWith("hand$")) {
 				// The face values are hidden, but two placeholders are still set, one per hole
 				// card, using -1/-1.
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				bool isMuck = Convert.ToBoolean(split[1]);
 				for (int i = 0; i < 2; i++) {
 					manager.SetHand(-1, -1, isMuck);
 				}
 			} else if (msg.StartsWith("sitUser$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int seat = Convert.ToInt32(split[1]);
 				string userid = split[2];
 				decimal buyin = Convert.ToDecimal(split[3]);
@@ -101,7 +101,7 @@ namespace Holdem
 				// back to the server with the raw message and the user id, rather than leaving the
 				// table half built silently.
 				try {
-					string[] split = (msg).Split('$');
+					string[] split = msg.Split('$');
 					bool isPlaying = Convert.ToBoolean(split[3]);
 					bool isPause = Convert.ToBoolean(split[4]);
 
@@ -172,7 +172,7 @@ namespace Holdem
 			{
 				// This list has no card or bet fields, only seat, two buy-in amounts, nickname and
 				// photo.
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				if (!string.IsNullOrEmpty(split[1])) {
 					string[] arrUsrs = split[1].Split('#');
@@ -193,7 +193,7 @@ namespace Holdem
 
 				manager.CheckFullPlayer();
 			} else if (msg.StartsWith("bookedUserInfo$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				if (!string.IsNullOrEmpty(split[1])) {
 					string[] arrBookSeats = split[1].Split('#');
@@ -207,7 +207,7 @@ namespace Holdem
 
 				manager.CheckFullPlayer();
 			} else if (msg.StartsWith("emptySeat$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				if (!string.IsNullOrEmpty(split[1])) {
 					// Empty entries are dropped, so a trailing '/' does not produce a Convert
@@ -219,7 +219,7 @@ namespace Holdem
 					}
 				}
 			} else if (msg.StartsWith("exitUser$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int seat = Convert.ToInt32(split[1]);
 				string userid = split[2];
 
@@ -267,7 +267,7 @@ namespace Holdem
 					manager.SetBankrupt(seat);
 				}
 			} else if (msg.StartsWith("center$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				string[] arrRatios = split[1].Split('#');
 
 				foreach (string strRatio in arrRatios) {
@@ -280,7 +280,7 @@ namespace Holdem
 					manager.SetCenter(left, right, true);
 				}
 			} else if (msg.StartsWith("myRank$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int userID = Convert.ToInt32(split[1]);
 				string nickName = split[2];
 				int ranking = Convert.ToInt32(split[3]);
@@ -333,7 +333,7 @@ namespace Holdem
 
 				manager.SetRank(userID, nickName, ranking, rankMyCards, forwadCards, additionalCards);
 			} else if (msg.StartsWith("turn$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				// Field 1 is a '/' list of at least 9 values. Field 2 is
 				// "phase/time/screenNameTime".
 				string[] arrTurn = split[1].Split('/');
@@ -391,7 +391,7 @@ namespace Holdem
 				manager.SetTurn(turn, isPb);
 				manager.UpdateBuyin(turn, turnStartSumAmt, dCmpAmtC);
 			} else if (msg.StartsWith("startLogCode$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				manager.SetGameLog("=========================", false, Color.Black);
 
@@ -421,7 +421,7 @@ namespace Holdem
 				decimal dBaseAmt = Convert.ToDecimal(split[2]);
 				manager.IniBet(dBaseAmt);
 			} else if (msg.StartsWith("dealer$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				int seat = Convert.ToInt32(split[1]);
 				bool isDealerFix = Convert.ToBoolean(split[2]);
@@ -429,19 +429,19 @@ namespace Holdem
 				manager.SetDealer(seat, isDealerFix);
 				manager.SetShowMuckPnl(false);
 			} else if (msg.StartsWith("sBlind$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int seat = Convert.ToInt32(split[1]);
 				manager.SetSBPos(seat);
 			} else if (msg.StartsWith("bBlind$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int seat = Convert.ToInt32(split[1]);
 				manager.SetBBPos(seat);
 			} else if (msg.StartsWith("pBlind$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int seat = Convert.ToInt32(split[1]);
 				manager.SetPBPos(seat);
 			} else if (msg.StartsWith("disp$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				// Field 1 is "seat/voice/bet/pot/cmpAmt/cmpAmtC/turnStartTotal".
 				string[] arrStr = split[1].Split('/');
 
@@ -464,7 +464,7 @@ namespace Holdem
 
 				manager.UpdateStrBet(no, voicefile, true);
 			} else if (msg.StartsWith("next$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				if (!string.IsNullOrEmpty(split[3])) {
 					string[] arrPlayers = split[3].Split('#');
@@ -493,7 +493,7 @@ namespace Holdem
 				manager.IniBet(totalMoney + totalReturn);
 				manager.SetButton();
 			} else if (msg.StartsWith("calcBet$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				string[] arrBets = split[1].Split('#');
 
 				// The format is "pot#moneys#returnMoneys". Both lists use '/' and may be empty.
@@ -523,7 +523,7 @@ namespace Holdem
 				}
 			} else if (msg.StartsWith("rankNCard$")) {
 				try {
-					string[] split = (msg).Split('$');
+					string[] split = msg.Split('$');
 
 					if (split[1] != "") {
 						string[] arrRanks = split[1].Split('#');
@@ -578,7 +578,7 @@ namespace Holdem
 				} catch (Exception) {
 				}
 			} else if (msg.StartsWith("chipSplit$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				try {
 					// The format is "user@pos@amount". Parse failures are ignored.
@@ -592,7 +592,7 @@ namespace Holdem
 				} catch (Exception) {
 				}
 			} else if (msg.StartsWith("winner$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				bool isBase = Convert.ToBoolean(split[2]);
 				decimal charge = Convert.ToDecimal(split[3]);
@@ -629,7 +629,7 @@ namespace Holdem
 				RWConnection.Write("playturn$", false);
 			} else if (msg.StartsWith("roomList$")) {
 				try {
-					string[] split = (msg).Split('$');
+					string[] split = msg.Split('$');
 
 					// Rooms are separated by '@'. Each one is
 					// "no#stake#userCnt#queue#isAuto#fee#managerId#title".
@@ -674,7 +674,7 @@ namespace Holdem
 					// are removed.
 					rsWin.IniRoomInfo();
 					
-					string[] split = (msg).Split('$');
+					string[] split = msg.Split('$');
 
 					string[] arrRooms = split[1].Split('@');
 
@@ -710,7 +710,7 @@ namespace Holdem
 				} catch (Exception) {
 				}
 			} else if (msg.StartsWith("profile$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				string[] arrProfile = split[1].Split('/');
 
 				string userID = arrProfile[0];
@@ -727,7 +727,7 @@ namespace Holdem
 				UpdateProfile();
 				rsWin.UpdateProfilePhoto();
 			} else if (msg.StartsWith("roomRemove$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				int roomNum = Convert.ToInt32(split[1]);
 
@@ -768,7 +768,7 @@ namespace Holdem
 			} else if (msg.StartsWith("requestFold$")) {
 				manager.SendFold();
 			} else if (msg.StartsWith("okParticipate$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 
 				UserInfo.Credit = Convert.ToDecimal(split[1]);
 				UserInfo.Bonus = Convert.ToDecimal(split[2]);
@@ -787,7 +787,7 @@ namespace Holdem
 					manager.IsForcedToLobby = true;
 				}
 			} else if (msg.StartsWith("okSelectRoom$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				UserInfo.Credit = Convert.ToDecimal(split[1]);
 				UserInfo.Bonus = Convert.ToDecimal(split[2]);
 				decimal myProfit = 0;
@@ -835,7 +835,7 @@ namespace Holdem
 				manager.IsForcedSitOut = true;
 			} else if (msg.StartsWith("failSitOut$")) {
 			} else if (msg.StartsWith("cntSeat$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int maxSeat = Convert.ToInt32(split[1]);
 				int roomNum = Convert.ToInt32(split[2]);
 
@@ -846,7 +846,7 @@ namespace Holdem
 				manager = managerList.Find(m => m.RoomNum == msgRoom);
 			} else if (msg.StartsWith("okEnterRoom$")) {
 				autoRoomNum = -1;
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				string[] tmp = split[1].Split('/');
 
 				decimal charge = Convert.ToDecimal(split[2]);
@@ -880,7 +880,7 @@ namespace Holdem
 			} else if (msg.StartsWith("failRoom$")) {
 				autoRoomNum = -1;
 
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				string[] arrRooms = split[1].Split('@');
 
 				// Splitting an empty field gives a single empty entry, so this check skips the
@@ -919,7 +919,7 @@ namespace Holdem
 
 				NoticeMsg(Translation.Trans("Room is already exist."), 5000, "fail");
 			} else if (msg.StartsWith("failRoomRental$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				int cntAble = Convert.ToInt32(split[1]);
 				UserInfo.CntAbleRental = cntAble;
 
@@ -928,7 +928,7 @@ namespace Holdem
 				NoticeMsg(Translation.Trans("Full rent"), 5000, "fail");
 				rsWin.IsLoading = false;
 			} else if (msg.StartsWith("failRoomFeeRatio$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				decimal roomFeeRatio = Convert.ToDecimal(split[1]);
 				// The ratio is a fraction, shown as a percentage. For example, 0.05 is shown as 5.
 				NoticeMsg(Translation.Trans("Please set the fee under {0} %.", (roomFeeRatio * 100).ToString("0.###")), 8000, "fail");
@@ -938,7 +938,7 @@ namespace Holdem
 				NoticeMsg(Translation.Trans("Fail to enter the room"), 5000, "fail");
 				rsWin.IsLoading = false;
 			} else if (msg.StartsWith("refresh$")) {
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				string[] arrProfile = split[1].Split('/');
 
 				// refresh adds deltas to the balances. profile and okSetMainCredit replace them.
@@ -990,7 +990,7 @@ namespace Holdem
 			} else if (msg.StartsWith("roomPlayers$")) {
 				rsWin.IniRoomPlayerInfo();
 
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				// The player list is split before the empty check, but it is only used when field
 				// 1 is not empty.
 				string[] arrPlayers = split[1].Split('#');
@@ -1040,7 +1040,7 @@ namespace Holdem
 			} else if (msg.StartsWith("allPlayers$")) {
 				rsWin.IniAllPlayerInfo();
 
-				string[] split = (msg).Split('$');
+				string[] split = msg.Split('$');
 				// Each player is "id/a@b@...". The '@' list is passed with empty entries removed.
 				string[] arrPlayers = split[1].Split(new string[] { "#" }, StringSplitOptions.RemoveEmptyEntries);
 
