@@ -489,8 +489,7 @@ namespace Holdem {
 								string[] arrDate = arrCorrect[14].Split(new char[] { '+' });
 								UserInfo.AltabFeeRatio = Convert.ToDecimal(arrCorrect[15]);
 								DateTime endDate = new DateTime(Convert.ToInt32(arrDate[0]), Convert.ToInt32(arrDate[1]), Convert.ToInt32(arrDate[2]), Convert.ToInt32(arrDate[3]), Convert.ToInt32(arrDate[4]), 0);
-								DateTime StandardKrDt = Convert.ToDateTime(endDate);
-								DateTime UtcDt = StandardKrDt.Subtract(UtcDiff);
+								DateTime UtcDt = endDate.Subtract(UtcDiff);
 								UserInfo.ManagerEndDate = UtcDt.Add(DateTime.Now.Subtract(DateTime.UtcNow));
 							}
 							lgWin.IsLogin = true;
@@ -512,8 +511,7 @@ namespace Holdem {
 							UserInfo.AltabFeeRatio = Convert.ToDecimal(arrAbleRental[5]);
 							rsWin.SetAltabFeeRatio(UserInfo.AltabFeeRatio);
 							DateTime endDate = new DateTime(Convert.ToInt32(arrDate[0]), Convert.ToInt32(arrDate[1]), Convert.ToInt32(arrDate[2]), Convert.ToInt32(arrDate[3]), Convert.ToInt32(arrDate[4]), 0);
-							DateTime StandardKrDt = Convert.ToDateTime(endDate);
-							DateTime UtcDt = StandardKrDt.Subtract(UtcDiff);
+							DateTime UtcDt = endDate.Subtract(UtcDiff);
 							UserInfo.ManagerEndDate = UtcDt.Add(DateTime.Now.Subtract(DateTime.UtcNow));
 							// Rental is enabled only while the remaining rental count is positive.
 							if (UserInfo.CntAbleRental > 0 && UserInfo.IsManager) {
