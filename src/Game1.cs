@@ -518,17 +518,17 @@ namespace Holdem {
 								rsWin.IsAbleRental = true;
 							}
 						} else if (usefulData.StartsWith("deniedIP$")) {
-							string[] card = usefulData.Split(new char[] { '$' });
-							NoticeMsg(Translation.Trans("Your ip ({0}) is denied.", card[1]) + "\r\n" +
-								Translation.Trans("You can access after {0} hours.", (card.Length > 3 ? card[3] : "24")) + "\r\n" +
-								Translation.Trans("(You have tried to access more than {0} times with an invalid password)", card[2]) + "\r\n"
+							string[] arr = usefulData.Split(new char[] { '$' });
+							NoticeMsg(Translation.Trans("Your ip ({0}) is denied.", arr[1]) + "\r\n" +
+								Translation.Trans("You can access after {0} hours.", (arr.Length > 3 ? arr[3] : "24")) + "\r\n" +
+								Translation.Trans("(You have tried to access more than {0} times with an invalid password)", arr[2]) + "\r\n"
 								, 20000, "confirm");
 							lgWin.SetEnableLoginBtn(false);
 							lgWin.SetBtnGuest(false);
 							lgWin.IsLoading = false;
 						} else if (usefulData.StartsWith("deniedUser$")) {
-							string[] card = usefulData.Split(new char[] { '$' });
-							NoticeMsg(card[1], 20000, "confirm");
+							string[] arr = usefulData.Split(new char[] { '$' });
+							NoticeMsg(arr[1], 20000, "confirm");
 							lgWin.SetEnableLoginBtn(false);
 							lgWin.SetBtnGuest(false);
 							lgWin.IsLoading = false;
