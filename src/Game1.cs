@@ -40,7 +40,7 @@ namespace Holdem {
 		bool isUpdate;
 		string updateAddr;
 		public static bool IsExit;
-		private int ppp;
+		private int procDepth;
 		int cntRoom = 50;
 		object lockObj = new object();
 		private string clockStr = string.Empty;
@@ -183,12 +183,12 @@ namespace Holdem {
 								// The service returns BTC per 1 USD. Dividing 0.0001 by it gives
 								// the USD value of 0.0001 BTC; for example, at 0.00002 BTC/USD
 								// this gives 5 USD per credit unit.
-								UsdCredit = (decimal)0.0001 / exchangeRate;
+								UsdCredit = 0.0001m / exchangeRate;
 								IsUsdMode = true;
 								isChangedUsdMode = true;
 							}
 						} else if (UserInfo.Capital == "GTQ") {
-							UsdCredit = (decimal)0.1;
+							UsdCredit = 0.1m;
 							IsUsdMode = true;
 							isChangedUsdMode = true;
 						}
@@ -248,12 +248,12 @@ namespace Holdem {
 						// A message is either "payload" or "room#>payload". Without a room prefix,
 						// msgRoom stays -1 and is matched only by a manager whose RoomNum is -1,
 						// if there is one.
-						string[] testStr = data.Split(new string[] { "#>" }, StringSplitOptions.RemoveEmptyEntries);
-						if (testStr.Length == 1) {
-							usefulData = testStr[0];
+						string[] roomAndPayload = data.Split(new string[] { "#>" }, StringSplitOptions.RemoveEmptyEntries);
+						if (roomAndPayload.Length == 1) {
+							usefulData = roomAndPayload[0];
 						} else {
-							msgRoom = Convert.ToInt32(testStr[0]);
-							usefulData = testStr[1];
+							msgRoom = Convert.ToInt32(roomAndPayload[0]);
+							usefulData = roomAndPayload[1];
 						}
 
 						managerControl = managerList.Find(m => m.RoomNum == msgRoom);
@@ -489,8 +489,7 @@ namespace Holdem {
 								string[] arrDate = arrCorrect[14].Split(new char[] { '+' });
 								UserInfo.AltabFeeRatio = Convert.ToDecimal(arrCorrect[15]);
 								DateTime endDate = new DateTime(Convert.ToInt32(arrDate[0]), Convert.ToInt32(arrDate[1]), Convert.ToInt32(arrDate[2]), Convert.ToInt32(arrDate[3]), Convert.ToInt32(arrDate[4]), 0);
-								DateTime StandardKrDt = Convert.ToDateTime(endDate);
-								DateTime UtcDt = StandardKrDt.Subtract(UtcDiff);
+								DateTime UtcDt = endDate.Subtract(UtcDiff);
 								UserInfo.ManagerEndDate = UtcDt.Add(DateTime.Now.Subtract(DateTime.UtcNow));
 							}
 							lgWin.IsLogin = true;
@@ -512,25 +511,24 @@ namespace Holdem {
 							UserInfo.AltabFeeRatio = Convert.ToDecimal(arrAbleRental[5]);
 							rsWin.SetAltabFeeRatio(UserInfo.AltabFeeRatio);
 							DateTime endDate = new DateTime(Convert.ToInt32(arrDate[0]), Convert.ToInt32(arrDate[1]), Convert.ToInt32(arrDate[2]), Convert.ToInt32(arrDate[3]), Convert.ToInt32(arrDate[4]), 0);
-							DateTime StandardKrDt = Convert.ToDateTime(endDate);
-							DateTime UtcDt = StandardKrDt.Subtract(UtcDiff);
+							DateTime UtcDt = endDate.Subtract(UtcDiff);
 							UserInfo.ManagerEndDate = UtcDt.Add(DateTime.Now.Subtract(DateTime.UtcNow));
 							// Rental is enabled only while the remaining rental count is positive.
 							if (UserInfo.CntAbleRental > 0 && UserInfo.IsManager) {
 								rsWin.IsAbleRental = true;
 							}
 						} else if (usefulData.StartsWith("deniedIP$")) {
-							string[] card = usefulData.Split(new char[] { '$' });
-							NoticeMsg(Translation.Trans("Your ip ({0}) is denied.", card[1]) + "\r\n" +
-								Translation.Trans("You can access after {0} hours.", (card.Length > 3 ? card[3] : "24")) + "\r\n" +
-								Translation.Trans("(You have tried to access more than {0} times with an invalid password)", card[2]) + "\r\n"
+							string[] arr = usefulData.Split(new char[] { '$' });
+							NoticeMsg(Translation.Trans("Your ip ({0}) is denied.", arr[1]) + "\r\n" +
+								Translation.Trans("You can access after {0} hours.", (arr.Length > 3 ? arr[3] : "24")) + "\r\n" +
+								Translation.Trans("(You have tried to access more than {0} times with an invalid password)", arr[2]) + "\r\n"
 								, 20000, "confirm");
 							lgWin.SetEnableLoginBtn(false);
 							lgWin.SetBtnGuest(false);
 							lgWin.IsLoading = false;
 						} else if (usefulData.StartsWith("deniedUser$")) {
-							string[] card = usefulData.Split(new char[] { '$' });
-							NoticeMsg(card[1], 20000, "confirm");
+							string[] arr = usefulData.Split(new char[] { '$' });
+							NoticeMsg(arr[1], 20000, "confirm");
 							lgWin.SetEnableLoginBtn(false);
 							lgWin.SetBtnGuest(false);
 							lgWin.IsLoading = false;

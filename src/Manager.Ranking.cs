@@ -303,9 +303,9 @@ namespace Holdem
         {
             // SetRanking sorts the cards high to low by Num, then by Kind. Both the pair grouping
             // and the straight scan depend on that order. cardList itself is left unsorted.
-            List<Card> tempCardList = cardList.Where(c=>true).OrderByDescending(c => c.Num).ThenByDescending(c => c.Kind).ToList();
-            List<Card> tempRecvCardList2 = new List<Card>();
-            tempRecvCardList2.AddRange(tempCardList);
+            List<Card> tempCardList = cardList.OrderByDescending(c => c.Num).ThenByDescending(c => c.Kind).ToList();
+            List<Card> sortedCards = new List<Card>();
+            sortedCards.AddRange(tempCardList);
             List<Card>[] cardsNumList = new List<Card>[3];
 
             for (int i = 0; i < cardsNumList.Length; i++)
@@ -313,23 +313,23 @@ namespace Holdem
                 cardsNumList[i] = new List<Card>();
             }
 
-            List<Card> tempCardList2 = new List<Card>();
+            List<Card> sameNumCards = new List<Card>();
             int cardsIndex = 0;
 
             // This walks the full sorted copy but searches tempCardList, which shrinks as groups
             // are removed. So each rank is grouped only once, and its repeats come back empty.
             // cardsNumList has three slots, so a fourth group of two or more would index past the
             // array.
-            for (int i = 0; i < tempRecvCardList2.Count; i++)
+            for (int i = 0; i < sortedCards.Count; i++)
             {
-                tempCardList2 = tempCardList.FindAll(c => c.Num == tempRecvCardList2[i].Num);
+                sameNumCards = tempCardList.FindAll(c => c.Num == sortedCards[i].Num);
 
-                if (tempCardList2.Count >= 2)
+                if (sameNumCards.Count >= 2)
                 {
-                    cardsNumList[cardsIndex].AddRange(tempCardList2);
+                    cardsNumList[cardsIndex].AddRange(sameNumCards);
                     cardsIndex++;
 
-                    foreach (Card c in tempCardList2)
+                    foreach (Card c in sameNumCards)
                     {
                         tempCardList.Remove(c);
                     }
@@ -407,7 +407,7 @@ namespace Holdem
             }
 
             /* 포카드 */
-            List<Card> tempSpecialList3 = new List<Card>();
+            List<Card> fourCardList = new List<Card>();
 
             foreach (List<Card> t in cardsNumList)
             {
@@ -416,7 +416,7 @@ namespace Holdem
                 if (t.Count >= 4)
                 {
                     rank = 9;
-                    tempSpecialList3.AddRange(t);
+                    fourCardList.AddRange(t);
                 }
             }
 
@@ -479,28 +479,28 @@ namespace Holdem
             /* 스트레이트 , 백스트레이트 , 마운틴 */
             if (rank < 4)
             {
-                List<Card> tempList3 = new List<Card>();
+                List<Card> distinctNumCards = new List<Card>();
 
-                foreach (Card c in tempRecvCardList2)
+                foreach (Card c in sortedCards)
                 {
-                    if (!tempList3.Contains(c, new CardNumComaprer()))
+                    if (!distinctNumCards.Contains(c, new CardNumComaprer()))
                     {
-                        tempList3.Add(c);
+                        distinctNumCards.Add(c);
                     }
                 }
 
                 // The comparer matches on Num only, so a Kind of -1 in these probe cards never
                 // matters.
-                if (tempList3.Contains(new Card(-1, 12), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 0), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 1), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 2), new CardNumComaprer())
-                    && tempList3.Contains(new Card(-1, 3), new CardNumComaprer()))
+                if (distinctNumCards.Contains(new Card(-1, 12), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 0), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 1), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 2), new CardNumComaprer())
+                    && distinctNumCards.Contains(new Card(-1, 3), new CardNumComaprer()))
                 {
                     rank = 4;
                     // The ace is left out of retTempCardList here. It is added back later by the
                     // top-card fill, which brings the list up to five.
-                    retTempCardList = tempList3.Where(c => c.Num < 4).ToList();
+                    retTempCardList = distinctNumCards.Where(c => c.Num < 4).ToList();
                 }
             }
 
@@ -509,7 +509,7 @@ namespace Holdem
             {
                 List<Card> tempStraightList = new List<Card>();
 
-                foreach (Card c in tempRecvCardList2)
+                foreach (Card c in sortedCards)
                 {
                     if (!tempStraightList.Contains(c, new CardNumComaprer()))
                     {
@@ -602,7 +602,7 @@ namespace Holdem
             /* 포카드 */
             if (rank == 9)
             {
-                foreach (Card t in tempSpecialList3)
+                foreach (Card t in fourCardList)
                 {
                     retTempCardList.Add(t);
                 }
@@ -611,7 +611,7 @@ namespace Holdem
             /* 탑 뽑기 */
             if (retTempCardList.Count < 5)
             {
-                foreach (Card t in tempRecvCardList2)
+                foreach (Card t in sortedCards)
                 {
                     if (!retTempCardList.Contains(t, new CardNumComaprer()))
                     {
@@ -709,7 +709,7 @@ namespace Holdem
                 // Combination(n, 1) is n, so the result is hits divided by all enumerated
                 // outcomes. Example on the turn: 46 deck cards give hits / 46 * 100.
                 this.acWin.SetCenterProbability(20,
-                    (decimal)newList.Count / this.Combination((ulong)(numerator), 1) * 100);
+                    (decimal)newList.Count / this.Combination(numerator, 1) * 100);
             }
             else
             {

@@ -159,31 +159,31 @@ namespace Holdem
             }
         }
 
-        void SetRankOfRank(List<TempPlayer> winnerList2, int cntOfComparedCard, int rank)
+        void SetRankOfRank(List<TempPlayer> winnerList, int cntOfComparedCard, int rank)
         {
             try
             {
                 // Any exception thrown here, such as a TopCard holding fewer than
                 // cntOfComparedCard cards, is swallowed, which can leave the sub-ranks only partly
                 // set.
-                for (int i = 0; i < winnerList2.Count; i++)
+                for (int i = 0; i < winnerList.Count; i++)
                 {
                     // Every player first gets its position in the sorted list as its sub-rank, so
                     // 0 is the strongest hand of this rank.
-                    winnerList2[i].RankOfRankArr[rank] = i;
+                    winnerList[i].RankOfRankArr[rank] = i;
                 }
 
                 // Pairs are compared in sorted order, so a later player whose first
                 // cntOfComparedCard card numbers all match an earlier one takes that player's
                 // position, which makes tied hands share a sub-rank.
-                for (int i = 0; i < winnerList2.Count - 1; i++)
+                for (int i = 0; i < winnerList.Count - 1; i++)
                 {
-                    for (int j = i + 1; j < winnerList2.Count; j++)
+                    for (int j = i + 1; j < winnerList.Count; j++)
                     {
                         int count = 0;
                         for (int k = 0; k < cntOfComparedCard; k++)
                         {
-                            if (winnerList2[i].TopCard[k].Num == winnerList2[j].TopCard[k].Num)
+                            if (winnerList[i].TopCard[k].Num == winnerList[j].TopCard[k].Num)
                             {
                                 count++;
                             }
@@ -193,7 +193,7 @@ namespace Holdem
                             // Because i runs upward, a run of three equal hands all collapse to
                             // the first index. For example, positions 0,1,2 with identical cards
                             // all end as 0.
-                            winnerList2[j].RankOfRankArr[rank] = winnerList2[i].RankOfRankArr[rank];
+                            winnerList[j].RankOfRankArr[rank] = winnerList[i].RankOfRankArr[rank];
                         }
                     }
                 }
@@ -312,7 +312,7 @@ namespace Holdem
             {
                 // This is the falling product n·(n-1)…(n-r+1) divided by r!. For example, C(47,2)
                 // = 47·46/2 = 1081. The ulong product may overflow for a large r.
-                return Convert.ToDecimal((decimal)Factorial(n, r) / (decimal)Factorial(r));
+                return (decimal)Factorial(n, r) / Factorial(r);
             }
             else
             {
@@ -372,7 +372,7 @@ namespace Holdem
             }
 
             // This gives the position as a percentage of the list.
-            acWin.SetCenterProbability(-1, (decimal)i/(decimal)handList.Count * 100);
+            acWin.SetCenterProbability(-1, (decimal)i/handList.Count * 100);
         }
 
         //0. None
@@ -411,27 +411,25 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 0)
+                if (SetRank(list) != 0)
                 {
                     // Removing by reference is enough here, because every list in
                     // allTmpCenterCardList is a distinct object.
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
             // The denominator is every two-card draw from the unseen cards. For example, with 3
             // center cards it is C(47,2) = 1081.
-            acWin.SetCenterProbability(0, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(0, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
 
         //1. OnePair
@@ -457,23 +455,21 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 1)
+                if (SetRank(list) != 1)
                 {
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
-            acWin.SetCenterProbability(1, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(1, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
 
         //2. TwoPair
@@ -498,23 +494,21 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 2)
+                if (SetRank(list) != 2)
                 {
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
-            acWin.SetCenterProbability(2, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(2, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
 
         //3. Triple
@@ -540,23 +534,21 @@ namespace Holdem
 
             foreach (var list in localList)
             {
-                var list2 = new List<Card>(pCenterCardList);
-                list2.AddRange(list);
-                allTmpCenterCardList.Add(list2.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
+                var tmpCenterCardList = new List<Card>(pCenterCardList);
+                tmpCenterCardList.AddRange(list);
+                allTmpCenterCardList.Add(tmpCenterCardList.OrderByDescending(t => t.Num).ThenByDescending(t => t.Kind).ToList());
             }
 
-            List<List<Card>> localList2 = new List<List<Card>>(allTmpCenterCardList);
-            int temp;
+            List<List<Card>> matchList = new List<List<Card>>(allTmpCenterCardList);
 
             foreach (var list in allTmpCenterCardList)
             {
-                temp = SetRank(list);
-                if (temp != 3)
+                if (SetRank(list) != 3)
                 {
-                    localList2.Remove(list);
+                    matchList.Remove(list);
                 }
             }
-            acWin.SetCenterProbability(3, (decimal)localList2.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
+            acWin.SetCenterProbability(3, (decimal)matchList.Count / Combination(52 - (ulong)pCenterCardList.Count - 2, 2) * 100);
         }
         #endregion
     }
