@@ -44,8 +44,8 @@ namespace Holdem
             {
                 powerOfTen *= 10;
             }
-            // If hundredths is an exact power of ten, powerOfTen is already right; otherwise it steps down to the
-            // power of ten just below hundredths.
+            // If hundredths is an exact power of ten, powerOfTen is already right; otherwise it
+            // steps down to the power of ten just below hundredths.
             if (powerOfTen != hundredths)
             {
                 powerOfTen /= 10;

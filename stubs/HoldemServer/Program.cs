@@ -3,11 +3,12 @@
 // update file (port 31280), all on 127.0.0.1 only, so that the Holdem client can run on one
 // machine. Users, rooms, seats, messages and bonuses live in memory (users seeded from users.txt);
 // each message the client sends gets the replies that the client's handlers parse
-// (src/Game1.LoadContent.cs LoadContent, src/Game1.cs Listening, src/Game1.Messages.cs ListeningProc). At a table
-// with one user the stand-in seats its own player "house", which only checks or calls. Users with
-// rentals (users.txt) are room managers: they rent rooms with a title and a fee, and get that share
-// of each pot there; a manager is satisfied after 10 hands at the rooms they rent, and the rental
-// period ends with the UTC month. Amounts are in GTQ (symbol Q); the stand-in takes no house fee.
+// (src/Game1.LoadContent.cs LoadContent, src/Game1.cs Listening, src/Game1.Messages.cs
+// ListeningProc). At a table with one user the stand-in seats its own player "house", which only
+// checks or calls. Users with rentals (users.txt) are room managers: they rent rooms with a title
+// and a fee, and get that share of each pot there; a manager is satisfied after 10 hands at the
+// rooms they rent, and the rental period ends with the UTC month. Amounts are in GTQ (symbol Q);
+// the stand-in takes no house fee.
 // Operator lines "<user id> <message>", read from standard input and from the --operator file,
 // go to that user's connection as they are (a table message with its "<room>#>" prefix), e.g.
 // "alice notice$Hello$5000" or "alice 1#>requestFold$".
